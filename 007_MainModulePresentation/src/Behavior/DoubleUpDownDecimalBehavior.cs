@@ -1,0 +1,60 @@
+namespace MainModulePresentation.Behavior
+{
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Input;
+    using MainModulePresentation.Helper;
+    using Xceed.Wpf.Toolkit;
+
+    using BehaviorBase = System.Windows.Interactivity.Behavior<Xceed.Wpf.Toolkit.DoubleUpDown>; 
+
+    /// <summary>
+    /// Blocks typed or pasted input when BehaviorValidateHelper.Validate rejects the resulting
+    /// text.
+    /// </summary>
+    public class DoubleUpDownDecimalBehavior : BehaviorBase
+    {
+        protected override void OnAttached()
+        {
+            base.OnAttached();
+            this.AssociatedObject.PreviewTextInput += AssociatedObject_PreviewTextInput;
+            DataObject.AddPastingHandler(this.AssociatedObject, OnClipboardPaste);
+        }
+
+        protected override void OnDetaching()
+        {
+            this.AssociatedObject.PreviewTextInput -= AssociatedObject_PreviewTextInput;
+            DataObject.RemovePastingHandler(this.AssociatedObject, OnClipboardPaste);
+        }
+
+        private void AssociatedObject_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            if (sender is DoubleUpDown view)
+            {
+                // The text checked is the current text with the input appended at the end. Caret
+                // position and selection are not taken into account.
+                if (!BehaviorValidateHelper.Validate(view.Text + e.Text)) 
+                {
+                    e.Handled = true;
+                }
+            }
+        }
+
+        private static void OnClipboardPaste(object sender, DataObjectPastingEventArgs e)
+        {
+            if (sender is DoubleUpDown view)
+            {
+                string text = e.SourceDataObject.GetData(e.FormatToApply) as string;
+                // Pastes that yield no string, or an empty one, go through without a check.
+                if (!string.IsNullOrEmpty(text))
+                {
+                    if (!BehaviorValidateHelper.Validate(view.Text + text))
+                    {
+                        // Cancels the whole paste; none of the pasted text is inserted.
+                        e.CancelCommand();
+                    }
+                }
+            }
+        }
+    }
+}

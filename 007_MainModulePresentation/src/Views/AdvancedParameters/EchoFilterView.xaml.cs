@@ -1,0 +1,23 @@
+using Cinch;
+using MainModulePresentation.Control;
+using MainModulePresentation.Converters;
+using JaldeMex.XXSoftware.BusinessLogic.CustomModel;
+using System.Windows;
+
+namespace MainModulePresentation.Views.AdvancedParameters
+{
+    /// <summary>
+    /// Interaction logic for EchoFilterView.xaml
+    /// </summary>
+    public partial class EchoFilterView : SettingPanelViewItem
+    {
+        /// <summary>
+        /// Code-behind only builds the XAML layout; anything else comes through the
+        /// SettingPanelViewItem base class.
+        /// </summary>
+        public EchoFilterView()
+        {
+            InitializeComponent();
+        }
+    }
+}

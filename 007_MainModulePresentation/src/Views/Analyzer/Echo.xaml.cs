@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+using JaldeMex.MainModulePresentation.Constants;
+using MainModulePresentation.Helpers;
+using JaldeMex.Exem.Infrastructure.Services;
+using ALVATRO.ToolPattern.Client;
+using MainModulePresentation.Views.Cinch;
+using System.Windows.Controls.Primitives;
+using Xceed.Wpf.AvalonDock.Layout;
+
+namespace MainModulePresentation.Views.Analyzer
+{
+    /// <summary>
+    /// EchoView.xaml 的交互逻辑
+    /// </summary>
+    public partial class Echo : PowerGraphObjectViewBase
+    {
+        /// <summary>
+        /// Loads EchoView.xaml, whose x:Class points here; renaming either side breaks the
+        /// generated partial class link.
+        /// </summary>
+        public Echo()
+        {
+            // Must run first in the constructor, before any member touches named elements such as
+            // userControl.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+using MainModulePresentation.ViewModels.Analyzer;
+using ALVATRO.ToolPattern.Client;
+using JaldeMex.MainModulePresentation.Constants;
+using System.Windows.Forms;
+using MainModulePresentation.Helpers;
+
+namespace MainModulePresentation.Views.Analyzer
+{
+    /// <summary>
+    /// RecordView.xaml 的交互逻辑
+    /// </summary>
+    public partial class RecordView : Window
+    {
+        /// <summary>
+        /// The two radio buttons share one parent panel, so WPF groups them and checking one
+        /// unchecks the other.
+        /// </summary>
+        public RecordView()
+        {
+            // Until this call, xmlRadioBtn and durationRaidoBtn fields are null; read them only
+            // afterwards.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.ComponentModel.Composition;
+using Cinch;
+using JaldeMex.XXSoftware.Common.Selection;
+using JaldeMex.XXSoftware.Common.Graph;
+using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
+using JaldeMex.XXSoftware.Common.Resource;
+using MainModulePresentation.Service;
+
+namespace MainModulePresentation.Views.Graph
+{
+    /// <summary>
+    /// Near reflector limit marker, tied to parameter 95; that value is applied only while
+    /// parameter 62 is valid.
+    /// </summary>
+    [CLSCompliant(false)]
+    public class ReflectorNearViewModel : ReflectorLimitBaseViewModel
+    {
+        public ReflectorNearViewModel(IMessageBoxService msgBoxService, IParameterService paramService, IProjectService projectService, ILogService logService) :
+            base(95,
+            new int[] { 62 },
+                msgBoxService, paramService, projectService, logService)
+        {
+            // Update label
+            UpdateLabel();
+        }
+
+        public override object Clone()
+        {
+            return new ReflectorNearViewModel(MessageBoxService, ParameterService, ProjectService, LogService)
+            {
+                CanMoveX = this.CanMoveX,
+                CanMoveY = this.CanMoveY,
+                Scale = this.Scale,
+                Label = this.Label,
+                PositionLabel = this.PositionLabel,
+                XPosition = this.XPosition,
+                YPosition = this.YPosition,
+                IsVisible = this.IsVisible
+            };
+        }
+
+        /// <summary>
+        /// This override replaces the base handler, so selection only refreshes the label and does
+        /// not reposition the marker.
+        /// </summary>
+        protected override void OnSensorSelectedChange(bool isSelected)
+        {
+            if (isSelected == true)
+            {
+                UpdateLabel();
+            }
+        }
+
+        public override void UpdateLabel()
+        {
+            this.Label = string.Format(Translation.GraphReflectorNearLbl, PositionLabel);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace JaldeMex.XXSoftware.BusinessModel.Entity
+{
+    /// <summary>
+    /// Adds nothing to BusOutput; it exists so a CAN J1939 output can be told apart by type.
+    /// </summary>
+    public class CanJ1939Output : BusOutput
+    {
+        public CanJ1939Output()
+        {
+        }
+    }
+}
