@@ -3,7 +3,7 @@ namespace JaldeMex.XXSoftware.BusinessModel.Exception
     /// <summary>
     ///     Error thrown by Sut Core related to communication process.
     /// </summary>
-    public enum CommunicationErrorName
+    public enum CommunicationError
     {
         /// <summary>
         ///     Problem with SensorOutput name.
@@ -78,6 +78,11 @@ namespace JaldeMex.XXSoftware.BusinessModel.Exception
         /// <summary>
         ///     Measure process stopped.
         /// </summary>
-        errorDriver_StopMeasure = 15
+        errorDriver_StopMeasure = 15,
+
+        /// <summary>
+        ///     The XX Box could not be searched for among the serial ports.
+        /// </summary>
+        HardwareSearching = 16
     }
 }
