@@ -1,4 +1,4 @@
-using Binbin.Linq;
+using LinqKit;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -33,7 +33,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
                        .OrderBy(x => x.Diameter.Id)
                        .ThenBy(x => x.Design.Id)
                        .ThenBy(x => x.SensingDistance.Name)
-                       .ThenBy(x => x.Outputs.FirstOrDefault().Name)
+                       .ThenBy(x => x.Outputs.FirstOrDefault()?.Name)
                        .ThenBy(x => x.Material.Name);
         }
 
@@ -171,7 +171,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             if (sensorList != null && sensorList.Any())
             {
                 List<string> refList = sensorList.Select(z => z.Reference).ToList();
-                sensorPredicate = x => refList.Contains(x.Reference);
+                sensorPredicate = sensorPredicate.And(x => refList.Contains(x.Reference));
             }
 
             IQueryable<Sensor> query = this.UnitOfWork.SensorRepository.Get(sensorPredicate, x => x.Outputs);
@@ -198,14 +198,14 @@ namespace JaldeMex.XXSoftware.BusinessLogic
 
             if (simpleRequestedOuput.OfType<CAN_J1939_Output>().Any())
             {
-                outputTypes.Add(OutputType.CAN);
+                outputTypes.Add(OutputType.CAN_J1939);
             }
 
             foreach (Sensor sensor in complexRequestedOuput)
             {
                 // Any two-output sensor with at least one analog output is reported as
                 // AnalogDiscrete. Every other two-output sensor is reported as DiscreteDiscrete.
-                OutputType complexOutputType = sensor.Outputs.Any(x => x is AnalogOutput) ? OutputType.AnalogDiscrete : OutputType.DiscreteDiscrete;
+                OutputType complexOutputType = sensor.Outputs.Any(x => x is AnalogOutput) ? OutputType.AnalogAndDiscrete : OutputType.DiscreteAndDiscrete;
                 outputTypes.Add(complexOutputType);
             }
 
@@ -266,14 +266,19 @@ namespace JaldeMex.XXSoftware.BusinessLogic
                                                             && x.Outputs.OfType<DiscreteOutput>().Any());
                         break;
 
+                    case OutputType.CAN_J1939:
+                        sensorPredicate = sensorPredicate.And(x => x.Outputs.Count == 1
+                                                            && x.Outputs.OfType<CAN_J1939_Output>().Any());
+                        break;
+
                     // The sensor must have exactly two outputs: one analog and one discrete.
-                    case OutputType.AnalogDiscrete:
+                    case OutputType.AnalogAndDiscrete:
                         sensorPredicate = sensorPredicate.And(x => x.Outputs.Count == 2
                                                             && x.Outputs.OfType<AnalogOutput>().Count() == 1
                                                             && x.Outputs.OfType<DiscreteOutput>().Count() == 1);
                         break;
 
-                    case OutputType.DiscreteDiscrete:
+                    case OutputType.DiscreteAndDiscrete:
                         // The sensor must have exactly two outputs, and both must be discrete.
                         sensorPredicate = sensorPredicate.And(x => x.Outputs.Count == 2
                                                             && x.Outputs.OfType<DiscreteOutput>().Count() == 2);
@@ -294,10 +299,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
                     // result with the next list, so the order of the criteria does not change the
                     // final set.
                     List<string> intersection = allRelatedCriterias.Aggregate((previousList, nextList) => previousList.Intersect(nextList).ToList());
-                    if (intersection.Any())
-                    {
-                        sensorPredicate = sensorPredicate.And(x => intersection.Contains(x.Reference));
-                    }
+                    sensorPredicate = sensorPredicate.And(x => intersection.Contains(x.Reference));
                 }
             }
 

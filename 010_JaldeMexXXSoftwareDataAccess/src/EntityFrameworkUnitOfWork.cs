@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using JaldeMex.XXSoftware.BusinessModel.DataAccess;
 using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.Common;
@@ -27,7 +27,7 @@ namespace JaldeMex.XXSoftware.DataAccess
 			// Takes the first file named XX_Database anywhere under the Database folder next to
 			// the assembly; First throws if none exists.
 			string dbPath = Directory.GetFiles(Path.Combine(AsssemblyHelper.GetExecutingAssemblyDirectoryPath(), "Database"), "XX_Database", SearchOption.AllDirectories).First();
-			DbConnection conn = new SQLiteConnection("Data Source=" + dbPath + "; Password=DATABASE_PASSWORD_PLACEHOLDER");
+			DbConnection conn = new SQLiteConnection("Data Source=" + dbPath);
 			// The context takes ownership of the connection and disposes it with itself.
 			DbContext = new SQLiteContext(conn);
 			InitRepositories();
