@@ -23,11 +23,12 @@ namespace JaldaVex.Utils
         }
 
         /// <summary>
-        /// Because this runs first, any later SetOrigin call throws.
+        /// Sets the default origin; the program may still call SetOrigin once.
         /// </summary>
         static TimeLogger()
         {
-            SetOrigin("TimeLogger static initializer");
+            _origin = Process.GetCurrentProcess().StartTime;
+            _initialMessage = "TimeLogger static initializer";
         }
 
         public static void SetOrigin(string message)
@@ -53,7 +54,7 @@ namespace JaldaVex.Utils
         public static void Dump(StringBuilder sb)
         {
             sb.Append("\nStarted measurements at ");
-            sb.Append(_origin.ToString("yyy-MM-dd HH:mm:ss.ff"));
+            sb.Append(_origin.ToString("yyyy-MM-dd HH:mm:ss.ff"));
             sb.Append(" : ");
             sb.Append(_initialMessage);
             sb.Append("\n");
@@ -69,12 +70,12 @@ namespace JaldaVex.Utils
         }
 
         /// <summary>
-        /// Only the report list is emptied; Ids stay registered for ElapsedTime and cannot be
-        /// reused.
+        /// Empties the report list and the Ids, which may then be used again.
         /// </summary>
         public static void Clear()
         {
             _logPoints = new List<LogPoint>();
+            LogPoints.Clear();
         }
     }
 }

@@ -87,9 +87,9 @@ namespace ALVATRO.ToolPattern.Printing
 				// values.
 				if ( !( value.Width > 0.0 ) || !( value.Height > 0.0 ) )
 					throw new ArgumentException( Messages.InvalidPageSize );
-				// Equality is accepted here, so a page exactly as wide as its left plus right
-				// margins passes. With the default margin of 50, Width must be at least 100.
-				if ( ( value.Width < margin.Left + margin.Right ) || ( value.Height < margin.Top + margin.Bottom ) )
+				// The page must be strictly larger than its margins, as the Margin setter requires.
+				// With the default margin of 50, Width must be more than 100.
+				if ( ( value.Width <= margin.Left + margin.Right ) || ( value.Height <= margin.Top + margin.Bottom ) )
 					throw new ArgumentException( Messages.InvalidPageSizeMargin );
 
 				size = value;

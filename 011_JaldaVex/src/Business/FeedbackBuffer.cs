@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Xml;
+using System.Xml.Linq;
 using System.Xml.Schema;
 using ALVATRO.ToolPattern;
 using ALVATRO.ToolPattern.Events;
@@ -146,7 +147,14 @@ namespace JaldaVex.Business
 		{
 			get
 			{
-				return this._internalSchema.ToString();
+				if (this._internalSchema == null)
+				{
+					return null;
+				}
+
+				StringWriter schemaText = new StringWriter();
+				this._internalSchema.Write(schemaText);
+				return schemaText.ToString();
 			}
 			set
 			{
@@ -301,7 +309,7 @@ namespace JaldaVex.Business
 			{
 				if (this.items.Count >= this._maxMessageNumber)
 				{
-					throw new FeedbackBufferException(ERROR.OVERFLOW);
+					throw new FeedbackBufferException(ERROR.FEEDBACKBUFFER_OVERFLOW);
 				}
 
 				if (category != null && !this.categories.Contains(category))
@@ -362,11 +370,11 @@ namespace JaldaVex.Business
 		{
 			if (this.items.Count > max)
 			{
-				return (int)ERROR.GRTHAN;
+				return (int)ERROR.FEEDBACKBUFFER_MAXMSGINFCOUNT;
 			}
 
 			this.MaxMessage = max;
-			return (int)ERROR.NONE;
+			return (int)ERROR.OK;
 		}
 
 		/// <summary>
@@ -405,9 +413,9 @@ namespace JaldaVex.Business
 			}
 
 			EventHandler output = this.outputEvent;
-			if (isChanged && output != null)
+			if (isChanged && this._outputEventName != null && output != null)
 			{
-				output(this, new FeedbackEventArgs(FeedbackCommand.DeleteAllElements, token));
+				output(this, new FeedbackEventArgs(FeedbackCommand.Clear, token));
 			}
 		}
 
@@ -429,6 +437,44 @@ namespace JaldaVex.Business
 			return this.categories;
 		}
 
+		/// <summary>
+		/// Gets or sets the file that <see cref="Export"/> writes and <see cref="Import"/> reads.
+		/// </summary>
+		public string ExportPath { get; set; }
+
+		/// <summary>
+		/// Replaces the messages by those of the <see cref="ExportPath"/> file, each put (and validated) in turn.
+		/// </summary>
+		public void Import()
+		{
+			Requires.NotNullOrEmpty(this.ExportPath, "ExportPath");
+			XElement root = XElement.Load(this.ExportPath);
+
+			this.Clear(FeedbackEventArgs.ClearAllToken);
+			foreach (XElement message in root.Elements("Message"))
+			{
+				this.PutMessage((string)message.Attribute("Category"), message.Value);
+			}
+		}
+
+		/// <summary>
+		/// Writes the messages, as GetMessages lists them, with their categories, to the <see cref="ExportPath"/> file.
+		/// </summary>
+		public void Export()
+		{
+			Requires.NotNullOrEmpty(this.ExportPath, "ExportPath");
+			XElement root = new XElement("FeedbackBuffer");
+			lock (this._thisLock)
+			{
+				foreach (KeyValuePair<int, MessageRecord> item in this.items)
+				{
+					root.Add(new XElement("Message", item.Value.Category == null ? null : new XAttribute("Category", item.Value.Category), item.Value.Message));
+				}
+			}
+
+			root.Save(this.ExportPath);
+		}
+
 		#endregion
 
 		/// <summary>
@@ -448,17 +494,17 @@ namespace JaldaVex.Business
 
 			switch (feedbackArgs.Command)
 			{
-				case FeedbackCommand.AddElement:
+				case FeedbackCommand.AddMessage:
 					try
 					{
 						feedbackArgs.Token = this.PutMessage(feedbackArgs.Category, feedbackArgs.Message, feedbackArgs.Context);
 						if (feedbackArgs.Token == this._maxMessageNumber - 1)
 						{
-							feedbackArgs.Error = ERROR.FULL;
+							feedbackArgs.Error = ERROR.FEEDBACKBUFFER_NEAR_OVERFLOW;
 						}
 						else
 						{
-							feedbackArgs.Error = ERROR.NONE;
+							feedbackArgs.Error = ERROR.OK;
 						}
 					}
 					catch (FeedbackBufferException feedbackException)
@@ -469,17 +515,17 @@ namespace JaldaVex.Business
 					feedbackArgs.MaxNumber = this._maxMessageNumber;
 
 					break;
-				case FeedbackCommand.AddElementList:
+				case FeedbackCommand.AddMessageList:
 					try
 					{
 						feedbackArgs.Token = this.PutMessageList(feedbackArgs.MessageList);
 						if (feedbackArgs.Token == this._maxMessageNumber - 1)
 						{
-							feedbackArgs.Error = ERROR.FULL;
+							feedbackArgs.Error = ERROR.FEEDBACKBUFFER_NEAR_OVERFLOW;
 						}
 						else
 						{
-							feedbackArgs.Error = ERROR.NONE;
+							feedbackArgs.Error = ERROR.OK;
 						}
 					}
 					catch (FeedbackBufferException feedbackException)
@@ -491,13 +537,12 @@ namespace JaldaVex.Business
 
 					break;
 
-				case FeedbackCommand.DeleteAllElements:
+				case FeedbackCommand.Clear:
 					this.Clear(feedbackArgs.Token);
 					feedbackArgs.MaxNumber = this._maxMessageNumber;
 					break;
 
-				case FeedbackCommand.SetMaxElementNumber:
-					this.SetMaxMessageNumber(feedbackArgs.Token);
+				case FeedbackCommand.SetMaxNumber:
 					feedbackArgs.Error = (ERROR)this.SetMaxMessageNumber(feedbackArgs.Token);
 					break;
 

@@ -97,9 +97,13 @@ namespace JaldaVex.Business
 				this.CloseProject();
 			}
 
-			_projectName = name;
+			bool opened = _container.OpenProject(name);
+			if (opened)
+			{
+				_projectName = name;
+			}
 
-			return _container.OpenProject(name);
+			return opened;
 		}
 
 		/// <summary>

@@ -50,8 +50,11 @@ namespace ALVATRO.ToolPattern.Logging.Performance
             long frequency;
             // When the high-resolution counter is unavailable, timestamps come from
             // DateTime.UtcNow.Ticks instead. Those run at 10,000,000 per second, so Frequency is
-            // set to match that unit.
-            if (QueryPerformanceFrequency(out frequency))
+            // set to match that unit. Off Windows there is no kernel32, hence no such counter.
+            bool available;
+            try { available = QueryPerformanceFrequency(out frequency); }
+            catch (TypeLoadException) { available = false; frequency = 0; }
+            if (available)
             {
                 highResolution = true;
                 Frequency = frequency;

@@ -134,22 +134,15 @@ namespace JaldaVex.ToolPattern.Security
 				Buffer.BlockCopy(sig, sig.Length - 32, recordedIv, 0, 16);
 				Buffer.BlockCopy(sig, sig.Length - 16, recordedTag, 0, 16);
 
-				if (string.IsNullOrEmpty(verificationKey))
-				{
-					byte[] verificationKeyLength = new byte[4];
-					fileStream.Read(verificationKeyLength, 0, verificationKeyLength.Length);
+				byte[] verificationKeyLength = new byte[4];
+				fileStream.Read(verificationKeyLength, 0, verificationKeyLength.Length);
 
-					verificationKeyBuffer = new byte[BitConverter.ToInt32(verificationKeyLength, 0)];
+				verificationKeyBuffer = new byte[BitConverter.ToInt32(verificationKeyLength, 0)];
 
-					fileStream.Read(verificationKeyBuffer, 0, verificationKeyBuffer.Length);
+				fileStream.Read(verificationKeyBuffer, 0, verificationKeyBuffer.Length);
 
-					encrytedByte = new byte[fileStream.Length - sig.Length
-						- sigSize.Length - verificationKeyBuffer.Length - verificationKeyLength.Length];
-				}
-				else
-				{
-					encrytedByte = new byte[fileStream.Length - sig.Length - sigSize.Length];
-				}
+				encrytedByte = new byte[fileStream.Length - sig.Length
+					- sigSize.Length - verificationKeyBuffer.Length - verificationKeyLength.Length];
 
 				fileStream.Read(encrytedByte, 0, encrytedByte.Length);
 

@@ -236,9 +236,9 @@ namespace JaldaVex.Presentation.ViewModels
           if (Math.Abs((value - _sliderValue) - _sliderLargeChange) < 0.01)  // LargeChange values can be off by a little.
           {
             // A LargeChange up snaps to the next stop, which is uneven in slider units: from 500
-            // (zoom 100, stop 1) it goes to stop 2 at 666.67, not 750.
+            // (zoom 100, stop 1) it goes to stop 2 at 666.67, not 750. Past the last stop it stays.
             var delta = ((ZoomFromSlider(_sliderValue) - _minimum) / _largeIncrement);
-            if (delta < _stops.Length)
+            if (delta + 1 < _stops.Length)
             {
               _sliderValue = _stops[delta + 1];
             }

@@ -29,17 +29,16 @@ namespace ALVATRO.ToolPattern.Logging.Performance.Data
             {
                 record = new PerformanceLogRecord(sample);
                 records.Add(key, record);
-
-                // A thread's counter entry is created only when that thread's sample adds a new
-                // record.
-                if (!counters.ContainsKey(sample.ThreadId))
-                {
-                    counters.Add(sample.ThreadId, 0);
-                }
             }
             else
             {
                 record = records[key];
+            }
+
+            // A thread's counter entry is created with its first sample, whatever its point.
+            if (!counters.ContainsKey(sample.ThreadId))
+            {
+                counters.Add(sample.ThreadId, 0);
             }
 
             lockObj.Exit();

@@ -18,7 +18,7 @@ namespace ALVATRO.ToolPattern.Logging.Performance.Data
 
         private SampleNode head;
         private SampleNode tail;
-        private bool execute = true;
+        private volatile bool execute = true;
         private readonly ManualResetEvent processEvent = new ManualResetEvent(false);
         private readonly int procCount = Environment.ProcessorCount;
         private readonly PerformanceLog log = new PerformanceLog();
@@ -170,10 +170,10 @@ namespace ALVATRO.ToolPattern.Logging.Performance.Data
 
         private void DisposeInternal()
         {
-            // The event is set so a waiting worker wakes up. The loop checks execute only after
-            // ProcessQueue returns.
-            processEvent.Set();
+            // execute is cleared before the event is set, so the worker it wakes sees it and ends
+            // once ProcessQueue returns.
             execute = false;
+            processEvent.Set();
         }
     }
 }
