@@ -1,8 +1,6 @@
 using System;
 using JaldaVex.Business;
-using ALVATRO.ToolPattern.Client.Parameters;
 using ALVATRO.ToolPattern.Configuration;
-using ALVATRO.ToolPattern.Domain;
 using ALVATRO.ToolPattern.Presentation;
 using ALVATRO.ToolPattern.Presentation.Shell;
 

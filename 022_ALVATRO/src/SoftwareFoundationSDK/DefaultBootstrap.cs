@@ -1,10 +1,10 @@
 using CommonServiceLocator;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
 using ALVATRO.ToolPattern;
 using ALVATRO.ToolPattern.Client.About;
 
 using ALVATRO.ToolPattern.Configuration;
-using ALVATRO.ToolPattern.Domain;
 using ALVATRO.ToolPattern.Extensibility;
 using ALVATRO.ToolPattern.Hosting;
 using ALVATRO.ToolPattern.Localization;
