@@ -8,7 +8,6 @@ using System.Text.RegularExpressions;
 using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using JaldeMex.XXSoftware.BusinessModel.Exception;
-using JaldeMex.XXSoftware.Common.ErrorHandling;
 using JaldeMex.XXSoftware.Common.Resource;
 using ALVATRO.ToolPattern.Logging;
 
@@ -25,6 +24,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
 
         private readonly IBootloaderService bootloader;
 
+        [ImportingConstructor]
         public ComPortSelectorService(ICommunicationService comService, IBootloaderService bootloader)
         {
             this.comService = comService;
@@ -66,7 +66,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
                 this.comService.COMPort = comPort;
                 this.bootloader.COMPort = comPort;
             }
-            catch (ManagementException e)
+            catch (System.Exception e)
             {
                 Logger.Error(
                         2u,
@@ -110,10 +110,10 @@ namespace JaldeMex.XXSoftware.BusinessLogic
 
                         foreach (var sInstanceSubKeyName in oInstancesSubKeyName)
                         {
-                            // An instance without a "Device Parameters" subkey yields null here,
-                            // and the next line throws.
+                            // An instance without a "Device Parameters" subkey yields null here
+                            // and gives no port.
                             var oInstance = oVidPidKey.OpenSubKey(sInstanceSubKeyName).OpenSubKey("Device Parameters");
-                            var sPortName = (string)oInstance.GetValue("PortName");
+                            var sPortName = (string)oInstance?.GetValue("PortName");
 
                             if (!string.IsNullOrEmpty(sPortName))
                             {

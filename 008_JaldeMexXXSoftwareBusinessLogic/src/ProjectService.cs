@@ -158,6 +158,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
                     throw new BusinessLogicException(controlsResult.ToString());
                 }
 
+                CurrentProject.LastModification = DateTime.Now;
                 XDocument doc = new XDocument();
                 XElement project = new XElement("Project");
                 // The fixed format uses "/" as a custom date separator, which is replaced by the
@@ -373,18 +374,17 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             // address.
             foreach (Parameter param in this.CurrentProject.CurrentSensor.Parameter.Where(x => x.IsPrintable).OrderBy(x => x.PrintPriority).ThenBy(y => y.Address))
             {
-                // On a dual-output sensor in DUALMODE, input-scope parameters are left out, except
-                // address 141, which is always printed.
-                if (!this.CurrentProject.CurrentSensor.HasDualOutput || param.Scope != ParameterScope.INPUT || param.Address == 141 || parameterService.GetCurrentSensorMode2() != SensorDetectionMode2.DUALMODE)
+                // On a dual-output sensor whose output 2 is in Complementary mode, output-2 parameters
+                // are left out, except address 141 (the output-2 mode), which is always printed.
+                if (!this.CurrentProject.CurrentSensor.HasDualOutput || param.Scope != ParameterScope.Output2 || param.Address == 141 || parameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary)
                 {
                     PrintParameterModel currentPrintParameter = new PrintParameterModel();
                     currentPrintParameter.Name = ParameterHelper.GetTranslatedParameterName(param); // get the translated name
                     currentPrintParameter.ConfiguredValue = parameterService.ReadParameter(param.Address);
-                    if (param.Unit != ParameterUnit.DIRECT)
+                    if (param.Unit != ParameterUnit.None)
                     {
-                        // Time units, from TIME_MS to TIME_H by enum order plus S, get a described
-                        // value; this depends on the enum declaration order.
-                        if ((param.Unit >= ParameterUnit.TIME_MS && param.Unit <= ParameterUnit.TIME_H) || param.Unit == ParameterUnit.S)
+                        // Time units get a described value.
+                        if (param.Unit == ParameterUnit.Ms || param.Unit == ParameterUnit.TenthOfSecond || param.Unit == ParameterUnit.MicroSecondAsMs || param.Unit == ParameterUnit.MicroSecond)
                         {
                             currentPrintParameter.ConfiguredValue = currentPrintParameter.ConfiguredValue + " (" + parameterService.GetParameterDescriptionUnitValue(param.Unit.ToString(), parameterService.ReadParameter(param.Address)) + ")";
                         }
@@ -395,9 +395,9 @@ namespace JaldeMex.XXSoftware.BusinessLogic
                     }
 
                     currentPrintParameter.DefaultValue = parameterService.ReadParameterDefaultValue(param.Address);
-                    if (param.Unit != ParameterUnit.DIRECT)
+                    if (param.Unit != ParameterUnit.None)
                     {
-                        if ((param.Unit >= ParameterUnit.TIME_MS && param.Unit <= ParameterUnit.TIME_H) || param.Unit == ParameterUnit.S)
+                        if (param.Unit == ParameterUnit.Ms || param.Unit == ParameterUnit.TenthOfSecond || param.Unit == ParameterUnit.MicroSecondAsMs || param.Unit == ParameterUnit.MicroSecond)
                         {
                             currentPrintParameter.DefaultValue = currentPrintParameter.DefaultValue + " (" + parameterService.GetParameterDescriptionUnitValue(param.Unit.ToString(), parameterService.ReadParameterDefaultValue(param.Address)) + ")";
                         }
@@ -457,7 +457,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
                 throw new BusinessLogicException(Translation.BusinessExceptionCurrentSensorNotMatchConnectedOne);
             }
 
-            if (CommunicationService.CurrentState != CommunicationState.Ready)
+            if (CommunicationService.CurrentState != CommunicationState.None)
             {
                 throw new BusinessLogicException(Translation.BusinessExceptionCommunicationAlreadyInProgress);
             }
@@ -510,9 +510,8 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             // reads the reply from this same sensor.
             CommunicationService.DownloadParameter(sensor.Parameter.Where(x => x.InMemory));
 
-            Parameter parameter = sensor.Parameter.Where(unParam => unParam.Address == 126).First();
-            // Address 126 holds the reply code; anything but "0" is a failed exchange. First
-            // throws when no such parameter exists, before the null test is reached.
+            Parameter parameter = sensor.Parameter.Where(unParam => unParam.Address == 126).FirstOrDefault();
+            // Address 126 holds the reply code; anything but "0", or no such parameter, is a failed exchange.
             if (parameter == null || parameter.Value != "0")
             {
                 throw new BusinessLogicException(string.Format(Translation.BusinessExceptionSensorReply, sensor.Reference));

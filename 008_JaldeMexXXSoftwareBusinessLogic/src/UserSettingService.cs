@@ -62,6 +62,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
         /// long as the dictionary exists. Creating the registry key here means later reads always
         /// find it.
         /// </summary>
+        [ImportingConstructor]
         public UserSettingService(IParametersService TSFparametersService)
         {
             this.TSFparametersService = TSFparametersService;
@@ -292,14 +293,13 @@ namespace JaldeMex.XXSoftware.BusinessLogic
         public string GetCurrentDistanceUnitLabel()
         {
             string currentDistanceUnitLabel = string.Empty;
-            // Units not listed in the switch produce an empty label. METER is shown with the
-            // millimetre label.
+            // Units not listed in the switch produce an empty label.
             switch (this.DistanceUnitALVATRO)
             {
-                case UserDistanceUnit.METER:
+                case UserDistanceUnit.Millimeter:
                     currentDistanceUnitLabel = Translation.MillimeterLbl;
                     break;
-                case UserDistanceUnit.INCH:
+                case UserDistanceUnit.Inch:
                     currentDistanceUnitLabel = Translation.InchLbl;
                     break;
             }

@@ -77,15 +77,18 @@ namespace JaldeMex.XXSoftware.BusinessLogic
         }
 
         /// <summary>
-        /// Returns false when the existing record set already holds measures. In that case the
-        /// loaded last file stays current, and WriteData appends to it at the loaded index.
-        /// Otherwise it returns true, starts a fresh document at index 1, and reads the limits from
-        /// config.
+        /// Reads the limits from config. Returns false when the existing record set already holds
+        /// measures. In that case the loaded last file stays current, and WriteData appends to it at
+        /// the loaded index. Otherwise it returns true and starts a fresh document at index 1.
         /// </summary>
         public bool InitializeDocument(string filePath, UserDistanceUnit projectUnit, string levelUnit, string output1Unit, string output2Unit, Sensor currentSensor, IConfigurationProvider config)
         {
             this.filePath = filePath;
             this.filePathWithSuffix = this.addSuffixToFilename(filePath);
+            this.measureFileDataLimitCount = config.XML_MeasureFileDataLimitCount;
+            // The config value is in GiB. For example, 2 becomes 2 × 1073741824 = 2147483648 bytes
+            // that must stay free.
+            this.measureFileFreeSpaceLimit = config.MeasureFileFreeSpaceLimit * 1073741824L;
 
             if (File.Exists(filePath))
             {
@@ -122,10 +125,6 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             }
 
             this.currentDoc.Add(root);
-            this.measureFileDataLimitCount = config.XML_MeasureFileDataLimitCount;
-            // The config value is in GiB. For example, 2 becomes 2 × 1073741824 = 2147483648 bytes
-            // that must stay free.
-            this.measureFileFreeSpaceLimit = config.MeasureFileFreeSpaceLimit * 1073741824L;
             this.currentFileIndex = 1;
             return true;
         }

@@ -19,5 +19,10 @@ namespace JaldeMex.XXSoftware.BusinessModel.Entity
         /// Represent a Measure action
         /// </summary>
         Measure = 2,
+
+        /// <summary>
+        /// Represent a firmware update of the box
+        /// </summary>
+        Firmware = 3,
     }
 }
