@@ -1,4 +1,3 @@
-using ALVATRO.ToolPattern.Client.UnityExtensions;
 using ALVATRO.ToolPattern.Modularity;                  //Required to implement IModule, Module base class 
 using System;
 

@@ -1,7 +1,6 @@
-using Microsoft.Practices.Unity;
+using Unity;
 using ALVATRO.ToolPattern.Logging;
 using ALVATRO.ToolPattern.Client;
-using ALVATRO.ToolPattern.Client.UnityExtensions;
 using ALVATRO.ToolPattern.Controllers;                 //Required for the composite controller type 
 using ALVATRO.ToolPattern.Events;                      //Required to communicate with eventbroker 
 using ALVATRO.ToolPattern.Presentation;                // Required to communicate with shell
@@ -17,6 +16,8 @@ namespace JaldaVex.Sample.FeedbackZone
   {
     public static readonly string ErrorProviderName = "ErrorFeedbackProvider";
 
+    private CompositeController compositeController;
+
     public RootWorkItemController(WorkItem workItem)
       : base(workItem)
     {
@@ -26,7 +27,7 @@ namespace JaldaVex.Sample.FeedbackZone
     private void CreateViews()
     {
       Logger.Information("Information", 0u, "Entered FBZone view creation", "");
-      var compositeController = WorkItem.Container.Resolve<CompositeController>("ConsoleTabCC");
+      compositeController = WorkItem.Container.Resolve<CompositeController>("ConsoleTabCC");
       compositeController.Execute();
       Logger.Information("Information", 0u, "Exited FBZone view creation", "");
     }
@@ -65,9 +66,9 @@ namespace JaldaVex.Sample.FeedbackZone
     {
       if (disposing)
       {
-        // Resolves the same named composite controller used in CreateViews so the console tab
-        // views are released.
-        WorkItem.Container.Resolve<CompositeController>("ConsoleTabCC").Dispose();
+        // Disposes the composite controller executed in CreateViews so the console tab views are
+        // released.
+        compositeController.Dispose();
       }
       // Base disposal runs last so the container is still usable above.
       base.Dispose(disposing);

@@ -4,7 +4,8 @@ namespace MainModulePresentation
     using System.ComponentModel;
     using System.Windows.Input;
     using Cinch;
-    using Microsoft.Practices.Unity;
+    using Unity;
+    using Unity.Injection;
     using CommonServiceLocator;
     using MainModulePresentation.Service;
     using MainModulePresentation.UnityMvvm;
@@ -24,7 +25,6 @@ namespace MainModulePresentation
     using MainModulePresentation.Views;
     using MainModulePresentation.ViewModel;
     using JaldeMex.XXSoftware.Common.Resource;
-    using JaldeMex.XXSoftware.Common.ServiceInterface;
     using JaldeMex.XXSoftware.BusinessModel.Entity;
     using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
     using ALVATRO.ToolPattern.Parameters;
@@ -166,17 +166,17 @@ namespace MainModulePresentation
                     // DOWNLOAD logs the upload-finished label and UPLOAD the download-finished
                     // label; the labels are crossed on purpose or by naming, so check both sides
                     // before renaming either.
-                    case CommunicationAction.DOWNLOAD:
+                    case CommunicationAction.Download:
 
                         _logService.InsertLog(() => Translation.MainWindowStatusBarUploadFinishedLbl, LogType.Normal);
                         break;
 
-                    case CommunicationAction.UPLOAD:
+                    case CommunicationAction.Upload:
 
                         _logService.InsertLog(() => Translation.MainWindowStatusBarDownloadFinishedLbl, LogType.Normal);
                         break;
 
-                    case CommunicationAction.ANALYZER:
+                    case CommunicationAction.Measure:
                         
                         if (System.Windows.Application.Current != null)
                         {
@@ -219,7 +219,7 @@ namespace MainModulePresentation
 
                     // Any state other than NONE means a transfer is running, and closing then is
                     // refused.
-                    if (comService.CurrentState != CommunicationState.NONE)
+                    if (comService.CurrentState != CommunicationState.None)
                     {
                         messageBoxService.ShowInformation(Translation.MainWindowCommunicationTaskRunningMessage);
                         e.Cancel = true;
@@ -394,12 +394,12 @@ namespace MainModulePresentation
 
         private void SettingsCanExecuted(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = _iCommunicationService.CurrentState == CommunicationState.NONE;
+            e.CanExecute = _iCommunicationService.CurrentState == CommunicationState.None;
         }
 
         private void AboutCanExecuted(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = _iCommunicationService.CurrentState == CommunicationState.NONE;
+            e.CanExecute = _iCommunicationService.CurrentState == CommunicationState.None;
         }
 
         private void UploadButtonCanExecuted(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)

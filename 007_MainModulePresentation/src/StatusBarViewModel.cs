@@ -3,7 +3,6 @@ namespace MainModulePresentation
     using System;
     using ALVATRO.ToolPattern.Controllers;
     using ALVATRO.ToolPattern.Presentation.ViewModels;
-    using MainModulePresentation.Commands;
     using MainModulePresentation.Helper;
     using MainModulePresentation.Service;
     using ALVATRO.ToolPattern.Presentation.Shell;
@@ -15,7 +14,6 @@ namespace MainModulePresentation
     using System.Windows.Threading;
     using Cinch;
     using MainModulePresentation.ViewModel;
-    using JaldeMex.XXSoftware.BusinessModel.Model.SensorSetting;
     using ALVATRO.ToolPattern.Parameters;
 
     /// <summary>
@@ -225,7 +223,7 @@ namespace MainModulePresentation
             {
                 // Any notification other than an insertion is treated as an unplug, so unknown
                 // notification values also mark the box as disconnected.
-                if ((long)arg.Value == (long)UsbNotification.UsbInserted)
+                if ((long)arg.Value == (long)UsbNotificationType.DeviceArrival)
                 {
                     this.XXBoxIsConnected = true;
                     return;
@@ -240,7 +238,7 @@ namespace MainModulePresentation
 
                 // An error is shown only when the unplug interrupted a flow meter reading; an
                 // unplug in any other state stays silent.
-                if (state == CommunicationState.ReadingFlowMeter)
+                if (state == CommunicationState.InCommunication)
                 {
                     // Invoke notification and error log in UI main thread.
                     UIDispatcherHelper.InvokeAsync(() =>
@@ -414,7 +412,7 @@ namespace MainModulePresentation
             {
                 // Editing the description is allowed only with a selected sensor and idle
                 // communication, so it cannot overlap device traffic.
-                this.DescriptionIsEnable = this.ProjectService.HasCurrentSensor && this.CommunicationService.CurrentState == CommunicationState.Idle;
+                this.DescriptionIsEnable = this.ProjectService.HasCurrentSensor && this.CommunicationService.CurrentState == CommunicationState.None;
             });
         }
 

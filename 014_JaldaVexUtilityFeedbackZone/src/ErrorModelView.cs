@@ -230,9 +230,6 @@ namespace JaldaVex.Utility.FeedbackZone
                 {
                     _errorsVisible = value;
                     OnPropertyChanged("ErrorsVisible");
-                    // The grid is reloaded before hiddenCategories is updated, so any filter run
-                    // during the reload still sees the old list.
-                    ForceGridReload();
 
                     if (value)
                     {
@@ -242,6 +239,10 @@ namespace JaldaVex.Utility.FeedbackZone
                     {
                         hiddenCategories.Add(FeedbackZoneConstants.ErrorCategory);
                     }
+
+                    // The grid is reloaded after hiddenCategories is updated, so any filter run
+                    // during the reload sees the new list.
+                    ForceGridReload();
                 }
             }
         }
@@ -262,7 +263,6 @@ namespace JaldaVex.Utility.FeedbackZone
                 {
                     _warningsVisible = value;
                     OnPropertyChanged("WarningsVisible");
-                    ForceGridReload();
 
                     if (value)
                     {
@@ -272,6 +272,8 @@ namespace JaldaVex.Utility.FeedbackZone
                     {
                         hiddenCategories.Add(FeedbackZoneConstants.WarningCategory);
                     }
+
+                    ForceGridReload();
                 }
             }
         }
@@ -292,7 +294,6 @@ namespace JaldaVex.Utility.FeedbackZone
                 {
                     _informationsVisible = value;
                     OnPropertyChanged("InformationsVisible");
-                    ForceGridReload();
 
                     if (value)
                     {
@@ -302,6 +303,8 @@ namespace JaldaVex.Utility.FeedbackZone
                     {
                         hiddenCategories.Add(FeedbackZoneConstants.InformationCategory);
                     }
+
+                    ForceGridReload();
                 }
             }
         }
@@ -456,7 +459,7 @@ namespace JaldaVex.Utility.FeedbackZone
             {
                 switch (args.Command)
                 {
-                    case FeedbackCommand.Add:
+                    case FeedbackCommand.AddMessage:
                         {
                             try
                             {
@@ -649,19 +652,18 @@ namespace JaldaVex.Utility.FeedbackZone
         /// <param name="category">category of the message. Must be information, error or warning</param>
         private void DecrementCounters(string category)
         {
-            // A count already at zero falls through to the unknown-category exception, even when
-            // the category is valid.
-            if (FeedbackCategory.Error.Equals(category) && numberErrors > 0)
+            // A count already at zero stays at zero.
+            if (FeedbackCategory.Error.Equals(category))
             {
-                SetNumberErrors(numberErrors - 1);
+                SetNumberErrors(Math.Max(numberErrors - 1, 0));
             }
-            else if (FeedbackCategory.Warning.Equals(category) && numberWarnings > 0)
+            else if (FeedbackCategory.Warning.Equals(category))
             {
-                SetNumberWarnings(numberWarnings - 1);
+                SetNumberWarnings(Math.Max(numberWarnings - 1, 0));
             }
-            else if (FeedbackCategory.Information.Equals(category) && numberInformations > 0)
+            else if (FeedbackCategory.Information.Equals(category))
             {
-                SetNumberInformations(numberInformations - 1);
+                SetNumberInformations(Math.Max(numberInformations - 1, 0));
             }
             else
             {

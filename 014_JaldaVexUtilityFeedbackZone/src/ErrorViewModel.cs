@@ -156,12 +156,12 @@ namespace JaldaVex.Utility.FeedbackZone
 
             if (record != null)
             {
-                // GotoSource is taken into a local before the call; with no subscriber it is null
-                // and the call throws.
+                // GotoSource is taken into a local before the call; with no subscriber nothing is
+                // raised.
                 EventHandler gotoSource = GotoSource;
 
                 GotoSourceEventArgs eventArgs = new GotoSourceEventArgs(record.GetRawMessage(), record.Context, record.Token);
-                gotoSource(this, eventArgs);
+                gotoSource?.Invoke(this, eventArgs);
             }
         }
 

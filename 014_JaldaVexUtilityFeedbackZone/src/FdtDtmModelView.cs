@@ -345,7 +345,7 @@ namespace JaldaVex.Utility.FeedbackZone
             {
                 switch (feedbackEventArgs.Command)
                 {
-                    case FeedbackCommand.Add:
+                    case FeedbackCommand.AddMessage:
                         {
                             try
                             {

@@ -59,12 +59,10 @@ namespace JaldaVex.Utility.FeedbackZone
         {
             BitmapImage ret = null;
 
-            // This method accepts only Icon values as well and converts them the same way as
-            // ConvertIconToBitmapImage; any other input returns null.
-            var icon = value as Icon;
-            if (icon != null)
+            // Any input that is not a Bitmap returns null.
+            var bitmap = value as Bitmap;
+            if (bitmap != null)
             {
-                var bitmap = icon.ToBitmap();
                 using (var ms = new MemoryStream())
                 {
                     bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);

@@ -255,7 +255,7 @@ namespace JaldaVex.Utility.FeedbackZone
 			{
 				switch (trace_part.Command)
 				{
-                    case FeedbackCommand.Append:
+                    case FeedbackCommand.AddMessage:
 						try
 						{
 							MessageLines.Add(TheGridRecordDelegate(trace_part.Category, trace_part.Message, trace_part.Context, trace_part.Token));

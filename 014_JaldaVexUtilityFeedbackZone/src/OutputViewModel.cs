@@ -151,11 +151,11 @@ namespace JaldaVex.Utility.FeedbackZone
 
             if (record != null)
             {
-                // With no subscriber to GotoSource the local is null and the call throws.
+                // With no subscriber to GotoSource nothing is raised.
                 EventHandler gotoSource = GotoSource;
 
                 GotoSourceEventArgs eventArgs = new GotoSourceEventArgs(record.GetRawMessage(), record.Context, record.Token);
-                gotoSource(this, eventArgs);
+                gotoSource?.Invoke(this, eventArgs);
             }
         }
 

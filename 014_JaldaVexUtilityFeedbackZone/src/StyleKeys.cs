@@ -20,7 +20,7 @@ namespace JaldaVex.Utility.FeedbackZone
       public const string OutputGridTemplate = "OutputGridTemplate";
 
       public const string FdtDtmViewStyle = "FdtDtmViewStyle";
-      public const string FdtDtmGridStyle = "TopOutputGridStyle";
+      public const string FdtDtmGridStyle = "FdtDtmGridStyle";
       public const string FdtDtmToolbarTemplate = "FdtDtmToolbarTemplate";
       public const string FdtDtmGridTemplate = "FdtDtmGridTemplate";
    }

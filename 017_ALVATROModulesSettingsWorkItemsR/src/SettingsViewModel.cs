@@ -332,6 +332,7 @@ namespace ALVATRO.Modules.Settings.WorkItems.Root.Screens.Settings
                 options.Title = options.Title ?? option.Title;
                 options.Caption = options.Caption ?? option.Caption;
                 options.ShowReset = options.ShowReset ?? option.ShowReset;
+                options.ShowInToolbar = options.ShowInToolbar ?? option.ShowInToolbar;
             }
 
             // Localized defaults fill any title or caption that no plug-in supplied.

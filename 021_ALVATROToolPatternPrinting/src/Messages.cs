@@ -17,10 +17,3 @@ namespace ALVATRO.ToolPattern.Printing
     }
 }
 
-// Framework namespaces that PageSetup.cs imports but takes no type from.
-namespace ALVATRO.ToolPattern.Common.Generic.Reactive { }
-namespace ALVATRO.ToolPattern.Common.Serialization.Formatters.Xml { }
-namespace ALVATRO.ToolPattern.Common.Commands.Reactive { }
-namespace ALVATRO.ToolPattern.Common.Controls.Reactive { }
-namespace ALVATRO.ToolPattern.Common.DataBinding.Reactive { }
-namespace ALVATRO.ToolPattern.Common.Reactive { }

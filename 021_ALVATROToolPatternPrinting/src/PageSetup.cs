@@ -6,18 +6,9 @@ using System.Security.Permissions;
 using System.ComponentModel;
 using System.Windows;
 
-using ALVATRO.ToolPattern.Common.Generic;
-using ALVATRO.ToolPattern.Common.Generic.Reactive;
-using ALVATRO.ToolPattern.Common.Serialization.Formatters.Xml;
 
-using ALVATRO.ToolPattern.Common.Commands;
-using ALVATRO.ToolPattern.Common.Commands.Reactive;
-using ALVATRO.ToolPattern.Common.Controls.Reactive;
-using ALVATRO.ToolPattern.Common.DataBinding;
-using ALVATRO.ToolPattern.Common.DataBinding.Reactive;
 using System.Windows.Media;
 using System.Windows.Documents;
-using ALVATRO.ToolPattern.Common.Reactive;
 
 #endregion
 

@@ -74,7 +74,7 @@ public class FirmwareTests
         try
         {
             Box.Boot.ConnectBootloader();
-            Assert.Throws<CommunicationException>(() => Box.Boot.UpdateFirmware(otherHardware));
+            Assert.Throws<BootloaderException>(() => Box.Boot.UpdateFirmware(otherHardware));
         }
         finally
         {

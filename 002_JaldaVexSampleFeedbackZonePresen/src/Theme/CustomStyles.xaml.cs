@@ -31,7 +31,7 @@ namespace JaldaVex.Sample.FeedbackZone.Presentation.Theme
                 var gridView = listView.View as GridView;
                 var lastColumnIndex = gridView.Columns.Count - 1;
 
-                if (listView.ActualWidth == double.NaN)
+                if (double.IsNaN(listView.ActualWidth))
                     listView.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 
                 var availableWidth = listView.ActualWidth;

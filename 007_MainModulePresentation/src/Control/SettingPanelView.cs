@@ -7,6 +7,7 @@ namespace MainModulePresentation.Control
     using System.Windows.Controls;
     using CommonServiceLocator;
     using GongSolutions.Wpf.DragDrop;
+    using DragDrop = GongSolutions.Wpf.DragDrop.DragDrop;
     using JaldeMex.XXSoftware.BusinessLogic;
     using ALVATRO.ToolPattern.Presentation;
 

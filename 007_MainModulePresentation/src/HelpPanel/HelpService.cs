@@ -97,7 +97,7 @@ namespace MainModulePresentation.HelpPanel
                     }
                     else
                     {
-                        descriptor.ModeO1 = SensorDetectionMode.CONTACT_NO.ToString().ToUpper();
+                        descriptor.ModeO1 = "CONTACT_NO";
                     }
 
                     // The second output is read only when the sensor reports a dual output, so
@@ -110,7 +110,7 @@ namespace MainModulePresentation.HelpPanel
                         }
                         else
                         {
-                            descriptor.ModeO2 = SensorDetectionMode2.CONTACT_NO.ToString().ToUpper();
+                            descriptor.ModeO2 = "CONTACT_NO";
                         }
                     }
                     else
@@ -132,7 +132,7 @@ namespace MainModulePresentation.HelpPanel
                     descriptor.SensingDistance = ProjectService.CurrentProject.CurrentSensor.SensingDistance.Value.ToString(CultureInfo.InvariantCulture);
 
                     // Enabled as soon as the parameter exists on this sensor, whatever its value.
-                    if (this.ParameterService.ParameterExists((int)ParameterOffset.USE_FARHTER_ECHOES))
+                    if (this.ParameterService.ParameterExists(ParameterId.UseFartherEchoes))
                     {
                         descriptor.UseFartherEchoes = "ENABLE";
                     }
@@ -142,8 +142,8 @@ namespace MainModulePresentation.HelpPanel
                     }
 
                     // Enabled only when the parameter exists and can be written.
-                    if (this.ParameterService.ParameterExists((int)ParameterOffset.MINIMUM_OBJECT_DETECTED)
-                        && !this.ParameterService.GetParameter((int)ParameterOffset.MINIMUM_OBJECT_DETECTED).ReadOnly)
+                    if (this.ParameterService.ParameterExists(ParameterId.MinimumWindow)
+                        && !this.ParameterService.GetParameter(ParameterId.MinimumWindow).ReadOnly)
                     {
                         descriptor.MinWindow = "ENABLE";
                     }
@@ -152,14 +152,14 @@ namespace MainModulePresentation.HelpPanel
                         descriptor.MinWindow = "DISABLE";
                     }
 
-                    // The tab is reported visible if any one of these learn-related parameters
+                    // The tab is reported visible if any one of the teach method tab parameters
                     // exists.
-                    if (this.ParameterService.ParameterExists((int)ParameterOffset.LEARN_MODE_1)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.LEARN_MODE_2)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.LEARN_DELAY_TEACH)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.LEARN_DELAY_REACQ)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.LEARN_WINDOW_MOVE)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.INSERT_WINDOW))
+                    if (this.ParameterService.ParameterExists(ParameterId.FarLimitOffset)
+                        || this.ParameterService.ParameterExists(ParameterId.NearLimitOffset)
+                        || this.ParameterService.ParameterExists(ParameterId.TeachDisabled)
+                        || this.ParameterService.ParameterExists(ParameterId.TeachTimeOut)
+                        || this.ParameterService.ParameterExists(ParameterId.NearReflectorWindow)
+                        || this.ParameterService.ParameterExists(ParameterId.FarReflectorWindow))
                     {
                         descriptor.TeachMethodTabVisible = "ENABLE";
                     }
@@ -168,10 +168,10 @@ namespace MainModulePresentation.HelpPanel
                         descriptor.TeachMethodTabVisible = "DISABLE";
                     }
 
-                    // Visible if any one of these object-filtering parameters exists.
-                    if (this.ParameterService.ParameterExists((int)ParameterOffset.OBJECT_FORM)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.FILTER_PERTINENT_OBJECT_REFLECT)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.TARGET_ANTICIPATION))
+                    // Visible if any one of the noise parameters tab parameters exists.
+                    if (this.ParameterService.ParameterExists(ParameterId.NoisePhaseDetectMode)
+                        || this.ParameterService.ParameterExists(ParameterId.NoisePhaseDetectThreshold)
+                        || this.ParameterService.ParameterExists(ParameterId.NoiseIndicationTimeDelayOff))
                     {
                         descriptor.NoiseDetectionTabVisible = "ENABLE";
                     }
@@ -181,12 +181,12 @@ namespace MainModulePresentation.HelpPanel
                     }
 
                     // Visible if any one of the CAN parameters exists.
-                    if (this.ParameterService.ParameterExists((int)ParameterOffset.CAN_BAUDRATE_OFFSET)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.CAN_BUS_OFF_ENABLE_OFFSET)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.CAN_CHANNEL_BLOCK_ENABLE_OFFSET)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.CAN_CHANNEL_BLOCK_FRAME_OFFSET)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.CAN_POLLED_ENABLE_OFFSET)
-                        || this.ParameterService.ParameterExists((int)ParameterOffset.CAN_CYCLIC_ENABLE_OFFSET))
+                    if (this.ParameterService.ParameterExists(ParameterId.EcuNameWord1)
+                        || this.ParameterService.ParameterExists(ParameterId.EcuNameWord2)
+                        || this.ParameterService.ParameterExists(ParameterId.EcuNameWord3)
+                        || this.ParameterService.ParameterExists(ParameterId.EcuNameWord4)
+                        || this.ParameterService.ParameterExists(ParameterId.SourceAddress)
+                        || this.ParameterService.ParameterExists(ParameterId.DestinationAddress))
                     {
                         descriptor.CAN_J1939_TabVisible = "ENABLE";
                     }

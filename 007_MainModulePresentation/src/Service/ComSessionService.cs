@@ -62,8 +62,8 @@ namespace MainModulePresentation.Service
                     comService.Disconnect();
                     break;
 
-                case CommunicationAction.Read:
-                case CommunicationAction.Write:
+                case CommunicationAction.Upload:
+                case CommunicationAction.Download:
                     // When TryConnect was called with maintainSession true, the port stays open
                     // after a read or write; Disconnect later clears the flag.
                     if (!ignoreTerminatedAction)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 
 using JaldeMex.XXSoftware.Common;
+using Resource = JaldeMex.XXSoftware.Common.Resource;
 
 namespace MainModulePresentation.Service
 {

@@ -107,9 +107,8 @@ namespace MainModulePresentation.Service
             var trigger = scheduler.GetTrigger(new TriggerKey(StopJobName)).Result;
             if (trigger != null && trigger.FinalFireTimeUtc != null)
             {
-                // Returns the UTC clock value as an unspecified DateTime, with no conversion to
-                // local time.
-                executionTime = trigger.FinalFireTimeUtc.Value.DateTime;
+                // Local time, as the end was given and as the end panel compares it with DateTime.Now.
+                executionTime = trigger.FinalFireTimeUtc.Value.LocalDateTime;
             }
 
             return executionTime;

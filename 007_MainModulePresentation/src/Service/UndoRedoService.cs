@@ -102,12 +102,10 @@ namespace MainModulePresentation.Service
                             break;
                         // These units get a description of the value looked up by unit name,
                         // rather than a unit suffix.
-                        case ParameterUnit.Millisecond:
-                        case ParameterUnit.Second:
-                        case ParameterUnit.TInteger:
-                        case ParameterUnit.VInteger:
-                        case ParameterUnit.VPosInteger:
-                        case ParameterUnit.EagleByte:
+                        case ParameterUnit.Ms:
+                        case ParameterUnit.TenthOfSecond:
+                        case ParameterUnit.MicroSecondAsMs:
+                        case ParameterUnit.MicroSecond:
                             this.SubmitUndoRedoItem(
                                 () =>
                             {

@@ -11,11 +11,11 @@ namespace MainModulePresentation.Service
     {
         private bool? dialogResult;
 
-        public List<Cinch.ViewModelBase> OpenedPopups { get; private set; }
+        public List<Cinch.EditableValidatingViewModelBase> OpenedPopups { get; private set; }
 
         public WPFPopupService()
         {
-            OpenedPopups = new List<Cinch.ViewModelBase>();
+            OpenedPopups = new List<Cinch.EditableValidatingViewModelBase>();
         }
 
         public void ShowPopup<TViewModel>(Type windowContent, TViewModel viewModel, EventHandler<UICompletedEventArgs> completedProc, 
@@ -34,7 +34,7 @@ namespace MainModulePresentation.Service
                         // create popup
                         popupWindow.DataContext = viewModel;
 
-                        var popupViewModel = viewModel as Cinch.ViewModelBase;
+                        var popupViewModel = viewModel as Cinch.EditableValidatingViewModelBase;
                         if (popupViewModel != null)
                         {
                             popupViewModel.CloseRequest += EventHandlerUtils.MakeWeak<CloseRequestEventArgs>((s, e) =>

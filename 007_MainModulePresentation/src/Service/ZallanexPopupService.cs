@@ -148,11 +148,11 @@ namespace MainModulePresentation.Service
     [CLSCompliant(false)]
     public class TestPopupService : Service.IPopupService
     {
-        public List<Cinch.ViewModelBase> OpenedPopups { get; private set; }
+        public List<Cinch.EditableValidatingViewModelBase> OpenedPopups { get; private set; }
 
         public TestPopupService()
         {
-            OpenedPopups = new List<Cinch.ViewModelBase>();
+            OpenedPopups = new List<Cinch.EditableValidatingViewModelBase>();
         }
 
         public void ShowPopup<TViewModel>(Type windowContent,TViewModel viewModel, EventHandler<Cinch.UICompletedEventArgs> completedProc, 
@@ -160,7 +160,7 @@ namespace MainModulePresentation.Service
         {
             if (viewModel != null)
             {
-                Cinch.ViewModelBase popupViewModel = viewModel as Cinch.ViewModelBase;
+                Cinch.EditableValidatingViewModelBase popupViewModel = viewModel as Cinch.EditableValidatingViewModelBase;
 
                 // Without a callback the popup is neither hooked nor tracked, so CloseAllPopup
                 // will not reach it.

@@ -1,5 +1,5 @@
 using ALVATRO.ToolPattern.Controllers;
-using Microsoft.Practices.Unity;
+using Unity;
 using MainModulePresentation.Helper;
 using System;
 using System.Windows;

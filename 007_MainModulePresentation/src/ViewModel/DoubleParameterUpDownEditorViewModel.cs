@@ -24,11 +24,11 @@ namespace MainModulePresentation.ViewModel
             {
                 if (args.Sensor != null && paramService.ParameterExists(ParameterId))
                 {
-                    if (paramService.GetParameter(ParameterId).Unit == ParameterUnit.Distance)
+                    if (paramService.GetParameter(ParameterId).Unit == ParameterUnit.TimeOfFlight)
                     {
                         switch (userSettingService.DistanceUnitALVATRO)
                         {
-                            case UserDistanceUnit.MilliMeter:
+                            case UserDistanceUnit.Millimeter:
                                 this.Step = 1;
                                 this.IsDoubleValue = false;
                                 break;
@@ -56,11 +56,11 @@ namespace MainModulePresentation.ViewModel
                 // untouched.
                 if (e.ParameterName == userSettingService.DistanceUnitParameterName && projectService.HasCurrentSensor && paramService.ParameterExists(ParameterId))
                 {
-                    if (paramService.GetParameter(ParameterId).Unit == ParameterUnit.Distance)
+                    if (paramService.GetParameter(ParameterId).Unit == ParameterUnit.TimeOfFlight)
                     {
                         switch (userSettingService.DistanceUnitALVATRO)
                         {
-                            case UserDistanceUnit.MilliMeter:
+                            case UserDistanceUnit.Millimeter:
                                 this.Step = 1;
                                 this.IsDoubleValue = false;
                                 break;

@@ -49,7 +49,7 @@ namespace MainModulePresentation.ViewModel
         {
             UIDispatcherHelper.Invoke(() => 
             { 
-                bool isComLive = currentComState != CommunicationState.Disconnected;
+                bool isComLive = currentComState != CommunicationState.None;
                 bool isSensorSelected = ProjectService.HasCurrentSensor;
 
                 // This expression is true unless the link is live and a sensor is selected

@@ -52,7 +52,7 @@ namespace MainModulePresentation.ViewModel
                         }
                         catch (Exception ex)
                         {
-                            ALVATRO.ToolPattern.Logging.Logger.Error(2, "UnitDistance VM UnitDistanceChanged", ex: ex);
+                            ALVATRO.ToolPattern.Logging.Logger.Error(2, "UnitDistance VM UnitDistanceChanged", exception: ex);
                             TreatException(ex);
                         }
                     });

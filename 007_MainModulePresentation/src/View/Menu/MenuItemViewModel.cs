@@ -188,7 +188,7 @@ namespace MainModulePresentation.View.Menu
                     // state is not Idle, even if the delegate returns true.
                     if (CheckCommunicationInProgress)
                     {
-                        result &= this.comService.CurrentState == CommunicationState.Idle;
+                        result &= this.comService.CurrentState == CommunicationState.None;
                     }
                 }
 

@@ -125,7 +125,7 @@ namespace MainModulePresentation.View.Menu
                     Logger.Error(GuiViewLogKey, "FILE -> NEW", null, e);
                     TreatException(e);
                 }
-            }, () => { return comService.CurrentState == CommunicationState.Idle; }, true);
+            }, () => { return comService.CurrentState == CommunicationState.None; }, true);
 
             // Follows the same save prompt as FileNew, then shows the open dialog filtered to
             // .CFXX files.
@@ -176,12 +176,12 @@ namespace MainModulePresentation.View.Menu
                     Logger.Error(GuiViewLogKey, "FILE -> OPEN", null, e);
                     TreatException(e);
                 }
-            }, () => { return comService.CurrentState == CommunicationState.Idle; }, true);
+            }, () => { return comService.CurrentState == CommunicationState.None; }, true);
 
             FileSave = new MenuItemViewModel(msgBoxService, comService, logService, x =>
             {
                 ExecuteFileSave(null);
-            }, () => { return projectService.CurrentProject.HasModification == true && comService.CurrentState == CommunicationState.Idle; }, true);
+            }, () => { return projectService.CurrentProject.HasModification == true && comService.CurrentState == CommunicationState.None; }, true);
 
             FilePrint = new MenuItemViewModel(msgBoxService, comService, logService, x =>
             {
@@ -238,7 +238,7 @@ namespace MainModulePresentation.View.Menu
                 // Printing needs a project with a selected sensor, because the print model is
                 // built from it.
                 return projectService.CurrentProject != null && projectService.CurrentProject.CurrentSensor != null 
-                       && comService.CurrentState == CommunicationState.Idle; 
+                       && comService.CurrentState == CommunicationState.None; 
             }, true);
 
             #endregion
@@ -261,7 +261,7 @@ namespace MainModulePresentation.View.Menu
                     Logger.Error(GuiViewLogKey, "TOOLS -> Factory settings", null, e);
                     TreatException(e);
                 }
-            }, () => { return projectService.HasCurrentSensor && comService.CurrentState == CommunicationState.Idle; }, true);
+            }, () => { return projectService.HasCurrentSensor && comService.CurrentState == CommunicationState.None; }, true);
             
             ToolsXXBoxFirmwareUpdate = new MenuItemViewModel(msgBoxService, comService, logService, x =>
             {
@@ -277,7 +277,7 @@ namespace MainModulePresentation.View.Menu
                     Logger.Error(GuiViewLogKey, "HELP -> XXBoxUpdate", null, e);
                     TreatException(e);
                 }
-            }, () => { return comService.CurrentState == CommunicationState.Idle; }, true);
+            }, () => { return comService.CurrentState == CommunicationState.None; }, true);
             
             ToolsSoftwareUpdate = new MenuItemViewModel(msgBoxService, comService, logService, x =>
             {
@@ -290,7 +290,7 @@ namespace MainModulePresentation.View.Menu
                     Logger.Error(GuiViewLogKey, "HELP -> Update", null, e);
                     TreatException(e);
                 }
-            }, () => { return comService.CurrentState == CommunicationState.Idle; }, true);
+            }, () => { return comService.CurrentState == CommunicationState.None; }, true);
 
             #endregion
             #region Exchange Menu Commands
@@ -369,7 +369,7 @@ namespace MainModulePresentation.View.Menu
             {
                 // Possible to initiate a download only if sensor project selected and state is idle
                 return (projectService.CurrentProject != null && projectService.CurrentProject.CurrentSensor != null &&
-                        comService.CurrentState == CommunicationState.Idle);
+                        comService.CurrentState == CommunicationState.None);
             }, true);
 
             // Mirrors Download but reads settings from the sensor. It leaves HasModification
@@ -433,7 +433,7 @@ namespace MainModulePresentation.View.Menu
             {
                 /*  Possible to initiate a upload only if a sensor project is selected and state is idle */
                 return (projectService.CurrentProject != null && projectService.CurrentProject.CurrentSensor != null &&
-                        comService.CurrentState == CommunicationState.Idle);
+                        comService.CurrentState == CommunicationState.None);
             }, true);
 
             #endregion

@@ -1,7 +1,5 @@
 using Cinch;
 using MainModulePresentation.Control;
-using MainModulePresentation.Converters;
-using JaldeMex.XXSoftware.BusinessLogic.CustomModel;
 using System.Windows;
 
 namespace MainModulePresentation.Views.AdvancedParameters

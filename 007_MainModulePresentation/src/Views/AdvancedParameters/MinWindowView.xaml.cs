@@ -1,10 +1,8 @@
 using Cinch;
 using MainModulePresentation.Control;
-using JaldeMex.XXSoftware.BusinessLogic.CustomModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using MainModulePresentation.Converters;
 
 namespace MainModulePresentation.Views.AdvancedParameters
 {

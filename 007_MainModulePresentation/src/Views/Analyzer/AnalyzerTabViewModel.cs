@@ -3,14 +3,14 @@ using GongSolutions.Wpf.DragDrop;
 using MainModulePresentation.Helper;
 using MainModulePresentation.Service;
 using MainModulePresentation.ViewModel;
+using MainModulePresentation.ViewModel.Analyzer;
 using MainModulePresentation.Views.Graph;
 using MainModulePresentation.Views.Measure;
-using JaldeMex.XXSoftware.BusinessLogic.Constant;
 using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.Exception;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
-using JaldeMex.XXSoftware.Common.Constant;
 using JaldeMex.XXSoftware.Common.Resource;
+using Resource = JaldeMex.XXSoftware.Common.Resource;
 using System;
 using System.Threading.Tasks;
 using System.ComponentModel.Composition;
@@ -364,7 +364,7 @@ namespace MainModulePresentation.Views.Analyzer
         {
             // While analysing, a disconnect stops the measure process on the UI thread. When idle
             // with a sensor selected, the tab is enabled only while no session is open.
-            if (this.AnalyzeInProgress && e.Value == CommunicationState.Disconnected)
+            if (this.AnalyzeInProgress && e.Value == CommunicationState.None)
             {
                 // In case of communicationservice disconnection, stop the measure process.
                 UIDispatcherHelper.InvokeAsync(() =>
@@ -375,13 +375,13 @@ namespace MainModulePresentation.Views.Analyzer
             else if (!this.AnalyzeInProgress && ProjectService.HasCurrentSensor)
             {
                 // Disable the analyzer view if the software is not connected to the sensor.
-                this.IsEnabled = e.Value == CommunicationState.Disconnected;
+                this.IsEnabled = e.Value == CommunicationState.None;
             }
             // Record button is display only if the software is not connected.
-            this.PanelRecordMeasureIsVisible = CommunicationService.CurrentState != CommunicationState.Disconnected;
+            this.PanelRecordMeasureIsVisible = CommunicationService.CurrentState != CommunicationState.None;
             // The end panel can only stay visible while a session is open. It is never switched on
             // here.
-            this.EndPanelVM.IsEndPanelVisible = this.EndPanelVM.IsEndPanelVisible && CommunicationService.CurrentState != CommunicationState.Disconnected;
+            this.EndPanelVM.IsEndPanelVisible = this.EndPanelVM.IsEndPanelVisible && CommunicationService.CurrentState != CommunicationState.None;
         }
         #endregion
         #region analyze property
@@ -465,7 +465,7 @@ namespace MainModulePresentation.Views.Analyzer
                 // When the button is checked, the command is only enabled while an analysis runs
                 // (so it can be stopped). When unchecked, it is enabled only if no session is
                 // open, because the start flow opens its own connection.
-                return StartButtonIsChecked ? AnalyzeInProgress : CommunicationService.CurrentState == CommunicationState.Disconnected;
+                return StartButtonIsChecked ? AnalyzeInProgress : CommunicationService.CurrentState == CommunicationState.None;
             }
         }
 
@@ -728,7 +728,7 @@ namespace MainModulePresentation.Views.Analyzer
                     {
                         // Lets queued dispatcher work run until the communication service reports
                         // Disconnected, giving up after 10000 iterations so the close cannot hang.
-                        for (int i = 0; i < 10000 && CommunicationService.CurrentState != CommunicationState.Disconnected; ++i)
+                        for (int i = 0; i < 10000 && CommunicationService.CurrentState != CommunicationState.None; ++i)
                         {
                             UIDispatcherHelper.DoEvents();
                         }
@@ -912,14 +912,14 @@ namespace MainModulePresentation.Views.Analyzer
                     {
                         switch (ParameterService.GetCurrentSensorMode())
                         {
-                            case SensorDetectionMode.Reflector:
+                            case SensorDetectionMode.Reflex:
                                 graph.Reflector.IsVisible = visible;
                                 graph.ReflectorFar.IsVisible = visible;
                                 graph.ReflectorNear.IsVisible = visible;
                                 graph.HysteresisFar.IsVisible = false;
                                 graph.HysteresisNear.IsVisible = false;
                                 break;
-                            case SensorDetectionMode.Proximity:
+                            case SensorDetectionMode.Proxi:
                                 graph.ProximityThreshold.IsVisible = visible;
                                 graph.ProximityThreshold.NotifyAllChanged();
                                 graph.Near.IsVisible = false;
@@ -958,7 +958,7 @@ namespace MainModulePresentation.Views.Analyzer
                         {
                             switch (ParameterService.GetCurrentSensorMode2())
                             {
-                                case SensorDetectionMode2.Proximity:
+                                case SensorDetectionMode2.Proxi:
                                     graph.ProximityThreshold2.IsVisible = visible;
                                     graph.ProximityThreshold2.NotifyAllChanged();
                                     graph.Near2.IsVisible = false;
@@ -968,7 +968,7 @@ namespace MainModulePresentation.Views.Analyzer
                                     break;
                                 // In this mode no second-output threshold lines are drawn. The
                                 // proximity threshold is left as it was.
-                                case SensorDetectionMode2.TracPosition1To5:
+                                case SensorDetectionMode2.Complementary:
                                     graph.Near2.IsVisible = false;
                                     graph.Far2.IsVisible = false;
                                     graph.HysteresisFar2.IsVisible = false;

@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using JaldeMex.MainModulePresentation.Constants;
-using MainModulePresentation.Helpers;
-using JaldeMex.Exem.Infrastructure.Services;
 using ALVATRO.ToolPattern.Client;
-using MainModulePresentation.Views.Cinch;
 using System.Windows.Controls.Primitives;
 using Xceed.Wpf.AvalonDock.Layout;
 

@@ -1,10 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using MainModulePresentation.Helpers;
-using MainModulePresentation.Resources;
-using MainModulePresentation.ViewModels;
-using MainModulePresentation.ViewModels.Analyzer;
-using MainModulePresentation.Views.Cinch;
 using ALVATRO.ToolPattern.Client;
 
 namespace MainModulePresentation.Views.Analyzer

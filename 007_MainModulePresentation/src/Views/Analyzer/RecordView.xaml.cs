@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using MainModulePresentation.ViewModels.Analyzer;
 using ALVATRO.ToolPattern.Client;
-using JaldeMex.MainModulePresentation.Constants;
 using System.Windows.Forms;
-using MainModulePresentation.Helpers;
 
 namespace MainModulePresentation.Views.Analyzer
 {

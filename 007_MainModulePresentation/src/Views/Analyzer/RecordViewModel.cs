@@ -8,7 +8,6 @@ using MainModulePresentation.Helper;
 using MainModulePresentation.Service;
 using MainModulePresentation.ViewModel;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
-using JaldeMex.XXSoftware.Common.Enum;
 using JaldeMex.XXSoftware.Common.Resource;
 using JaldeMex.XXSoftware.BusinessModel.Entity;
 using ALVATRO.ToolPattern.Logging;

@@ -57,7 +57,7 @@ namespace MainModulePresentation.Views.ChangeRefName
             {
                 // Reading only happens when no session is open; if one is already connected
                 // nothing is read, yet the finally block still disconnects it.
-                if (CommunicationService.CurrentState == CommunicationState.NotConnected)
+                if (CommunicationService.CurrentState == CommunicationState.None)
                 {
                     // Nothing is read if the connection attempt fails, so CurrentRefName keeps its
                     // previous value.
@@ -99,7 +99,7 @@ namespace MainModulePresentation.Views.ChangeRefName
             {
                 // As with the read command, writing needs a fresh session that this method opens
                 // itself, and it is closed in finally even when the write is skipped.
-                if (CommunicationService.CurrentState == CommunicationState.NotConnected)
+                if (CommunicationService.CurrentState == CommunicationState.None)
                 {
                     if (ComSessionService.TryConnect(false))
                     {

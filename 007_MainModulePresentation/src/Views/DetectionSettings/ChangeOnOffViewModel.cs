@@ -6,14 +6,13 @@ namespace MainModulePresentation.Views.DetectionSettings
     using Cinch;
     using MainModulePresentation.ViewModel;
     using JaldeMex.XXSoftware.BusinessModel.Entity;
-    using JaldeMex.XXSoftware.BusinessModel.Entity.Parameter;
+    using Parameter = JaldeMex.XXSoftware.BusinessModel.Entity.Parameter;
     using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
     using ALVATRO.ToolPattern.Parameters;
     using Service;
     using MainModulePresentation.Helper;
     using ALVATRO.ToolPattern.Logging;
     using System.Windows.Threading;
-    using JaldeMex.XXSoftware.BusinessModel.Business;
 
     /// <summary>
     /// Change On/Off view model.
@@ -85,9 +84,9 @@ namespace MainModulePresentation.Views.DetectionSettings
                         // and clears the analog-discrete flag.
                         var ts2mParameterTreatement = new Dictionary<OutputType, Action>
                         {
-                            { OutputType.DISCRETE, () => { this.IsAnalogDiscreteSensor = false; this.ShowChangeOnOffPanel = true; } },
-                            { OutputType.ANALOG_DISCRETE, () => { this.IsAnalogDiscreteSensor = true; this.ShowChangeOnOffPanel = true; } },
-                            { OutputType.BANNER_TOF, () => { this.IsAnalogDiscreteSensor = false; this.ShowChangeOnOffPanel = true; } }
+                            { OutputType.DiscreteAndDiscrete, () => { this.IsAnalogDiscreteSensor = false; this.ShowChangeOnOffPanel = true; } },
+                            { OutputType.AnalogAndDiscrete, () => { this.IsAnalogDiscreteSensor = true; this.ShowChangeOnOffPanel = true; } },
+                            { OutputType.Discrete, () => { this.IsAnalogDiscreteSensor = false; this.ShowChangeOnOffPanel = true; } }
                         };
                         // A null sensor leaves both flags as they were, so the panel keeps its
                         // last state when the selection is cleared.
@@ -121,8 +120,8 @@ namespace MainModulePresentation.Views.DetectionSettings
                             // input mode; with any other output type or mode, the two outputs keep
                             // separate values.
                             if (this.ProjectService.HasCurrentSensor
-                                && this.ProjectService.CurrentProject.CurrentSensor.TypeOfOutput == OutputType.DISCRETE
-                                && this.ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.GateInput)
+                                && this.ProjectService.CurrentProject.CurrentSensor.TypeOfOutput == OutputType.DiscreteAndDiscrete
+                                && this.ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary)
                             {
                                 // ChangeOn is written before ChangeOff, and each write uses the
                                 // editor's value at the time of the event.
@@ -319,14 +318,14 @@ namespace MainModulePresentation.Views.DetectionSettings
         {
             if (this.ProjectService.HasCurrentSensor)
             {
-                if (this.ProjectService.CurrentProject.CurrentSensor.TypeOfOutput == OutputType.DISCRETE)
+                if (this.ProjectService.CurrentProject.CurrentSensor.TypeOfOutput == OutputType.DiscreteAndDiscrete)
                 {
                     // Defaults go through the editors' Value, so they are applied the same way as
                     // a value typed by the user.
                     this.ChangeOn.Value = this.ParameterService.ReadParameterDefaultValue(this.parameterIdChangeOn);
                     this.ChangeOff.Value = this.ParameterService.ReadParameterDefaultValue(this.parameterIdChangeOff);
                 }
-                else if (this.ProjectService.CurrentProject.CurrentSensor.TypeOfOutput == OutputType.ANALOG_DISCRETE)
+                else if (this.ProjectService.CurrentProject.CurrentSensor.TypeOfOutput == OutputType.AnalogAndDiscrete)
                 {
                     this.ChangeOn2.Value = this.ParameterService.ReadParameterDefaultValue(this.parameterIdChangeOn2);
                     this.ChangeOff2.Value = this.ParameterService.ReadParameterDefaultValue(this.parameterIdChangeOff2);

@@ -5,14 +5,13 @@ namespace MainModulePresentation.Views.DetectionSettings
     using Cinch;
     using MainModulePresentation.ViewModel;
     using JaldeMex.XXSoftware.BusinessModel.Entity;
-    using JaldeMex.XXSoftware.BusinessModel.Entity.Parameter;
+    using Parameter = JaldeMex.XXSoftware.BusinessModel.Entity.Parameter;
     using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
     using ALVATRO.ToolPattern.Parameters;
     using Service;
     using MainModulePresentation.Helper;
     using ALVATRO.ToolPattern.Logging;
     using System.Windows.Threading;
-    using JaldeMex.XXSoftware.BusinessModel.Business;
 
     /// <summary>
     /// Cycle time view model.

@@ -1,7 +1,6 @@
 namespace MainModulePresentation.Views.DetectionSettings
 {
     using System;
-    using JaldeMex.XXSoftware.BusinessModel.Business;
     using JaldeMex.XXSoftware.BusinessModel.Entity;
     using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
     using Cinch;
@@ -11,7 +10,7 @@ namespace MainModulePresentation.Views.DetectionSettings
     using System.Linq;
     using Service;
     using MainModulePresentation.Helper;
-    using JaldeMex.XXSoftware.BusinessModel.Entity.Parameter;
+    using Parameter = JaldeMex.XXSoftware.BusinessModel.Entity.Parameter;
     using ALVATRO.ToolPattern.Logging;
     using System.Windows.Threading;
 

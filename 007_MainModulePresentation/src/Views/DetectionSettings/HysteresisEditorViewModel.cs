@@ -64,7 +64,7 @@ namespace MainModulePresentation.Views.DetectionSettings
                         }
                         else
                         {
-                            return new JaldeMex.XXSoftware.BusinessModel.Dto.ValidationResult(true);
+                            return new JaldeMex.XXSoftware.BusinessModel.Dto.ValidationResult(true, null);
                         }
                     }));
 
@@ -114,9 +114,9 @@ namespace MainModulePresentation.Views.DetectionSettings
             // All three conditions must hold: a reed-switch output, a second parameter that
             // exists, and a sensor mode other than OutputTimerDelayOffDistance. CurrentProject and
             // CurrentSensor are read without null checks, so a sensor must be selected.
-            return this.ProjectService.CurrentProject.CurrentSensor.TypeOfOutput == OutputType.ReedSwitch &&
+            return this.ProjectService.CurrentProject.CurrentSensor.TypeOfOutput == OutputType.DiscreteAndDiscrete &&
                 this.ParameterService.ParameterExists(this.secondHysteresisParameterId) &&
-                this.ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.OutputTimerDelayOffDistance;
+                this.ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary;
         }
     }
 }

@@ -132,7 +132,7 @@ namespace MainModulePresentation.Views.DetectionSettings
                         var normalMode = paramService.GetCurrentSensorMode();
                         var secondMode = paramService.GetCurrentSensorMode2();
 
-                        ShowHysteresisPanel = normalMode == SensorDetectionMode.Position || secondMode == SensorDetectionMode2.Position;
+                        ShowHysteresisPanel = normalMode == SensorDetectionMode.Hysteresis || secondMode == SensorDetectionMode2.Hysteresis;
 
                         // When hidden here, OutputNumber is not touched and keeps its previous
                         // value.
@@ -142,13 +142,13 @@ namespace MainModulePresentation.Views.DetectionSettings
                             // the first does and the second is OFF. Otherwise it names the one
                             // output in position mode: first only gives "#1", second only gives
                             // "#2".
-                            if (normalMode == SensorDetectionMode.Position && (secondMode == SensorDetectionMode2.Position || secondMode == SensorDetectionMode2.OFF))
+                            if (normalMode == SensorDetectionMode.Hysteresis && (secondMode == SensorDetectionMode2.Hysteresis || secondMode == SensorDetectionMode2.Complementary))
                             {
                                 OutputNumber = String.Empty;
                             }
                             else
                             {
-                                if (normalMode == SensorDetectionMode.Position)
+                                if (normalMode == SensorDetectionMode.Hysteresis)
                                 {
                                     OutputNumber = "#1";
                                 }
@@ -169,10 +169,10 @@ namespace MainModulePresentation.Views.DetectionSettings
                             // visibility. Any index other than 1 or 2 leaves ShowHysteresisPanel
                             // as it was.
                             case 1: // Normal OUT signal
-                                ShowHysteresisPanel = paramService.GetCurrentSensorMode() == SensorDetectionMode.Position;
+                                ShowHysteresisPanel = paramService.GetCurrentSensorMode() == SensorDetectionMode.Hysteresis;
                                 break;
                             case 2: // Second OUT signal
-                                ShowHysteresisPanel = paramService.GetCurrentSensorMode2() == SensorDetectionMode2.Position;
+                                ShowHysteresisPanel = paramService.GetCurrentSensorMode2() == SensorDetectionMode2.Hysteresis;
                                 break;
                         }
 
@@ -187,7 +187,7 @@ namespace MainModulePresentation.Views.DetectionSettings
                     // Single output: shown only for a non-null sensor with at least one discrete
                     // output in position mode. No output label is needed.
                     ShowHysteresisPanel = sensor != null && sensor.Outputs.Any(x => x is DiscreteOutput) &&
-                        paramService.GetCurrentSensorMode() == SensorDetectionMode.Position;
+                        paramService.GetCurrentSensorMode() == SensorDetectionMode.Hysteresis;
                     OutputNumber = String.Empty;
                 }
 

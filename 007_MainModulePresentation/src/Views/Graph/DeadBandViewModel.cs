@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 using Cinch;
 
+using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using JaldeMex.XXSoftware.Common.Resource;
 
@@ -57,7 +58,7 @@ namespace MainModulePresentation.Views.Graph
                 // The rule is keyed on the PositionLabel property name, so validation errors
                 // surface against the label value, checked against the DEADBAND parameter.
                 AddRule(new ValidationResultRule(PositionLabelEventArgs.PropertyName,
-                                                 obj => ParameterService.ValidateParameterValue((int)eParametersId.DEADBAND, PositionLabel)));
+                                                 obj => ParameterService.ValidateParameterValue((int)ParameterId.Deadband, PositionLabel)));
 
                 // The label is rebuilt only when a sensor is selected; on deselection it keeps its
                 // last text.
@@ -284,13 +285,13 @@ namespace MainModulePresentation.Views.Graph
                 {
                     // Unlike the other markers, this rule is keyed on PositionValue, while the
                     // value checked is PositionLabel.
-                    AddRule(new ValidationResultRule(PositionValueEventArgs.PropertyName, obj => ParameterService.ValidateParameterValue((int)eParametersId.FAR_POINT, PositionLabel)));
+                    AddRule(new ValidationResultRule(PositionValueEventArgs.PropertyName, obj => ParameterService.ValidateParameterValue((int)ParameterId.Far, PositionLabel)));
 
                     StrokeDashArray = new System.Windows.Media.DoubleCollection(new[] { 1d, 0d });
                 }
                 else if (Label == "GraphFar2Lbl" && ProjectService.CurrentProject.CurrentSensor.HasDualOutput)
                 {
-                    AddRule(new ValidationResultRule(PositionValueEventArgs.PropertyName, obj => ParameterService.ValidateParameterValue((int)eParametersId.FAR_2_POINT, PositionLabel)));
+                    AddRule(new ValidationResultRule(PositionValueEventArgs.PropertyName, obj => ParameterService.ValidateParameterValue((int)ParameterId.Far2, PositionLabel)));
 
                     StrokeDashArray = new System.Windows.Media.DoubleCollection(new[] { 2d, 2d });
                 }
@@ -345,7 +346,7 @@ namespace MainModulePresentation.Views.Graph
             if (isSelected)
             {
                 AddRule(new ValidationResultRule(PositionLabelEventArgs.PropertyName,
-                                                 obj => ParameterService.ValidateParameterValue((int)eParametersId.FOREGROUND_LIMIT, PositionLabel)));
+                                                 obj => ParameterService.ValidateParameterValue((int)ParameterId.ForegroundLimit, PositionLabel)));
                 UpdateLabel();
             }
         }

@@ -9,7 +9,6 @@ using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using JaldeMex.XXSoftware.Common;
 using JaldeMex.XXSoftware.Common.Resource;
-using JaldeMex.XXSoftware.Services;
 
 namespace MainModulePresentation.Views.Graph
 {

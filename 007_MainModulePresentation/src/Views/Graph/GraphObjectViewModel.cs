@@ -88,10 +88,10 @@ namespace MainModulePresentation.Views.Graph
             int numberOfDecimal = 0;
             switch (DistanceUnit)
             {
-                case UserDistanceUnit.MM:
+                case UserDistanceUnit.Millimeter:
                     numberOfDecimal = 0;
                     break;
-                case UserDistanceUnit.INCH:
+                case UserDistanceUnit.Inch:
                     numberOfDecimal = 2;
                     break;
                 default:

@@ -14,38 +14,6 @@ namespace MainModulePresentation.Views.Graph
     using ViewModel;
 
     /// <summary>
-    /// The ValueConversion attribute only annotates this class. It has no effect because the class
-    /// is not an IValueConverter.
-    /// </summary>
-    [ValueConversion(typeof(double?), typeof(double?))]
-    public class XPositionChangedEventArg : EventArgs
-    {
-        /// <summary>
-        /// newShift is stored unchanged. The handlers in this view do not read NewXPosition or
-        /// Shift.
-        /// </summary>
-        public XPositionChangedEventArg(double? newValueXPosition, double newShift)
-        {
-            NewXPosition = newValueXPosition;
-            Shift = newShift;
-        }
-
-        public double? NewXPosition { get; private set; }
-        public double Shift { get; private set; }
-    }
-
-    [ValueConversion(typeof(double?), typeof(double?))]
-    public class YPositionChangedEventArg : EventArgs
-    {
-        public YPositionChangedEventArg(double? newValue)
-        {
-            NewYPosition = newValue;
-        }
-
-        public double? NewYPosition { get; private set; }
-    }
-
-    /// <summary>
     /// Interaction logic for GraphView.xaml
     /// </summary>
     public partial class GraphView : UserControl, IRefreshableView

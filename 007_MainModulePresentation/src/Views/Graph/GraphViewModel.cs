@@ -144,16 +144,16 @@ namespace MainModulePresentation.Views.Graph
             // KeyNotFoundException. Dragging moves in steps of 1 mm or 0.04 inch.
             Dictionary<UserDistanceUnit, double> d = new Dictionary<UserDistanceUnit, double>
             {
-                {UserDistanceUnit.millimeter,1},
-                {UserDistanceUnit.inch,0.04}
+                {UserDistanceUnit.Millimeter,1},
+                {UserDistanceUnit.Inch,0.04}
             };
 
             increment = d[e];
 
             // Range and dead band are read with the invariant culture, since parameter strings do
             // not follow the UI culture.
-            double rangeValue = double.Parse(ParameterService.ReadParameter((ushort)ParameterAddress.Range), CultureInfo.InvariantCulture);
-            double deadBandValue = double.Parse(ParameterService.ReadParameter((ushort)ParameterAddress.Deadband), CultureInfo.InvariantCulture);
+            double rangeValue = double.Parse(ParameterService.ReadParameter((ushort)ParameterId.Range), CultureInfo.InvariantCulture);
+            double deadBandValue = double.Parse(ParameterService.ReadParameter((ushort)ParameterId.Deadband), CultureInfo.InvariantCulture);
 
             objectVM.OfType<IIncrementableGraphObject>().ToList().ForEach(x =>
             {
@@ -246,20 +246,20 @@ namespace MainModulePresentation.Views.Graph
 
                 SetIncrement(UserSettingService.DistanceUnitALVATRO);
 
-                string nearPosLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionNear);
-                string farPosLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionFar);
+                string nearPosLabel = ParameterService.ReadParameter((ushort)ParameterId.Near);
+                string farPosLabel = ParameterService.ReadParameter((ushort)ParameterId.Far);
                 string near2PosLabel = string.Empty, far2PosLabel = string.Empty;
 
                 if (theSensor.HasDualOutput)
                 {
-                    near2PosLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionNear2);
-                    far2PosLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionFar2);
+                    near2PosLabel = ParameterService.ReadParameter((ushort)ParameterId.Near2);
+                    far2PosLabel = ParameterService.ReadParameter((ushort)ParameterId.Far2);
                 }
 
-                var rangeLabel = ParameterService.ReadParameter((ushort)ParameterAddress.Range);
-                var deadbandLabel = ParameterService.ReadParameter((ushort)ParameterAddress.Deadband);
-                var bgPosLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionBackgroundLimit);
-                var fgPosLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionForegroundLimit);
+                var rangeLabel = ParameterService.ReadParameter((ushort)ParameterId.Range);
+                var deadbandLabel = ParameterService.ReadParameter((ushort)ParameterId.Deadband);
+                var bgPosLabel = ParameterService.ReadParameter((ushort)ParameterId.BackgroundLimit);
+                var fgPosLabel = ParameterService.ReadParameter((ushort)ParameterId.ForegroundLimit);
 
                 // The first output's type decides the behaviour, so the sensor must have at least
                 // one output. Hysteresis follows its associated marker only for a discrete output.
@@ -415,50 +415,50 @@ namespace MainModulePresentation.Views.Graph
                     // for the two thresholds below.
                     if (sender is FarViewModel && !string.IsNullOrEmpty(Far.PositionLabel) && obj.Label == "GraphFar1Lbl")
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.PositionFar, Far.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.Far, Far.PositionLabel);
                     }
                     else
                         if (sender is FarViewModel && !string.IsNullOrEmpty(Far2.PositionLabel) && obj.Label == "GraphFar2Lbl")
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.PositionFar2, Far2.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.Far2, Far2.PositionLabel);
                     }
                     else
                         if (sender is NearViewModel && !(sender is ProximityThresholdViewModel) && (sender as NearViewModel).IsVisible && !string.IsNullOrEmpty(Near.PositionLabel) && obj.Label == "GraphNear1Lbl")
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.PositionNear, Near.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.Near, Near.PositionLabel);
                     }
                     else
                         if (sender is NearViewModel && !(sender is ProximityThresholdViewModel) && (sender as NearViewModel).IsVisible && !string.IsNullOrEmpty(Near2.PositionLabel) && obj.Label == "GraphNear2Lbl")
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.PositionNear2, Near2.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.Near2, Near2.PositionLabel);
                     }
                     else
                         if (sender is DeadBandViewModel && !string.IsNullOrEmpty(DeadBand.PositionLabel))
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.Deadband, DeadBand.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.Deadband, DeadBand.PositionLabel);
                     }
                     else
                         if (sender is RangeViewModel && !string.IsNullOrEmpty(Range.PositionLabel))
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.Range, Range.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.Range, Range.PositionLabel);
                     }
                     else
                         if (sender is BackgroundLimitViewModel && !string.IsNullOrEmpty(BackgroundLimit.PositionLabel))
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.PositionBackgroundLimit, BackgroundLimit.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.BackgroundLimit, BackgroundLimit.PositionLabel);
                     }
                     else
                         if (sender is ForegroundLimitViewModel && !string.IsNullOrEmpty(ForegroundLimit.PositionLabel))
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.PositionForegroundLimit, ForegroundLimit.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.ForegroundLimit, ForegroundLimit.PositionLabel);
                     }
                     else if (sender is ProximityThresholdViewModel && (sender as ProximityThresholdViewModel).IsVisible && !string.IsNullOrEmpty(ProximityThreshold.PositionLabel) && obj.Label == "GraphThreshold1Lbl")
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.PositionNear, ProximityThreshold.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.Near, ProximityThreshold.PositionLabel);
                     }
                     else if (sender is ProximityThresholdViewModel && (sender as ProximityThresholdViewModel).IsVisible && !string.IsNullOrEmpty(ProximityThreshold2.PositionLabel) && obj.Label == "GraphThreshold2Lbl")
                     {
-                        ParameterService.WriteParameter((ushort)ParameterAddress.PositionNear2, ProximityThreshold2.PositionLabel);
+                        ParameterService.WriteParameter((ushort)ParameterId.Near2, ProximityThreshold2.PositionLabel);
                     }
                     ignoreRefresh = false;
                 }
@@ -477,18 +477,18 @@ namespace MainModulePresentation.Views.Graph
                     ignoreRefresh = true;
                     switch (e.Parameter.Address)
                     {
-                        case (ushort)ParameterAddress.Range:
+                        case (ushort)ParameterId.Range:
                             UpdateRange();
                             break;
 
-                        case (ushort)ParameterAddress.Deadband:
+                        case (ushort)ParameterId.Deadband:
                             UpdateDeadband();
                             break;
 
                         // The background limit is refreshed before and after Far, because its left
                         // bound can be Far. The second call shows the limit against Far's new
                         // position.
-                        case (ushort)ParameterAddress.PositionFar:
+                        case (ushort)ParameterId.Far:
                             UpdateBackground();
                             UpdateFar();
                             UpdateBackground();
@@ -496,32 +496,32 @@ namespace MainModulePresentation.Views.Graph
 
                         // Foreground is refreshed on both sides of Near for the same reason.
                         // ForegroundLimit.RightBound is Near in window and one-channel modes.
-                        case (ushort)ParameterAddress.PositionNear:
+                        case (ushort)ParameterId.Near:
                             UpdateForeground();
                             UpdateNear();
                             UpdateForeground();
                             break;
 
-                        case (ushort)ParameterAddress.PositionFar2:
+                        case (ushort)ParameterId.Far2:
                             UpdateBackground();
                             UpdateFar2();
                             UpdateBackground();
                             break;
 
-                        case (ushort)ParameterAddress.PositionNear2:
+                        case (ushort)ParameterId.Near2:
                             UpdateForeground();
                             UpdateNear2();
                             UpdateForeground();
                             break;
 
-                        case (ushort)ParameterAddress.PositionForegroundLimit:
+                        case (ushort)ParameterId.ForegroundLimit:
                             UpdateForeground();
                             Near.NotifyAllChanged();
                             ProximityThreshold.NotifyAllChanged();
                             // The second output's markers are notified only when output 2 has its
                             // own channel. In FixedChannel mode it has none, and the limits are
                             // tied to output 1's markers.
-                            if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.FixedChannel)
+                            if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary)
                             {
                                 Near2.NotifyAllChanged();
                                 ProximityThreshold2.NotifyAllChanged();
@@ -529,25 +529,25 @@ namespace MainModulePresentation.Views.Graph
 
                             break;
 
-                        case (ushort)ParameterAddress.PositionBackgroundLimit:
+                        case (ushort)ParameterId.BackgroundLimit:
                             UpdateBackground();
                             Far.NotifyAllChanged();
                             ProximityThreshold.NotifyAllChanged();
-                            if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.FixedChannel)
+                            if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary)
                             {
                                 Far2.NotifyAllChanged();
                                 ProximityThreshold2.NotifyAllChanged();
                             }
                             break;
-                        case (ushort)ParameterAddress.FpcMode:
+                        case (ushort)ParameterId.SensorMode:
                             OnDetectionModeChanged(true);
                             break;
-                        case (ushort)ParameterAddress.FpcMode2:
+                        case (ushort)ParameterId.SensorMode2:
                             OnDetectionMode2Changed(true);
                             break;
                         // The minimum width parameter affects how far apart Near and Far may be,
                         // so both pairs recompute their increment limits.
-                        case (ushort)ParameterAddress.FusionMinimumWidth:
+                        case (ushort)ParameterId.MinimumWindow:
                             UpdateFar();
                             UpdateNear();
 
@@ -567,8 +567,8 @@ namespace MainModulePresentation.Views.Graph
 
         private string UpdateBackground()
         {
-            var ret = ParameterService.ReadParameter((ushort)ParameterAddress.PositionBackgroundLimit);
-            if (ParameterService.ValidateParameterValue((ushort)ParameterAddress.PositionBackgroundLimit, ret).IsValid)
+            var ret = ParameterService.ReadParameter((ushort)ParameterId.BackgroundLimit);
+            if (ParameterService.ValidateParameterValue((ushort)ParameterId.BackgroundLimit, ret).IsValid)
             {
                 BackgroundLimit.PositionLabel = ret;
             }
@@ -579,8 +579,8 @@ namespace MainModulePresentation.Views.Graph
 
         private string UpdateForeground()
         {
-            var ret = ParameterService.ReadParameter((ushort)ParameterAddress.PositionForegroundLimit);
-            if (ParameterService.ValidateParameterValue((ushort)ParameterAddress.PositionForegroundLimit, ret).IsValid)
+            var ret = ParameterService.ReadParameter((ushort)ParameterId.ForegroundLimit);
+            if (ParameterService.ValidateParameterValue((ushort)ParameterId.ForegroundLimit, ret).IsValid)
             {
                 ForegroundLimit.PositionLabel = ret;
             }
@@ -591,7 +591,7 @@ namespace MainModulePresentation.Views.Graph
 
         private void UpdateNear()
         {
-            Near.PositionLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionNear);
+            Near.PositionLabel = ParameterService.ReadParameter((ushort)ParameterId.Near);
             // Each pair clamps the other. Far may not go below Near and Near may not go above Far,
             // so both limits are renewed whenever either one is read.
             Far.MinimumIncrement = Near.PositionValue;
@@ -599,9 +599,9 @@ namespace MainModulePresentation.Views.Graph
             Far.NotifyAllChanged();
             // The threshold mirrors PositionNear only on sensors that expose a detection mode
             // parameter.
-            if (ParameterService.ParameterExists((ushort)ParameterAddress.FpcMode))
+            if (ParameterService.ParameterExists((ushort)ParameterId.SensorMode))
             {
-                ProximityThreshold.PositionLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionNear);
+                ProximityThreshold.PositionLabel = ParameterService.ReadParameter((ushort)ParameterId.Near);
                 ProximityThreshold.NotifyAllChanged();
             }
 
@@ -609,13 +609,13 @@ namespace MainModulePresentation.Views.Graph
 
         private void UpdateNear2()
         {
-            Near2.PositionLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionNear2);
+            Near2.PositionLabel = ParameterService.ReadParameter((ushort)ParameterId.Near2);
             Far2.MinimumIncrement = Near2.PositionValue;
             Near2.MaximumIncrement = Far2.PositionValue;
             Far2.NotifyAllChanged();
-            if (ParameterService.ParameterExists((ushort)ParameterAddress.FpcMode2))
+            if (ParameterService.ParameterExists((ushort)ParameterId.SensorMode2))
             {
-                ProximityThreshold2.PositionLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionNear2);
+                ProximityThreshold2.PositionLabel = ParameterService.ReadParameter((ushort)ParameterId.Near2);
                 ProximityThreshold2.NotifyAllChanged();
             }
 
@@ -623,7 +623,7 @@ namespace MainModulePresentation.Views.Graph
 
         private void UpdateFar()
         {
-            Far.PositionLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionFar);
+            Far.PositionLabel = ParameterService.ReadParameter((ushort)ParameterId.Far);
             Near.MaximumIncrement = Far.PositionValue;
             Far.MinimumIncrement = Near.PositionValue;
             Near.NotifyAllChanged();
@@ -631,7 +631,7 @@ namespace MainModulePresentation.Views.Graph
 
         private void UpdateFar2()
         {
-            Far2.PositionLabel = ParameterService.ReadParameter((ushort)ParameterAddress.PositionFar2);
+            Far2.PositionLabel = ParameterService.ReadParameter((ushort)ParameterId.Far2);
             Near2.MaximumIncrement = Far2.PositionValue;
             Far2.MinimumIncrement = Near2.PositionValue;
             Near2.NotifyAllChanged();
@@ -639,12 +639,12 @@ namespace MainModulePresentation.Views.Graph
 
         private void UpdateDeadband()
         {
-            DeadBand.PositionLabel = ParameterService.ReadParameter((ushort)ParameterAddress.Deadband);
+            DeadBand.PositionLabel = ParameterService.ReadParameter((ushort)ParameterId.Deadband);
         }
 
         private void UpdateRange()
         {
-            Range.PositionLabel = ParameterService.ReadParameter((ushort)ParameterAddress.Range);
+            Range.PositionLabel = ParameterService.ReadParameter((ushort)ParameterId.Range);
         }
 
         private void OnDetectionModeChanged(bool userChange=false)
@@ -661,7 +661,7 @@ namespace MainModulePresentation.Views.Graph
                     // Mode decides which markers bound the two limits. Proximity has the limits
                     // bound each other, reflex uses the reflector window, and other modes use
                     // Near/Far.
-                    if (value == SensorDetectionMode.Proximity)
+                    if (value == SensorDetectionMode.Proxi)
                     {
                         BackgroundLimit.LeftBound = ForegroundLimit;
                         ForegroundLimit.RightBound = BackgroundLimit;
@@ -700,12 +700,12 @@ namespace MainModulePresentation.Views.Graph
                     }
 
                     //Activate observationn on associatedObject only when Sensor detection is one channel with hysteresis
-                    HysteresisFar.ObserveAssociatedObject = HysteresisNear.ObserveAssociatedObject = value == SensorDetectionMode.OneChannel;
+                    HysteresisFar.ObserveAssociatedObject = HysteresisNear.ObserveAssociatedObject = value == SensorDetectionMode.Hysteresis;
 
 
-                    Near.IsVisible = (value == SensorDetectionMode.Window) || (value == SensorDetectionMode.OneChannel);
-                    Far.IsVisible = (value == SensorDetectionMode.Window) || (value == SensorDetectionMode.OneChannel);
-                    ProximityThreshold.IsVisible =  value == SensorDetectionMode.Proximity;
+                    Near.IsVisible = (value == SensorDetectionMode.Window) || (value == SensorDetectionMode.Hysteresis);
+                    Far.IsVisible = (value == SensorDetectionMode.Window) || (value == SensorDetectionMode.Hysteresis);
+                    ProximityThreshold.IsVisible =  value == SensorDetectionMode.Proxi;
 
                     if (ProximityThreshold.IsVisible)
                     {
@@ -716,8 +716,8 @@ namespace MainModulePresentation.Views.Graph
                             // the default far position. A default of 2000 gives a threshold of
                             // 1000. That value is written to PositionNear at once, so the device
                             // matches the graph.
-                            ProximityThreshold.PositionValue = double.Parse(ParameterService.ReadParameterDefaultValue((ushort)ParameterAddress.PositionFar), CultureInfo.InvariantCulture) / 2;
-                            ParameterService.WriteParameter((ushort)ParameterAddress.PositionNear, ProximityThreshold.PositionLabel);
+                            ProximityThreshold.PositionValue = double.Parse(ParameterService.ReadParameterDefaultValue((ushort)ParameterId.Far), CultureInfo.InvariantCulture) / 2;
+                            ParameterService.WriteParameter((ushort)ParameterId.Near, ProximityThreshold.PositionLabel);
                             ignoreRefresh = false;
                         }
                         else
@@ -771,7 +771,7 @@ namespace MainModulePresentation.Views.Graph
                         Mediator.Instance.NotifyColleagues<object>("REFRESH_HELP_PAGE", null);
                         // When output 1 is analog it has no mode, so output 2's FixedChannel
                         // bounds are set as for one-channel.
-                        SensorDetectionMode value1 = SensorDetectionMode.OneChannel;
+                        SensorDetectionMode value1 = SensorDetectionMode.Hysteresis;
                         if (ProjectService.CurrentProject.CurrentSensor.Outputs.ElementAt(0) is DiscreteOutput)
                         {
                             value1 = ParameterService.GetCurrentSensorMode();
@@ -781,10 +781,10 @@ namespace MainModulePresentation.Views.Graph
 
                         // In FixedChannel mode output 2 follows output 1, so the limit bounds are
                         // rebuilt from output 1's mode.
-                        if (value == SensorDetectionMode2.FixedChannel)
+                        if (value == SensorDetectionMode2.Complementary)
                         {
 
-                            if (value1 == SensorDetectionMode.Proximity)
+                            if (value1 == SensorDetectionMode.Proxi)
                             {
                                 BackgroundLimit.LeftBound = ForegroundLimit;
                                 ForegroundLimit.RightBound = BackgroundLimit;
@@ -807,19 +807,19 @@ namespace MainModulePresentation.Views.Graph
                         }
 
                         //Activate observationn on associatedObject only when Sensor detection is one channel with hysteresis
-                        HysteresisFar2.ObserveAssociatedObject = HysteresisNear2.ObserveAssociatedObject = value == SensorDetectionMode2.OneChannel;
+                        HysteresisFar2.ObserveAssociatedObject = HysteresisNear2.ObserveAssociatedObject = value == SensorDetectionMode2.Hysteresis;
 
-                        Near2.IsVisible = (value == SensorDetectionMode2.Window) || (value == SensorDetectionMode2.OneChannel);
-                        Far2.IsVisible = (value == SensorDetectionMode2.Window) || (value == SensorDetectionMode2.OneChannel);
-                        ProximityThreshold2.IsVisible = (value == SensorDetectionMode2.Proximity);
+                        Near2.IsVisible = (value == SensorDetectionMode2.Window) || (value == SensorDetectionMode2.Hysteresis);
+                        Far2.IsVisible = (value == SensorDetectionMode2.Window) || (value == SensorDetectionMode2.Hysteresis);
+                        ProximityThreshold2.IsVisible = (value == SensorDetectionMode2.Proxi);
 
                         if (ProximityThreshold2.IsVisible)
                         {
                             if (userChange)
                             {
                                 ignoreRefresh = true;
-                                ProximityThreshold2.PositionValue = double.Parse(ParameterService.ReadParameterDefaultValue((ushort)ParameterAddress.PositionFar2), CultureInfo.InvariantCulture) / 2;
-                                ParameterService.WriteParameter((ushort)ParameterAddress.PositionNear2, ProximityThreshold2.PositionLabel);
+                                ProximityThreshold2.PositionValue = double.Parse(ParameterService.ReadParameterDefaultValue((ushort)ParameterId.Far2), CultureInfo.InvariantCulture) / 2;
+                                ParameterService.WriteParameter((ushort)ParameterId.Near2, ProximityThreshold2.PositionLabel);
                                 ignoreRefresh = false;
                             }
                             else
@@ -937,7 +937,7 @@ namespace MainModulePresentation.Views.Graph
                             case SensorDetectionMode.Reflex:
                                 value = TreatTargetPositionReflexMode();
                                 break;
-                            case SensorDetectionMode.Proximity:
+                            case SensorDetectionMode.Proxi:
                                 value = TreatTargetPositionProximityModeO1();
                                 break;
                             case SensorDetectionMode.Window:
@@ -963,11 +963,11 @@ namespace MainModulePresentation.Views.Graph
                             case SensorDetectionMode2.Window:
                                 value2 = TreatTargetPositionWithNoHysteresisO2(value2);
                                 break;
-                            case SensorDetectionMode2.Proximity:
+                            case SensorDetectionMode2.Proxi:
                                 value2 = TreatTargetPositionProximityModeO2();
                                 break;
                             // In FixedChannel mode output 2 reports the same zone as output 1.
-                            case SensorDetectionMode2.FixedChannel:
+                            case SensorDetectionMode2.Complementary:
                                 value2 = value;
                                 break;
                             default:
@@ -1038,7 +1038,7 @@ namespace MainModulePresentation.Views.Graph
                     // The hysteresis width for proximity mode is the minimum allowed value of
                     // FusionMinimumWidth, not its current value. With threshold 500 and width 20,
                     // targets from 500 to 520 are in the hysteresis band.
-                    var hysteresis = ConvertToDouble(ParameterService.ReadParameterMinValue((ushort)ParameterAddress.FusionMinimumWidth));
+                    var hysteresis = ConvertToDouble(ParameterService.ReadParameterMinValue((ushort)ParameterId.MinimumWindow));
                     if (Target.PositionValue <= ProximityThreshold.PositionValue + hysteresis)
                     {
                         value = TargetArea.BetweenThresholdAndHysteresisProximity;
@@ -1067,7 +1067,7 @@ namespace MainModulePresentation.Views.Graph
                 }
                 else
                 {
-                    var hysteresis = ConvertToDouble(ParameterService.ReadParameterMinValue((ushort)ParameterAddress.FusionMinimumWidth));
+                    var hysteresis = ConvertToDouble(ParameterService.ReadParameterMinValue((ushort)ParameterId.MinimumWindow));
                     if (Target.PositionValue <= ProximityThreshold2.PositionValue + hysteresis)
                     {
                         value2 = TargetArea.BetweenThresholdAndHysteresisProximity;
@@ -1152,7 +1152,7 @@ namespace MainModulePresentation.Views.Graph
             {
                 // Far-side hysteresis extends past Far by BgHyst. With Far 800 and BgHyst 30,
                 // targets up to 830 are in the hysteresis band.
-                var hysteresis = ConvertToDouble(ParameterService.ReadParameter((ushort)ParameterAddress.BgHyst));
+                var hysteresis = ConvertToDouble(ParameterService.ReadParameter((ushort)ParameterId.HysteresisFar));
                 if (Target.PositionValue <= Far.PositionValue + hysteresis)
                 {
                     value = TargetArea.BetweenFarAndHysteresisFar;
@@ -1166,7 +1166,7 @@ namespace MainModulePresentation.Views.Graph
             {
                 // Near-side hysteresis extends below Near by FgHyst. With Near 200 and FgHyst 15,
                 // targets from 185 up to 200 are in the hysteresis band.
-                var hysteresis = ConvertToDouble(ParameterService.ReadParameter((ushort)ParameterAddress.FgHyst));
+                var hysteresis = ConvertToDouble(ParameterService.ReadParameter((ushort)ParameterId.HysteresisNear));
                 if (Target.PositionValue >= Near.PositionValue - hysteresis)
                 {
                     value = TargetArea.BetweenNearAndHysteresisNear;
@@ -1189,7 +1189,7 @@ namespace MainModulePresentation.Views.Graph
             else if (Target.PositionValue > Far2.PositionValue)
             {
                 // Output 2 uses its own hysteresis parameters, BgHystO2 and FgHystO2.
-                var hysteresis = ConvertToDouble(ParameterService.ReadParameter((ushort)ParameterAddress.BgHystO2));
+                var hysteresis = ConvertToDouble(ParameterService.ReadParameter((ushort)ParameterId.HysteresisFar2));
                 if (Target.PositionValue <= Far2.PositionValue + hysteresis)
                 {
                     value = TargetArea.BetweenFarAndHysteresisFar;
@@ -1201,7 +1201,7 @@ namespace MainModulePresentation.Views.Graph
             }
             else if (Target.PositionValue < Near2.PositionValue)
             {
-                var hysteresis = ConvertToDouble(ParameterService.ReadParameter((ushort)ParameterAddress.FgHystO2));
+                var hysteresis = ConvertToDouble(ParameterService.ReadParameter((ushort)ParameterId.HysteresisNear2));
                 if (Target.PositionValue >= Near2.PositionValue - hysteresis)
                 {
                     value = TargetArea.BetweenNearAndHysteresisNear;
@@ -1254,7 +1254,7 @@ namespace MainModulePresentation.Views.Graph
             isShowHysteresis = show;
             // Hysteresis markers are shown only for a discrete first output in one-channel mode.
             // Otherwise they stay hidden whatever is requested.
-            if (ProjectService.CurrentProject.CurrentSensor.Outputs.ElementAt(0) is DiscreteOutput && ParameterService.GetCurrentSensorMode() == SensorDetectionMode.OneChannel)
+            if (ProjectService.CurrentProject.CurrentSensor.Outputs.ElementAt(0) is DiscreteOutput && ParameterService.GetCurrentSensorMode() == SensorDetectionMode.Hysteresis)
             {
                 HysteresisFar.IsVisible = show;
                 HysteresisNear.IsVisible = show;
@@ -1265,7 +1265,7 @@ namespace MainModulePresentation.Views.Graph
                 HysteresisNear.IsVisible = false;
             }
 
-            if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.OneChannel)
+            if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Hysteresis)
             {
                 HysteresisFar2.IsVisible = show;
                 HysteresisNear2.IsVisible = show;

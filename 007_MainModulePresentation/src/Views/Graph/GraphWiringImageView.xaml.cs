@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using JaldeMex.XXSoftware.BusinessModel.Common.Specifications;
 using JaldaVex.Business.Interfaces;
 using MainModulePresentation.ViewModel;
-using MainModuleBusiness;
 
 namespace MainModulePresentation.Views.Graph
 {

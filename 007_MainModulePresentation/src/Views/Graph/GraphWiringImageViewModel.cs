@@ -194,8 +194,8 @@ namespace MainModulePresentation.Views.Graph
       this.currentLEDoutput2 = "O2_NC";
 
       // No sensor selected : O1 NO and O2 NC
-      this.SetWiringImage(DiscreteOutputCombinaison.NotInvertedInvertedO2_5V);
-      this.SetWiringImage(DiscreteOutputCombinaison.NotInvertedInvertedO2_4_20mA);
+      this.SetWiringImage(DiscreteOutputCombinaison.O1_NO);
+      this.SetWiringImage(DiscreteOutputCombinaison.O2_NC);
 
       // Initialization of timer
       this.averageCycleTime.Tick += this.AverageCycleTimeTick;
@@ -452,11 +452,11 @@ namespace MainModulePresentation.Views.Graph
       {
         // Reconnecting restarts averaging from the shown value. Any other state stops the timer,
         // which freezes the gauge.
-        if (e.Value == CommunicationState.Connected)
+        if (e.Value == CommunicationState.InCommunication)
         {
           this.AverageUpdate();
         }
-        else if (e.Value != CommunicationState.Connected && this.averageCycleTime.IsEnabled)
+        else if (e.Value != CommunicationState.InCommunication && this.averageCycleTime.IsEnabled)
         {
           this.averageCycleTime.Stop();
         }
@@ -527,7 +527,7 @@ namespace MainModulePresentation.Views.Graph
       // Dual-output sensors whose second output is not transparent also need parameters 136 and
       // 138 to be valid. The loop stops at the first invalid one. Requires a current project with
       // a current sensor.
-      if (this.ProjectService.CurrentProject.CurrentSensor.HasDualOutput && this.ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Transparent)
+      if (this.ProjectService.CurrentProject.CurrentSensor.HasDualOutput && this.ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary)
       {
         requiredParams = new int[] { 62, 136, 64, 138, 83, 81 };
       }
@@ -697,10 +697,10 @@ namespace MainModulePresentation.Views.Graph
     {
       switch (analFunction)
       {
-        case AnalogOutputFunctionValue.Front_4_20mAFrontO1_0_Back:
+        case AnalogOutputFunctionValue.Inverse:
           this.CurrentPosTargetAnalog = this.minValueInput;
           break;
-        case AnalogOutputFunctionValue.Front_4_20mAFront_0_4O1_20_20mA_Back:
+        case AnalogOutputFunctionValue.Direct:
           this.CurrentPosTargetAnalog = this.maxValueInput;
           break;
       }
@@ -714,10 +714,10 @@ namespace MainModulePresentation.Views.Graph
     {
       switch (analFunction)
       {
-        case AnalogOutputFunctionValue.Front_4_20mAFrontO1_0_Back:
+        case AnalogOutputFunctionValue.Inverse:
           this.CurrentPosTargetAnalog = this.maxValueInput;
           break;
-        case AnalogOutputFunctionValue.Front_4_20mAFront_0_4O1_20_20mA_Back:
+        case AnalogOutputFunctionValue.Direct:
           this.CurrentPosTargetAnalog = this.minValueInput;
           break;
       }
@@ -740,11 +740,11 @@ namespace MainModulePresentation.Views.Graph
       // 0.
       switch (analFunction)
       {
-        case AnalogOutputFunctionValue.Front_4_20mAFrontO1_0_Back:
+        case AnalogOutputFunctionValue.Inverse:
           maxValue = farFieldLimit;
           minValue = nearFieldLimit;
           break;
-        case AnalogOutputFunctionValue.Front_4_20mAFront_0_4O1_20_20mA_Back:
+        case AnalogOutputFunctionValue.Direct:
           maxValue = nearFieldLimit;
           minValue = farFieldLimit;
           break;
@@ -779,11 +779,11 @@ namespace MainModulePresentation.Views.Graph
       string uriString = string.Empty;
       var isO1Value = false;
 
-      if (noNc == DiscreteOutputCombinaison.NotInvertedInvertedO2_5V || noNc == DiscreteOutputCombinaison.NotInvertedNotInvertedO2_5V)
+      if (noNc == DiscreteOutputCombinaison.O1_NO || noNc == DiscreteOutputCombinaison.O1_NC)
       {
         // NO, NC, NO-NO = *_NO / NC-NC = *_NC
         isO1Value = true;
-        if (noNc == DiscreteOutputCombinaison.NotInvertedNotInvertedO2_5V)
+        if (noNc == DiscreteOutputCombinaison.O1_NC)
         {
           this.currentLEDoutput1 = "O1_NC";
         }
@@ -796,7 +796,7 @@ namespace MainModulePresentation.Views.Graph
       {
         // 4-20mA NO, 4-20mA NC, NO-NO = *_NO / NC-NC = *_NC
         isO1Value = false;
-        if (noNc == DiscreteOutputCombinaison.NotInvertedInvertedO2_4_20mA)
+        if (noNc == DiscreteOutputCombinaison.O2_NC)
         {
           this.currentLEDoutput2 = "O2_NC";
         }
@@ -889,11 +889,11 @@ namespace MainModulePresentation.Views.Graph
           // averaging treats like an analog output.
           if (e.Sensor.Outputs.ElementAt(0) is DiscreteOutput && e.Sensor.Outputs.ElementAt(1) is DiscreteOutput)
           {
-            this.SensorOutputType = OutputType.Output12;
+            this.SensorOutputType = OutputType.DiscreteAndDiscrete;
           }
           else
           {
-            this.SensorOutputType = OutputType.Output13;
+            this.SensorOutputType = OutputType.AnalogAndDiscrete;
           }
         }
         else
@@ -1010,7 +1010,7 @@ namespace MainModulePresentation.Views.Graph
     {
       // Only sensors with an analog first output drive the gauge. Discrete-only types keep the
       // timer stopped.
-      if (this.SensorOutputType == OutputType.Analog || this.SensorOutputType == OutputType.Output13)
+      if (this.SensorOutputType == OutputType.Analog || this.SensorOutputType == OutputType.AnalogAndDiscrete)
       {
         // Seeds the running average with the value shown now, so smoothing starts from the gauge's
         // current position and does not jump.

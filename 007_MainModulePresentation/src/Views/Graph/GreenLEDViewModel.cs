@@ -149,16 +149,16 @@ namespace MainModulePresentation.Views.Graph
         {
             switch (ParameterService.GetCurrentSensorMode())
             {
-                case SensorDetectionMode.Proximity:
+                case SensorDetectionMode.Proxi:
                     TreatGeneralSensor();
                     break;
                 case SensorDetectionMode.Window:
                     TreatGeneralSensor();
                     break;
-                case SensorDetectionMode.OnlyInside:
+                case SensorDetectionMode.Reflex:
                     SwitchOnGreenLED();
                     break;
-                case SensorDetectionMode.OnlyOutside:
+                case SensorDetectionMode.Hysteresis:
                     TreatGeneralSensor();
                     break;
             }

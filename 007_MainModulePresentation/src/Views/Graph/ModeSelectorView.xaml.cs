@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using TypeSensor=JaldeMex.XXSoftware.BusinessModel.Enums.TypeSensor;
 
 namespace MainModulePresentation.Views.Graph
  {

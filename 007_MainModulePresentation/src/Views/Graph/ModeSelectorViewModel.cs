@@ -179,7 +179,7 @@ namespace MainModulePresentation.Views.Graph
                         // This reads the property after the field was assigned just above, so it
                         // compares the new mode.
                         ComboxOutput2IsReadOnly = CurrentDetectionMode ==
-                                                  SensorDetectionMode.Level;
+                                                  SensorDetectionMode.Reflex;
                     }
                 }, DispatcherPriority.Normal);
         }

@@ -1,4 +1,3 @@
-using MainModulePresentation.Common;
 using System.Windows;
 using System.Windows.Controls;
 

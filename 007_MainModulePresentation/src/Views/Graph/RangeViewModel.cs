@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using Cinch;
-using JaldeMex.XXSoftware.Common.Selection;
-using JaldeMex.XXSoftware.Common.Graph;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using JaldeMex.XXSoftware.Common.Resource;
 using MainModulePresentation.Service;

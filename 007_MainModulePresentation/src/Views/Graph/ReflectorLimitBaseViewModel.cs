@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.ComponentModel.Composition;
 using Cinch;
-using JaldeMex.XXSoftware.Common.Selection;
-using JaldeMex.XXSoftware.Common.Graph;
 using System.Globalization;
 using ALVATRO.ToolPattern.Logging;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;

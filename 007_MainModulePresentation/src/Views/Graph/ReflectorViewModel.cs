@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using Cinch;
-using JaldeMex.XXSoftware.Common.Graph;
-using JaldeMex.XXSoftware.Common.Selection;
 using System.Globalization;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using MainModulePresentation.Service;
@@ -47,7 +45,7 @@ namespace MainModulePresentation.Views.Graph
                 PositionLabel = ParameterService.ReadParameter(9999);
             }
             else if (e.Parameter.Address == 67 &&
-                ParameterService.GetCurrentSensorMode() == JaldeMex.XXSoftware.BusinessModel.Entity.SensorDetectionMode.Well)
+                ParameterService.GetCurrentSensorMode() == JaldeMex.XXSoftware.BusinessModel.Entity.SensorDetectionMode.Reflex)
             {
                 PositionLabel = ParameterService.ReadParameter(9999);
             }

@@ -46,7 +46,7 @@ namespace MainModulePresentation.Views.Graph
             this.YellowLEDState = LedState.LightOff;
             if (IsDiscretOutput())
             {
-                Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.WithOut1);
+                Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.O1_NO);
             }
         }
 
@@ -58,7 +58,7 @@ namespace MainModulePresentation.Views.Graph
             this.YellowLEDState = LedState.LightOn;
             if (IsDiscretOutput())
             {
-                Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.WithOut2);
+                Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.O1_NC);
             }
         }
 

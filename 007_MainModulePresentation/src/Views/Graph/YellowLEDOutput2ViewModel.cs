@@ -46,12 +46,12 @@ namespace MainModulePresentation.Views.Graph
                 switch (vm.YellowLEDState)
                 {
                     case LedState.LightOn:
-                        Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.ComplementaryOut1);
+                        Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.O2_NO);
                         newState = LedState.LightOff;
                         break;
 
                     case LedState.LightOff:
-                        Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.ComplementaryOut2);
+                        Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.O2_NC);
                         newState = LedState.LightOn;
                         break;
 
@@ -85,7 +85,7 @@ namespace MainModulePresentation.Views.Graph
             this.YellowLEDState = LedState.LightOff;
             if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && IsDiscretOutput())
             {
-                Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.ComplementaryOut1);
+                Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.O2_NO);
             }
         }
 
@@ -94,7 +94,7 @@ namespace MainModulePresentation.Views.Graph
             this.YellowLEDState = LedState.LightOn;
             if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && IsDiscretOutput())
             {
-                Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.ComplementaryOut2);
+                Cinch.Mediator.Instance.NotifyColleagues<DiscreteOutputCombinaison>("SET_WIRING_IMAGE", DiscreteOutputCombinaison.O2_NC);
             }
         }
 

@@ -44,17 +44,17 @@ namespace MainModulePresentation.Views.Loading
             {
                 switch (e.Value)
                 {
-                    case CommunicationState.NoCommunication:
+                    case CommunicationState.None:
                         Rotate = false;
                         break;
 
-                    // Both Live and Live_Error keep the indicator spinning; states not listed
+                    // Both a communication and a configuration action keep the indicator spinning; states not listed
                     // leave Rotate unchanged.
-                    case CommunicationState.Live:
+                    case CommunicationState.InCommunication:
                         Rotate = true;
                         break;
 
-                    case CommunicationState.Live_Error:
+                    case CommunicationState.InConfiguration:
                         Rotate = true;
                         break;
 

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using Cinch;
-using ALVATRO.ToolPattern.Connect;
 using ALVATRO.ToolPattern.Parameters;
 using MainModulePresentation.Helper;
 using MainModulePresentation.ViewModel;
@@ -43,7 +42,7 @@ namespace MainModulePresentation.Views.NoiseParameters
             StateValues = Enum.GetValues(typeof(NoiseDetectionStateValue)).Cast<object>().ToList();
             // Runs before any sensor is selected, so ParameterExists decides whether this default
             // is written to the parameter service.
-            CurrentStateValue = NoiseDetectionStateValue.Off;
+            CurrentStateValue = NoiseDetectionStateValue.Disabled;
 
             paramService.ParameterChanged += (sender, args) =>
             {

@@ -35,7 +35,7 @@ namespace MainModulePresentation.Views.NoiseParameters
             MainModulePresentation.Service.ILogService logService)
             : base(msgBoxService, logService)
         {
-            this.NoiseDetectThresholdParamIndex = (int)ParameterId.NoiseDetect_Threshold;
+            this.NoiseDetectThresholdParamIndex = (int)ParameterId.NoisePhaseDetectThreshold;
 
             this.ParameterService = paramService;
             this.ProjectService = projectService;
@@ -55,7 +55,7 @@ namespace MainModulePresentation.Views.NoiseParameters
                 UIDispatcherHelper.InvokeAsync(
                     () =>
                     {
-                        if (args.Parameter.Address == (int)ParameterId.NoiseDetect_Enable)
+                        if (args.Parameter.Address == (int)ParameterId.NoisePhaseDetectMode)
                         {
                             this.UpdateStatePanel();
                         }
@@ -85,9 +85,9 @@ namespace MainModulePresentation.Views.NoiseParameters
         private void UpdateStatePanel()
         {
             // If the sensor has no enable parameter, the previous enabled state is kept.
-            if (this.ParameterService.ParameterExists((int)ParameterId.NoiseDetect_Enable))
+            if (this.ParameterService.ParameterExists((int)ParameterId.NoisePhaseDetectMode))
             {
-                switch (this.ParameterService.ReadParameter((int) ParameterId.NoiseDetect_Enable))
+                switch (this.ParameterService.ReadParameter((int) ParameterId.NoisePhaseDetectMode))
                 {
                     // "0" disables the panel. "2" and every other value, including unexpected
                     // ones, enable it.

@@ -190,8 +190,8 @@ namespace MainModulePresentation.Views.OutputSettings
             // branch and gets an empty label.
             Dictionary<OutputType, Action> createOutputNumberMethode = new Dictionary<OutputType, Action>()
             {
-                { OutputType.None, () => { OutputNumber = string.Empty; } },
-                { OutputType.Dual, () => { OutputNumber = string.Format(CultureInfo.CurrentCulture, "#{0}", OutputId); } },
+                { OutputType.Discrete, () => { OutputNumber = string.Empty; } },
+                { OutputType.DiscreteAndDiscrete, () => { OutputNumber = string.Format(CultureInfo.CurrentCulture, "#{0}", OutputId); } },
             };
 
             if (createOutputNumberMethode.ContainsKey(ProjectService.CurrentProject.CurrentSensor.TypeOfOutput))

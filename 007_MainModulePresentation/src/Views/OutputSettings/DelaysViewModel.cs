@@ -175,7 +175,7 @@ namespace MainModulePresentation.Views.OutputSettings
                 {
                     // Output 2 depends on the detection mode rather than the output type. It is
                     // hidden on single-output sensors and in material detection mode.
-                    IsDelaysVisible = ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.MaterialDetection;
+                    IsDelaysVisible = ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary;
                 }
             }
         }
@@ -229,9 +229,9 @@ namespace MainModulePresentation.Views.OutputSettings
         {
             Dictionary<OutputType, Action> createOutputNumberMethode = new Dictionary<OutputType, Action>()
             {
-                { OutputType.None, () => { OutputNumber = string.Empty; } },
+                { OutputType.AnalogAndDiscrete, () => { OutputNumber = string.Empty; } },
                 { OutputType.Discrete, () => { OutputNumber = string.Empty; } },
-                { OutputType.Dual, () => { OutputNumber = string.Format(CultureInfo.CurrentCulture, "#{0}", OutputId); } },
+                { OutputType.DiscreteAndDiscrete, () => { OutputNumber = string.Format(CultureInfo.CurrentCulture, "#{0}", OutputId); } },
                 { OutputType.Analog, () => { OutputNumber = string.Format(CultureInfo.CurrentCulture, "#{0}", OutputId); } },
             };
 
@@ -240,7 +240,7 @@ namespace MainModulePresentation.Views.OutputSettings
 
             // This must run after the per-type label. Material detection on a dual-output sensor
             // clears whatever label was set just before.
-            if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.MaterialDetection)
+            if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Complementary)
             {
                 OutputNumber = string.Empty;
             }

@@ -78,7 +78,7 @@ namespace MainModulePresentation.Views.OutputSettings
         /// </summary>
         private bool ApplySecondEcholossLimit()
         {
-            return this.ProjectService.CurrentProject.CurrentSensor.HasDualOutput && this.ParameterService.ParameterExists(secondEcholossLimitParameterId) && this.ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.PLC_Teach_In;
+            return this.ProjectService.CurrentProject.CurrentSensor.HasDualOutput && this.ParameterService.ParameterExists(secondEcholossLimitParameterId) && this.ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary;
         }
 
 

@@ -1,8 +1,5 @@
 using System.Windows;
 using MainModulePresentation.Control;
-using CommonResources.Helpers;
-using SutBrick;
-using SutBrick.Core.Interfaces;
 using System.IO.Ports;
 using System.Windows.Controls;
 

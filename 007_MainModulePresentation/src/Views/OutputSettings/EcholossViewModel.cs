@@ -75,7 +75,7 @@ namespace MainModulePresentation.Views.OutputSettings
                                                             {
                                                                 // The second output row is hidden in PLC teach-in
                                                                 // mode.
-                                                                DisplayRowO2 = (paramService.GetCurrentSensorMode2() != SensorDetectionMode2.PLC_Teach_In);
+                                                                DisplayRowO2 = (paramService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary);
                                                             }
 
                                                             // A state written elsewhere is read back so the
@@ -99,7 +99,7 @@ namespace MainModulePresentation.Views.OutputSettings
                                                         {
                                                             if(args.Sensor.HasDualOutput)
                                                             {
-                                                                DisplayRowO2 = (paramService.GetCurrentSensorMode2() != SensorDetectionMode2.PLC_Teach_In);
+                                                                DisplayRowO2 = (paramService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary);
                                                             }
                                                             else
                                                             {
@@ -130,7 +130,7 @@ namespace MainModulePresentation.Views.OutputSettings
         {
             if (ProjectService.HasCurrentSensor)
             {
-                IsEcholossVisible = ParameterService.GetCurrentSensorMode() != SensorDetectionMode.Photoelectronic_energetic_barrier_check;
+                IsEcholossVisible = ParameterService.GetCurrentSensorMode() != SensorDetectionMode.Reflex;
             }
         }
 

@@ -74,7 +74,7 @@ namespace MainModulePresentation.Views.OutputSettings
             // An output type outside these cases leaves the previous values and lists on screen.
             switch (CurrentSensorType)
             {
-              case OutputType.CommutedAnalog:
+              case OutputType.Analog:
                 IsTranslatedOutputFunction = true;
                 // Outputs must hold at least one entry, or two for the dual cases, or ElementAt
                 // throws. The exception is then logged and handled by the catch below.
@@ -92,7 +92,7 @@ namespace MainModulePresentation.Views.OutputSettings
                 IsHiddenRowOutput2 = true;
                 break;
 
-              case OutputType.CommutedDiscrete:
+              case OutputType.Discrete:
                 IsTranslatedOutputFunction = false;
                 CurrentOutput1Type = e.Sensor.Outputs.ElementAt(0).TranslatedName;
                 currentOutput1FunctionValue = (DiscreteOutputFunctionValue)Int32.Parse(ParameterService.ReadParameter(TypeOfOutput1));
@@ -106,7 +106,7 @@ namespace MainModulePresentation.Views.OutputSettings
                 IsHiddenRowOutput2 = true;
                 break;
 
-              case OutputType.CommutedAnalogCommmutedDiscrete:
+              case OutputType.AnalogAndDiscrete:
                 IsTranslatedOutputFunction = true;
                 CurrentOutput1Type = e.Sensor.Outputs.ElementAt(0).TranslatedName;
                 currentOutput1FunctionValue = (AnalogOutputFunctionValue)Int32.Parse(ParameterService.ReadParameter(TypeOfOutput1));
@@ -127,7 +127,7 @@ namespace MainModulePresentation.Views.OutputSettings
                 Output2Values = Enum.GetValues(typeof(DiscreteOutputFunctionValue)).Cast<object>().ToList();
                 break;
 
-              case OutputType.CommutedDiscreteCommmutedDiscrete:
+              case OutputType.DiscreteAndDiscrete:
                 IsTranslatedOutputFunction = false;
                 CurrentOutput1Type = e.Sensor.Outputs.ElementAt(0).TranslatedName;
                 currentOutput1FunctionValue = (DiscreteOutputFunctionValue)Int32.Parse(ParameterService.ReadParameter(TypeOfOutput1));
@@ -256,12 +256,12 @@ namespace MainModulePresentation.Views.OutputSettings
       }
       else
       {
-        IsTranslatedOutputFunction = ParameterService.GetCurrentSensorMode() == SensorDetectionMode.Coded;
+        IsTranslatedOutputFunction = ParameterService.GetCurrentSensorMode() == SensorDetectionMode.Reflex;
       }
       if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput)
       {
         // In shared mode, output 2 takes output 1's flag. Otherwise it is left as it was.
-        if (ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Partagee)
+        if (ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Complementary)
         {
           IsTranslatedOutput2Function = IsTranslatedOutputFunction;
         }
@@ -278,13 +278,13 @@ namespace MainModulePresentation.Views.OutputSettings
       {
         // A discrete output 2 is translated when it is in Coded mode, or when it is in shared mode
         // and output 1 is Coded.
-        IsTranslatedOutput2Function = ((ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Partagee) && (ParameterService.GetCurrentSensorMode() == SensorDetectionMode.Coded))
-                                                      || (ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Coded);
+        IsTranslatedOutput2Function = ((ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Complementary) && (ParameterService.GetCurrentSensorMode() == SensorDetectionMode.Reflex))
+                                                      || (ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Proxi);
       }
       // In shared mode, output 2 cannot be edited on its own and its row is hidden. These two
       // flags always hold opposite values.
-      IsFunctionOutput2Enable = !(ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Partagee);
-      IsHiddenRowOutput2 = ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Partagee;
+      IsFunctionOutput2Enable = !(ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Complementary);
+      IsHiddenRowOutput2 = ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Complementary;
     }
 
     #endregion
@@ -576,21 +576,21 @@ namespace MainModulePresentation.Views.OutputSettings
       // not caught here.
       switch (CurrentSensorType)
       {
-        case OutputType.CommutedAnalog:
+        case OutputType.Analog:
           CurrentOutput1FunctionValue = (AnalogOutputFunctionValue)Int32.Parse(ParameterService.ReadParameterDefaultValue(TypeOfOutput1));
           break;
 
-        case OutputType.CommutedDiscrete:
+        case OutputType.Discrete:
           CurrentOutput1FunctionValue = (DiscreteOutputFunctionValue)Int32.Parse(ParameterService.ReadParameterDefaultValue(TypeOfOutput1));
           break;
 
-        case OutputType.CommutedAnalogCommmutedDiscrete:
+        case OutputType.AnalogAndDiscrete:
           CurrentOutput1FunctionValue = (AnalogOutputFunctionValue)Int32.Parse(ParameterService.ReadParameterDefaultValue(TypeOfOutput1));
 
           CurrentOutput2FunctionValue = (DiscreteOutputFunctionValue)Int32.Parse(ParameterService.ReadParameterDefaultValue(TypeOfOutput2));
           break;
 
-        case OutputType.CommutedDiscreteCommmutedDiscrete:
+        case OutputType.DiscreteAndDiscrete:
           CurrentOutput1FunctionValue = (DiscreteOutputFunctionValue)Int32.Parse(ParameterService.ReadParameterDefaultValue(TypeOfOutput1));
 
           CurrentOutput2FunctionValue = (DiscreteOutputFunctionValue)Int32.Parse(ParameterService.ReadParameterDefaultValue(TypeOfOutput2));

@@ -1,14 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using SutBrick;
-using SutBrick.Core.Interfaces;
-using MainModulePresentation.Utilities;
 using JaldaVex.Business.Interfaces;
-using SfUtility;
-using CommonResources.Helpers;
-using MainModulePresentation.EditWindows;
-using MainModuleResources.Localization;
-using DAS;
 using JaldeMex.XXSoftware.Common;
 
 namespace MainModulePresentation.Views.OutputSettings

@@ -47,8 +47,8 @@ namespace MainModulePresentation.Views.OutputSettings
 			PulseLength2 = new PulseLengthViewModel(outputId: 2, projectService: projectService, paramService: paramService, userSettingService: userSettingService, TSFparametersService: TSFparametersService, msgBoxService: msgBoxService, logService: logService);
 
             // Average Response Time
-            AverageResponseTime1 = new AverageViewModel(output_id:1,projectService:projectService,paramService:paramService,userSettingService:userSettingService,TSFparametersService:TSFparametersService, msgBoxService: msgBoxService, logService: logService);
-		    AverageResponseTime2 = new AverageViewModel(output_id:2, projectService:projectService, paramService:paramService, userSettingService:userSettingService, TSFparametersService:TSFparametersService, msgBoxService: msgBoxService, logService: logService);
+            AverageResponseTime1 = new AverageViewModel(outputId:1,projectService:projectService,paramService:paramService,userSettingService:userSettingService,TSFparametersService:TSFparametersService, msgBoxService: msgBoxService, logService: logService);
+		    AverageResponseTime2 = new AverageViewModel(outputId:2, projectService:projectService, paramService:paramService, userSettingService:userSettingService, TSFparametersService:TSFparametersService, msgBoxService: msgBoxService, logService: logService);
 
         
 
@@ -57,8 +57,8 @@ namespace MainModulePresentation.Views.OutputSettings
 
 
             // Time delays for UT, THRU-Beam, RETRO configurations
-            Delays1 = new DelaysViewModel(output_id: 1, projectService:projectService,paramService:paramService,userSettingService:userSettingService,msgBoxService:msgBoxService,TSFparametersService:TSFparametersService, logService: logService);
-            Delays2 = new DelaysViewModel(output_id: 2, projectService:projectService,paramService:paramService,userSettingService:userSettingService,msgBoxService:msgBoxService, TSFparametersService: TSFparametersService, logService: logService);
+            Delays1 = new DelaysViewModel(outputId: 1, projectService:projectService,paramService:paramService,userSettingService:userSettingService,msgBoxService:msgBoxService,TSFparametersService:TSFparametersService, logService: logService);
+            Delays2 = new DelaysViewModel(outputId: 2, projectService:projectService,paramService:paramService,userSettingService:userSettingService,msgBoxService:msgBoxService, TSFparametersService: TSFparametersService, logService: logService);
 
             // Counts setting usage: each change to a parameter owned by this tab adds one to the
             // matching product counter. The handler runs on the thread that raises the event, not

@@ -101,8 +101,8 @@ namespace MainModulePresentation.Views.OutputSettings
             // parameter reset when the pulse is enabled.
             Dictionary<int, int[]> PulseLengthParameterIds = new Dictionary<int, int[]>
             {
-                {1, new int[] { (int) ParameterId.OutSig1PulseLength, (int) ParameterId.OutSig1DelayAfter } },
-                {2, new int[] { (int) ParameterId.OutSig2PulseLength, (int) ParameterId.OutSig2DelayAfter } }
+                {1, new int[] { (int) ParameterId.PulseLength, (int) ParameterId.DelaysOff } },
+                {2, new int[] { (int) ParameterId.PulseLength2, (int) ParameterId.DelaysOff2 } }
             };
 
             this.OutputId = outputId;
@@ -126,8 +126,8 @@ namespace MainModulePresentation.Views.OutputSettings
                 UIDispatcherHelper.InvokeAsync(
                     () =>
                     {
-                        if (args.Parameter.Address == (int)ParameterId.Output1Function
-                            || args.Parameter.Address == (int)ParameterId.Output2Function)
+                        if (args.Parameter.Address == (int)ParameterId.TypeOfOutput1
+                            || args.Parameter.Address == (int)ParameterId.TypeOfOutput2)
                         {
                             this.ManagePanelVisibilityMode();
                             // updateProperty false sets the field directly, so the setter's side
@@ -187,7 +187,7 @@ namespace MainModulePresentation.Views.OutputSettings
                     {
                         // Output 1 is hidden in OutOfFrame mode, which is read from the first
                         // mode.
-                        this.IsPulseLengthVisible = (ParameterService.GetCurrentSensorMode() != SensorDetectionMode.OutOfFrame);
+                        this.IsPulseLengthVisible = (ParameterService.GetCurrentSensorMode() != SensorDetectionMode.Reflex);
                     }
                 }
                 else if (this.OutputId == 2)
@@ -202,7 +202,7 @@ namespace MainModulePresentation.Views.OutputSettings
                         {
                             // Output 2 reads the second mode, and is hidden in OutOfFrame and in
                             // Retro_80PA.
-                            this.IsPulseLengthVisible = (ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.OutOfFrame) && (ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Retro_80PA);
+                            this.IsPulseLengthVisible = (ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary) && (ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary);
                         }
                     }
                     else
@@ -252,10 +252,10 @@ namespace MainModulePresentation.Views.OutputSettings
             // Get number property        
             var dico = new Dictionary<OutputType, Action>
             {
-                { OutputType.ANALOG, () => { this.OutputNumber = string.Empty; }},
-                { OutputType.USER,   () => { this.OutputNumber = string.Empty; } },
-                { OutputType.SWICUR, () => { this.OutputNumber = $"#{this.OutputId}"; } },
-                { OutputType.SWIVOL, () => { this.OutputNumber = $"#{this.OutputId}"; } }
+                { OutputType.Analog, () => { this.OutputNumber = string.Empty; }},
+                { OutputType.Discrete,   () => { this.OutputNumber = string.Empty; } },
+                { OutputType.DiscreteAndDiscrete, () => { this.OutputNumber = $"#{this.OutputId}"; } },
+                { OutputType.AnalogAndDiscrete, () => { this.OutputNumber = $"#{this.OutputId}"; } }
             };
 
             // Switching outputs show "#1" or "#2" and the others show nothing. A TypeOfOutput not
@@ -264,7 +264,7 @@ namespace MainModulePresentation.Views.OutputSettings
 
             // On a dual output sensor in second-mode OutOfFrame, the number is cleared whatever
             // the output type.
-            if (this.ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.OutOfFrame)
+            if (this.ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Complementary)
             {
                 this.OutputNumber = string.Empty;
             }

@@ -477,8 +477,8 @@ namespace MainModulePresentation.Views.Selection
             // Deadband and range come from the parameter service keyed by reference, not from the
             // sensor object, so a reference with no stored parameter shows whatever that service
             // returns.
-            this.Deadband = paramService.ReadParameterFromDB(displayedSensor.Reference, ParamId.DeadbandTranslatedString);
-            this.Range = paramService.ReadParameterFromDB(displayedSensor.Reference, ParamId.RangeTranslatedString);
+            this.Deadband = paramService.ReadParameterFromDB(displayedSensor.Reference, ParameterId.Deadband);
+            this.Range = paramService.ReadParameterFromDB(displayedSensor.Reference, ParameterId.Range);
             this.SensorDesign = displayedSensor.Design.TranslatedName;
             this.Connection = displayedSensor.ElectricalConnection;
             this.Diameter = displayedSensor.Diameter.TranslatedName;

@@ -10,7 +10,6 @@ using System.Threading;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Cinch;
-using JaldeMex.XXSoftware.Business;
 using JaldeMex.XXSoftware.BusinessModel.Dto;
 using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
@@ -1240,7 +1239,7 @@ namespace MainModulePresentation.Views.Selection
         /// Auto-detect and rename are enabled only while communication is off. Both open their own
         /// session.
         /// </summary>
-        private bool CanExecuteAutoDetectCommand => CommunicationService.CurrentState == CommunicationState.Off;
+        private bool CanExecuteAutoDetectCommand => CommunicationService.CurrentState == CommunicationState.None;
 
         private void ExecuteAutoDetectCommand()
         {
@@ -1296,7 +1295,7 @@ namespace MainModulePresentation.Views.Selection
 
         public SimpleCommand<object, object> ChangeRefNameCommand => changeRefNameCommand;
 
-        private bool CanExecuteChangeRefNameCommand => CommunicationService.CurrentState == CommunicationState.Off;
+        private bool CanExecuteChangeRefNameCommand => CommunicationService.CurrentState == CommunicationState.None;
 
         private void ExecuteChangeRefNameCommand()
         {

@@ -107,7 +107,7 @@ namespace MainModulePresentation.Views.Selection
                 // entry itself, so the lookup runs on every click. If the lookup or popup creation
                 // throws, the error is logged and passed to TreatException instead of reaching the
                 // command caller.
-                popupService.ShowPopup<InformationPopupViewModel>(typeof(InformationPopupView), new InformationPopupViewModel(MessageBoxService, projectService, paramService, searchService.GetFullSensor(Sensor.Reference), configuration, LogService));
+                popupService.ShowPopup<InformationPopupViewModel>(typeof(InformationPopupView), new InformationPopupViewModel(MessageBoxService, projectService, paramService, searchService.GetFullSensor(Sensor.Reference), configuration, LogService), null);
             }
             catch (Exception exception)
             {

@@ -98,7 +98,7 @@ namespace MainModulePresentation.Views.Settings
         {
             // Only a finished measurement refresh moves the graph target. Other communication
             // actions are ignored.
-            if (e.Action == CommunicationAction.RefreshMeasurement)
+            if (e.Action == CommunicationAction.Measure)
             {
                 GraphViewModel.UpdateTargetPosition();
             }

@@ -219,16 +219,16 @@ namespace MainModulePresentation.Views.TeachMethodSettings
                 }
                 else if (new Dictionary<Tuple<SensorDetectionMode, SensorDetectionMode2>, Tuple<bool, string>>()
                 {
-                    { Tuple.Create(SensorDetectionMode.RADAR, SensorDetectionMode2.NORMAL), Tuple.Create(true, string.Empty) },
-                    { Tuple.Create(SensorDetectionMode.LASER, SensorDetectionMode2.NORMAL), Tuple.Create(true, string.Empty) },
-                    { Tuple.Create(SensorDetectionMode.RADAR, SensorDetectionMode2.WINDOW), Tuple.Create(true, string.Empty) },
-                    { Tuple.Create(SensorDetectionMode.LASER, SensorDetectionMode2.WINDOW), Tuple.Create(true, string.Empty) },
-                    { Tuple.Create(SensorDetectionMode.RADAR, SensorDetectionMode2.TWO_SENSE), Tuple.Create(true, string.Empty) },
-                    { Tuple.Create(SensorDetectionMode.LASER, SensorDetectionMode2.TWO_SENSE), Tuple.Create(true, string.Empty) },
-                    { Tuple.Create(SensorDetectionMode.LASER, SensorDetectionMode2.REBOUND), Tuple.Create(true, "#1") },
-                    { Tuple.Create(SensorDetectionMode.RADAR, SensorDetectionMode2.REBOUND), Tuple.Create(true, "#1") },
-                    { Tuple.Create(SensorDetectionMode.FIBER, SensorDetectionMode2.NORMAL), Tuple.Create(true, "#2") },
-                    { Tuple.Create(SensorDetectionMode.FIBER, SensorDetectionMode2.WINDOW), Tuple.Create(true, "#2") }
+                    { Tuple.Create(SensorDetectionMode.Window, SensorDetectionMode2.Hysteresis), Tuple.Create(true, string.Empty) },
+                    { Tuple.Create(SensorDetectionMode.Hysteresis, SensorDetectionMode2.Hysteresis), Tuple.Create(true, string.Empty) },
+                    { Tuple.Create(SensorDetectionMode.Window, SensorDetectionMode2.Window), Tuple.Create(true, string.Empty) },
+                    { Tuple.Create(SensorDetectionMode.Hysteresis, SensorDetectionMode2.Window), Tuple.Create(true, string.Empty) },
+                    { Tuple.Create(SensorDetectionMode.Window, SensorDetectionMode2.Complementary), Tuple.Create(true, string.Empty) },
+                    { Tuple.Create(SensorDetectionMode.Hysteresis, SensorDetectionMode2.Complementary), Tuple.Create(true, string.Empty) },
+                    { Tuple.Create(SensorDetectionMode.Hysteresis, SensorDetectionMode2.Proxi), Tuple.Create(true, "#1") },
+                    { Tuple.Create(SensorDetectionMode.Window, SensorDetectionMode2.Proxi), Tuple.Create(true, "#1") },
+                    { Tuple.Create(SensorDetectionMode.Reflex, SensorDetectionMode2.Hysteresis), Tuple.Create(true, "#2") },
+                    { Tuple.Create(SensorDetectionMode.Reflex, SensorDetectionMode2.Window), Tuple.Create(true, "#2") }
                 }.TryGetValue(Tuple.Create(this.ParameterService.GetCurrentSensorMode(), this.ParameterService.GetCurrentSensorMode2()), out Tuple<bool, string> visibleControlValuePair))
                 {
                     this.ShowOffsetView = visibleControlValuePair.Item1;
@@ -240,7 +240,7 @@ namespace MainModulePresentation.Views.TeachMethodSettings
                     this.OffsetOutputNumber = string.Empty;
                 }
             }
-            else if (sensor.Outputs[0] is DiscreteOutput && (this.ParameterService.GetCurrentSensorMode() == SensorDetectionMode.RADAR || this.ParameterService.GetCurrentSensorMode() == SensorDetectionMode.LASER) || sensor.Outputs[0] is AnalogOutput)
+            else if (sensor.Outputs[0] is DiscreteOutput && (this.ParameterService.GetCurrentSensorMode() == SensorDetectionMode.Window || this.ParameterService.GetCurrentSensorMode() == SensorDetectionMode.Hysteresis) || sensor.Outputs[0] is AnalogOutput)
             {
                 this.ShowOffsetView = true;
                 this.OffsetOutputNumber = string.Empty;

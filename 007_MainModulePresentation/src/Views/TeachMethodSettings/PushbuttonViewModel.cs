@@ -55,7 +55,7 @@ namespace MainModulePresentation.Views.TeachMethodSettings
             projectService.SensorSelected += this.OnProjectServiceSensorSelected;
             paramService.ParameterChanged += this.OnParamServiceParameterChanged;
             this.StateValues = System.Enum.GetValues(typeof(SensorTeachValue)).Cast<object>().ToList();
-            this.CurrentStateValue = SensorTeachValue.TeachOpOn;
+            this.CurrentStateValue = SensorTeachValue.Enabled;
             this.pushButtonByDefault = new SimpleCommand<object, object>(x => this.CanExecutePushButtonByDefaultCommand, x => this.ExecutePushButtonByDefaultCommand());
         }
 

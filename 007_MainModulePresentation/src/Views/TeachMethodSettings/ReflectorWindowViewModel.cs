@@ -268,7 +268,7 @@ namespace MainModulePresentation.Views.TeachMethodSettings
             // The panel is shown only when the first output is discrete and the sensor is in
             // reflector window mode. Outputs must hold at least one element, or indexing it
             // throws.
-            this.ShowReflectorWindowView = sensor.Outputs[0] is DiscreteOutput && ParameterService.GetCurrentSensorMode() == SensorDetectionMode.ReflectorWindow;
+            this.ShowReflectorWindowView = sensor.Outputs[0] is DiscreteOutput && ParameterService.GetCurrentSensorMode() == SensorDetectionMode.Reflex;
         }
 
         /// <summary>

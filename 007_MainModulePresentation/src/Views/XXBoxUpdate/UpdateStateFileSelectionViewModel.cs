@@ -2,7 +2,6 @@ using Cinch;
 using MainModulePresentation.Helper;
 using MainModulePresentation.Service;
 using SutCommon = JaldeMex.XXSoftware.Common.Resource;
-using Resource = JaldeMex.XXSoftware.Common.Properties.Resources;
 using System;
 using System.ComponentModel;
 using System.IO;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading;
 using SutCommon = JaldeMex.XXSoftware.Common.Resource;
-using Resource = JaldeMex.XXSoftware.Common.Properties.Resources;
 using Cinch;
 using MainModulePresentation.ViewModel;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;

@@ -1,8 +1,5 @@
 #region Namespaces
 
-using ALVATRO.ToolPattern.WorkItems;
-using ALVATRO.ToolPattern.Presentation.Shell.Extensibility;
-using ALVATRO.ToolPattern.Presentation.ViewModels;
 using ALVATRO.ToolPattern.ComponentModel;
 using System.Windows.Input;
 using System.Windows;
@@ -10,7 +7,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Collections.ObjectModel;
 using JaldaVex.Business.Interfaces;
 using ALVATRO.ToolPattern;
-using ALVATRO.ToolPattern.Presentation.Views;
 
 #endregion
 

@@ -1,5 +1,5 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
 using JaldeMex.XXSoftware.BusinessModel.Entity;
 using ALVATRO.Modules.Settings.Extensibility;
 using ALVATRO.ToolPattern.Controllers;
@@ -32,6 +32,7 @@ namespace ALVATRO.Modules.Settings.Panel.WorkItems.Root
       WorkItem.Container.RegisterInstance<IController>(this);
 
       base.Configure();
+      SettingsPanelRegistration.Register(WorkItem);
 
       WorkItem.GetInstance<IShell>().Started += OnShellStarted;
     }

@@ -143,9 +143,8 @@ namespace ALVATRO.Modules.Settings.Panel.WorkItems.Root.Screens.General
       this.description = localizationProvider.GetLocalizedData(GeneralViewModel.ResourceKey, "Description");
       foreach (var culture in localizationProvider.SupportedCultures)
         ListCulture.Add(culture);
-      // The Select is not materialised, so each enumeration creates new items; lookups therefore
-      // match on Value, never on reference.
-      ListDistanceUnit = Enum.GetValues(typeof(UserDistanceUnit)).Cast<int>().ToList().Select((x => new DistanceUnitItem(Controller, localizationProvider, (UserDistanceUnit)x)));
+      // The items are made once, so lookups by Value return the item the selection holds.
+      ListDistanceUnit = Enum.GetValues(typeof(UserDistanceUnit)).Cast<int>().ToList().Select((x => new DistanceUnitItem(Controller, localizationProvider, (UserDistanceUnit)x))).ToList();
 
       Initialize();
       // Current values are read only after the shell starts, when the culture and parameters are
@@ -156,6 +155,8 @@ namespace ALVATRO.Modules.Settings.Panel.WorkItems.Root.Screens.General
         {
           TheCulture = localizationProvider.Culture;
           DistanceUnit = ListDistanceUnit.Single(x => (int)x.Value == parametersService.GetValue<int>(DistanceUnitParameterName));
+          // Reading the stored values is no change to apply.
+          HasChanges = false;
         }
         catch (Exception ex)
         {
@@ -202,6 +203,7 @@ namespace ALVATRO.Modules.Settings.Panel.WorkItems.Root.Screens.General
     {
       TheCulture = this.localizationProvider.Culture;
       DistanceUnit = ListDistanceUnit.Single(x => (int)x.Value == parametersService.GetValue<int>(DistanceUnitParameterName));
+      HasChanges = false;
     }
   }
 }

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace JaldaVex.Sample.FeedbackZone
+{
+  public partial class ConsoleTabView : UserControl
+  {
+    public ConsoleTabView()
+    {
+      InitializeComponent();
+    }
+  }
+}

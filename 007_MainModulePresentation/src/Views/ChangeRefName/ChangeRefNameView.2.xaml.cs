@@ -1,0 +1,15 @@
+using System.Windows;
+
+namespace MainModulePresentation.Views.ChangeRefName
+{
+    /// <summary>
+    /// Interaction logic for ChangeRefNameView.xaml (its view model is in ChangeRefNameView.xaml.cs)
+    /// </summary>
+    public partial class ChangeRefNameView : Window
+    {
+        public ChangeRefNameView()
+        {
+            InitializeComponent();
+        }
+    }
+}
