@@ -7,17 +7,14 @@ using ALVATRO.ToolPattern.Presentation.Shell;
 using ALVATRO.ToolPattern.Presentation.ViewModels;
 using ALVATRO.ToolPattern.WorkItems;
 using ALVATRO.ToolPattern.Presentation.Data;
-using ALVATRO.ToolPattern.Presentation.Shell.Extensions;
 using ALVATRO.ToolPattern.Presentation.Shell.Extensibility;
 using System.Windows;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
-using ALVATRO.ToolPattern.Common;
 using ALVATRO.ToolPattern.Localization;
-using ALVATRO.ToolPattern.Tracing;
-using SutBrick;
 using System.IO;
 using Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
 using ALVATRO.ToolPattern.Presentation.ScreenControllers;
 using ALVATRO.ToolPattern.Controllers;
 using JaldaVex.Utility.UndoRedo;
@@ -28,6 +25,17 @@ using System.Windows.Threading;
 using ALVATRO.ToolPattern.Parameters;
 using System.Globalization;
 using System.Diagnostics;
+using Cinch;
+using CommonServiceLocator;
+using JaldeMex.XXSoftware.BusinessLogic;
+using JaldeMex.XXSoftware.BusinessModel.DataAccess;
+using JaldeMex.XXSoftware.DataAccess;
+using MainModulePresentation;
+using MainModulePresentation.MenuButton;
+using MainModulePresentation.Service;
+using MainModulePresentation.View.Menu;
+using MainModulePresentation.ViewModel;
+using MainModulePresentation.Views.Graph;
 
 namespace MainModuleModule
 {
@@ -41,6 +49,38 @@ namespace MainModuleModule
 
 		}
 		#endregion
+
+        /// <summary>
+        /// The root controller takes the user settings in its constructor, so the business
+        /// services are registered before it is built.
+        /// </summary>
+        public override void Configure()
+        {
+            RegisterBusinessServices(Context.WorkItem.Container);
+            base.Configure();
+        }
+
+        /// <summary>
+        /// The business services (008) and the catalogue (010), one instance each.
+        /// </summary>
+        public static void RegisterBusinessServices(IUnityContainer container)
+        {
+            container.RegisterSingleton<IUnitOfWork, EntityFrameworkUnitOfWork>();
+            container.RegisterSingleton<IConfigurationProvider, ConfigurationProvider>();
+            container.RegisterSingleton<ISutBrickService, SutBrickService>();
+            // SettingPanelView asks the service locator for the class itself.
+            container.RegisterSingleton<UserSettingService>();
+            container.RegisterType<IUserSettingService, UserSettingService>();
+            container.RegisterSingleton<ICommunicationService, CommunicationService>();
+            container.RegisterSingleton<IBootloaderService, BootloaderService>();
+            container.RegisterSingleton<IComPortSelectorService, ComPortSelectorService>();
+            container.RegisterSingleton<IProjectService, ProjectService>();
+            container.RegisterSingleton<IParameterService, ParameterService>();
+            container.RegisterSingleton<IAnalyzerRecordService, AnalyzerRecordService>();
+            container.RegisterSingleton<ISensorSearchService, SensorSearchService>();
+            container.RegisterSingleton<ISoftwareUpdaterService, SoftwareUpdaterService>();
+            container.RegisterSingleton<IUsbNotificationService, UsbNotificationService>();
+        }
     }
 
     public class RootWorkItemController : WorkItemController
@@ -152,6 +192,59 @@ namespace MainModuleModule
               
         }  
 
+        /// <summary>
+        /// Registers what the screens resolve: the presentation services, the shared view models
+        /// and the three screens with their controllers.
+        /// </summary>
+        protected override void Configure()
+        {
+            base.Configure();
+            IUnityContainer container = WorkItem.Container;
+            // The services below take the controller of the module's work item; the setting
+            // panels reach the user settings through the service locator.
+            container.RegisterInstance<IController>(this);
+            ServiceLocator.SetLocatorProvider(() => WorkItem.GetInstance<IServiceLocator>());
+
+            container.RegisterSingleton<IViewModelResolver, ViewModelResolver>();
+            container.RegisterSingleton<ILogService, FeedbackLogService>();
+            container.RegisterSingleton<IPopupService, ZallanexPopupService>();
+            container.RegisterSingleton<IComSessionService, ComSessionService>();
+            container.RegisterSingleton<ITaskScheduler, QuartzTaskScheduler>();
+            container.RegisterSingleton<IFolderBrowserService, FolderBrowserService>();
+            // A new edit context at each request: the undo service keeps the one it got, the main
+            // view model hands out another, empty one while undo is off.
+            container.RegisterType<IJaldaVexEditContext, JaldaVexEditContext>("TheEditContext");
+            container.RegisterSingleton<IUndoManager, UndoRedoService>();
+            container.RegisterSingleton<MainModulePresentation.HelpPanel.HelpService>();
+            container.RegisterSingleton<IMessageBoxService, SensorMessageBoxService>();
+            container.RegisterSingleton<IOpenFileService, OpenFileService>();
+            container.RegisterSingleton<ISaveFileService, SaveFileService>();
+            container.RegisterSingleton<IUIVisualizerService, UIVisualizerService>();
+
+            // One graph, one target and one menu, shared by the tabs that show them.
+            container.RegisterSingleton<GraphViewModel>(ViewModelNames.GraphViewModel);
+            container.RegisterSingleton<TargetViewModel>(ViewModelNames.GraphTargetViewModel);
+            container.RegisterSingleton<MenuViewModel>();
+
+            // Each screen: its view model and its view under one name, and the controller that
+            // shows them in a region of the shell.
+            container.RegisterSingleton<ViewModel, MainViewModel>("MainViewModel");
+            container.RegisterType<FrameworkElement, MainView>("MainViewModel");
+            container.RegisterSingleton<SingleScreenController>("MainScreenController",
+                new InjectionProperty("RegionName", "Main"), new InjectionProperty("ScreenName", "MainViewModel"));
+            container.RegisterType<ViewModel, HelpPanelViewModel>("HelpPanelViewModel");
+            container.RegisterType<FrameworkElement, HelpPanelView>("HelpPanelViewModel");
+            container.RegisterSingleton<SingleScreenController>("HelpPanelScreenController",
+                new InjectionProperty("RegionName", "Help"), new InjectionProperty("ScreenName", "HelpPanelViewModel"));
+            container.RegisterSingleton<CompositeController>("HelpTabCC", new InjectionConstructor(
+                new ResolvedParameter<WorkItem>(),
+                new ResolvedArrayParameter<Controller>(new ResolvedParameter<SingleScreenController>("HelpPanelScreenController"))));
+            container.RegisterType<ViewModel, StatusBarViewModel>("StatusBarViewModel");
+            container.RegisterType<FrameworkElement, StatusBarView>("StatusBarViewModel");
+            container.RegisterSingleton<SingleScreenController>("StatusBarScreenController",
+                new InjectionProperty("RegionName", "StatusBar"), new InjectionProperty("ScreenName", "StatusBarViewModel"));
+        }
+
         protected override void Start()
         {
 			base.Start();
@@ -183,6 +276,18 @@ namespace MainModuleModule
             // Resolving the singleton once creates the button now, so it joins the toolbar
             // extension point without a view asking for it.
             WorkItem.GetInstance<ToolBarItem>("UndoStackButton");    
+            WorkItem.Container.RegisterSingleton<ToolBarItem, RedoStackButton>("RedoStackButton", new InjectionConstructor(
+                new ExtensionPointInjectionValue(typeof(IExtensionPoint<ToolBarMenuButtonItem>), typeof(ToolBarMenuButtonItem), RedoStackButton.ExtensionContract),
+                new ResolvedParameter<IRegionManager>(), new ResolvedParameter<ILocalizationProvider>(), new ResolvedParameter<IExtensibilityManager>(), 5));
+            WorkItem.GetInstance<ToolBarItem>("RedoStackButton");
+            // Download and upload beside the communication separator; factory settings in the
+            // Tools menu, the firmware and software updates in the Help menu.
+            WorkItem.Container.RegisterSingleton<ToolBarItem, DownloadButton>("DownloadButton");
+            WorkItem.Container.RegisterSingleton<ToolBarItem, UploadButton>("UploadButton");
+            WorkItem.GetInstance<IExtensibilityManager>().Register(new ExtensionCatalog(
+                new ExtensionDefinition("http://zallanex-electric.com/workbench/shell/tools", () => WorkItem.GetInstance<FactorySettingsItem>()),
+                new ExtensionDefinition("http://zallanex-electric.com/workbench/shell/help", () => WorkItem.GetInstance<XXBoxFirmwareUpdateItem>()),
+                new ExtensionDefinition("http://zallanex-electric.com/workbench/shell/help", () => WorkItem.GetInstance<SoftwareUpdateItem>())));
             IUserSettingService userSettingService = WorkItem.GetService<IUserSettingService>();
             // Copies the language that was active at startup into CultureALVATRO, which is later
             // reported in the start statistics.

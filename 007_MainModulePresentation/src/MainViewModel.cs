@@ -163,17 +163,14 @@ namespace MainModulePresentation
             {
                 switch (e.Action)
                 {
-                    // DOWNLOAD logs the upload-finished label and UPLOAD the download-finished
-                    // label; the labels are crossed on purpose or by naming, so check both sides
-                    // before renaming either.
                     case CommunicationAction.Download:
 
-                        _logService.InsertLog(() => Translation.MainWindowStatusBarUploadFinishedLbl, LogType.Normal);
+                        _logService.InsertLog(() => Translation.MainWindowStatusBarDownloadFinishedLbl, LogType.Normal);
                         break;
 
                     case CommunicationAction.Upload:
 
-                        _logService.InsertLog(() => Translation.MainWindowStatusBarDownloadFinishedLbl, LogType.Normal);
+                        _logService.InsertLog(() => Translation.MainWindowStatusBarUploadFinishedLbl, LogType.Normal);
                         break;
 
                     case CommunicationAction.Measure:

@@ -5,6 +5,7 @@ using JaldeMex.XXSoftware.Common.Resource;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
+using System.Configuration;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -55,6 +56,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             // {xxxxxxxx-xxxx-xxxx-xxxx-xxxxxxxxxxxx}, which is the form passed as productGUID on
             // the command line.
             this.productGuid = conf.ProductGuid.ToString("B");
+            this.version = ConfigurationManager.AppSettings["ApplicationVersion"];
         }
 
         /// <summary>
@@ -144,7 +146,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             {
                 var pathExe = GetApplicationPath();
 
-                // Example arguments: startedByApplication productGUID={...} productVersion= "XX
+                // Example arguments: startedByApplication productGUID={...} productVersion=2.0 "XX
                 // Configuration Software" alwaysShowResult. Invariant culture keeps the formatting
                 // independent of the user's locale.
                 string arguments = string.Format(CultureInfo.InvariantCulture, "{0} productGUID={1} productVersion={2} \"{3}\" alwaysShowResult", "startedByApplication", this.productGuid, this.version, "XX Configuration Software");

@@ -36,7 +36,7 @@ namespace MainModulePresentation.ViewModel
                 x => { ExecuteIncreaseValueCommand(); });
             decreaseValueCommand = new SimpleCommand<object, object>(
                 x => { return CanExecuteDecreaseValueCommand; },
-                x => { ExecuteValueCommand(); });
+                x => { ExecuteDecreaseValueCommand(); });
             // These handlers are empty; they only add further subscriptions to each service.
             projectService.SensorSelected += (sender, args) =>
             {
@@ -154,7 +154,7 @@ namespace MainModulePresentation.ViewModel
             }
         }
 
-        private void ExecuteValueCommand()
+        private void ExecuteDecreaseValueCommand()
         {
             try
             {
@@ -165,7 +165,7 @@ namespace MainModulePresentation.ViewModel
             }
             catch (Exception generalException)
             {
-                Logger.Error(LogLayer.Presentation, "ExecuteDecreaseCycleTimeCommand Error", null, generalException);
+                Logger.Error(LogLayer.Presentation, "ExecuteDecreaseValueCommand Error", null, generalException);
                 this.TreatException(generalException);
             }
         }

@@ -289,7 +289,7 @@ namespace MainModulePresentation.Views.Analyzer
             RecordService.TimestampThreshold = TimeSpanConv(userTimeSpan.Value, CurrentUnitTime);
         }
 
-        private static readonly PropertyChangedEventArgs currentUnitRecordTimeEventArgs = ObservableHelper.CreateArgs<RecordViewModel>(x => x.CurrentUnitTime);
+        private static readonly PropertyChangedEventArgs currentUnitRecordTimeEventArgs = ObservableHelper.CreateArgs<RecordViewModel>(x => x.CurrentUnitRecordTime);
         private Times currentUnitRecordTime;
 
         public Times CurrentUnitRecordTime

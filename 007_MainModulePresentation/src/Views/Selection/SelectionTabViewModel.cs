@@ -1046,12 +1046,12 @@ namespace MainModulePresentation.Views.Selection
                 lastCurrentOutputType = currentOutputType;
                 currentOutputType = value;
                 NotifyPropertyChanged(currentOutputTypeEventArgs);
-                // Choosing the clear item also drops output function and signal type. Only the
-                // signal type is notified.
+                // Choosing the clear item also drops output function and signal type.
                 if (value != null && value.Id == -1)
                 {
                     currentOutputFunction = null;
                     currentOutputSignalType = null;
+                    NotifyPropertyChanged(currentOutputFunctionEventArgs);
                     NotifyPropertyChanged(currentOutputSignalTypeEventArgs);
                 }
                 SearchByCriteria();
@@ -1121,6 +1121,7 @@ namespace MainModulePresentation.Views.Selection
                 {
                     currentOutputType = null;
                     currentOutputSignalType = null;
+                    NotifyPropertyChanged(currentOutputTypeEventArgs);
                     NotifyPropertyChanged(currentOutputSignalTypeEventArgs);
                 }
                 SearchByCriteria();
