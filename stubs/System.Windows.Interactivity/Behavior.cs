@@ -1,12 +1,15 @@
 // Stand-in for System.Windows.Interactivity's behaviours: a Behavior is attached to one element
 // (AssociatedObject), runs OnAttached when attached and OnDetaching when taken off. Behaviours are
 // attached by adding them to Interaction.GetBehaviors(element) (in XAML: <i:Interaction.Behaviors>).
+// Behaviours are freezables held in a freezable collection on the element, so bindings set on them
+// (for example to the element's DataContext) resolve against the element.
 using System;
-using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Windows.Media.Animation;
 
 namespace System.Windows.Interactivity
 {
-    public abstract class Behavior : DependencyObject
+    public abstract class Behavior : Animatable
     {
         internal DependencyObject AssociatedElement { get; private set; }
 
@@ -36,6 +39,11 @@ namespace System.Windows.Interactivity
         protected virtual void OnDetaching()
         {
         }
+
+        protected override Freezable CreateInstanceCore()
+        {
+            return (Freezable)Activator.CreateInstance(GetType());
+        }
     }
 
     public abstract class Behavior<T> : Behavior where T : DependencyObject
@@ -47,41 +55,38 @@ namespace System.Windows.Interactivity
     }
 
     /// <summary>The behaviours of one element: adding one attaches it to the element, removing it detaches it.</summary>
-    public sealed class BehaviorCollection : Collection<Behavior>
+    public sealed class BehaviorCollection : FreezableCollection<Behavior>
     {
         private readonly DependencyObject owner;
 
         internal BehaviorCollection(DependencyObject owner)
         {
             this.owner = owner;
+            ((INotifyCollectionChanged)this).CollectionChanged += OnCollectionChanged;
         }
 
-        protected override void InsertItem(int index, Behavior item)
+        protected override Freezable CreateInstanceCore()
         {
-            item.Attach(owner);
-            base.InsertItem(index, item);
+            return new BehaviorCollection(owner);
         }
 
-        protected override void SetItem(int index, Behavior item)
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            this[index].Detach();
-            item.Attach(owner);
-            base.SetItem(index, item);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].Detach();
-            base.RemoveItem(index);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (Behavior behavior in this)
+            if (e.OldItems != null)
             {
-                behavior.Detach();
+                foreach (Behavior behavior in e.OldItems)
+                {
+                    behavior.Detach();
+                }
             }
-            base.ClearItems();
+
+            if (e.NewItems != null)
+            {
+                foreach (Behavior behavior in e.NewItems)
+                {
+                    behavior.Attach(owner);
+                }
+            }
         }
     }
 
