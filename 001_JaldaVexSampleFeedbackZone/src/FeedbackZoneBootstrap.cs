@@ -88,7 +88,7 @@ namespace JaldaVex.Sample.FeedbackZone
           screen(ConsoleTabViewModel.RegionName, "ErrorPanel"),
           screen(ConsoleTabViewModel.RegionName, "OutputPanel"),
           screen(ConsoleTabViewModel.RegionName, "FdtDtmPanel"));
-      });
+      }, FactoryLifetime.Singleton);
     }
   }
 }

@@ -16,8 +16,6 @@ namespace JaldaVex.Sample.FeedbackZone
   {
     public static readonly string ErrorProviderName = "ErrorFeedbackProvider";
 
-    private CompositeController compositeController;
-
     public RootWorkItemController(WorkItem workItem)
       : base(workItem)
     {
@@ -27,7 +25,7 @@ namespace JaldaVex.Sample.FeedbackZone
     private void CreateViews()
     {
       Logger.Information("Information", 0u, "Entered FBZone view creation", "");
-      compositeController = WorkItem.Container.Resolve<CompositeController>("ConsoleTabCC");
+      var compositeController = WorkItem.Container.Resolve<CompositeController>("ConsoleTabCC");
       compositeController.Execute();
       Logger.Information("Information", 0u, "Exited FBZone view creation", "");
     }
@@ -66,9 +64,9 @@ namespace JaldaVex.Sample.FeedbackZone
     {
       if (disposing)
       {
-        // Disposes the composite controller executed in CreateViews so the console tab views are
-        // released.
-        compositeController.Dispose();
+        // Resolves the same named composite controller used in CreateViews so the console tab
+        // views are released.
+        WorkItem.Container.Resolve<CompositeController>("ConsoleTabCC").Dispose();
       }
       // Base disposal runs last so the container is still usable above.
       base.Dispose(disposing);

@@ -6,22 +6,16 @@ namespace JaldeMex.SutContracts
 {
     public class GroupSelector
     {
+        private readonly string name;
+
         public GroupSelector(Guid productCode, string productVersion, string groupName)
         {
-            ProductCode = productCode;
-            ProductVersion = productVersion;
-            GroupName = groupName;
+            name = string.Format("{0:B}/{1}/{2}", productCode, productVersion, groupName);
         }
-
-        public Guid ProductCode { get; private set; }
-
-        public string ProductVersion { get; private set; }
-
-        public string GroupName { get; private set; }
 
         public override string ToString()
         {
-            return string.Format("{0:B}/{1}/{2}", ProductCode, ProductVersion, GroupName);
+            return name;
         }
     }
 }
