@@ -129,12 +129,17 @@ namespace ALVATRO.ToolPattern.Logging.Performance.Data
                         Thread.Sleep(1);
                     }
 
-                    // Still empty after the backoff, so the event is reset and the worker goes
-                    // back to waiting.
+                    // Empty when read, so the event is reset and the worker goes back to waiting,
+                    // unless a sample was linked meanwhile: its Post may have set the event before
+                    // this reset, so the queue is looked at again after it.
                     if (originalHeadNext == null)
                     {
                         processEvent.Reset();
-                        return;
+                        if (head.Next == null)
+                        {
+                            return;
+                        }
+                        continue;
                     }
                     spinWait++;
 
