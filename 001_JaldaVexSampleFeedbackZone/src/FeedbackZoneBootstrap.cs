@@ -79,6 +79,7 @@ namespace JaldaVex.Sample.FeedbackZone
       container.RegisterType<FrameworkElement, OutputView>("OutputPanel");
       container.RegisterType<ViewModel, FdtDtmViewModel>("FdtDtmPanel");
       container.RegisterType<FrameworkElement, FdtDtmView>("FdtDtmPanel");
+      // One per container: resolved through the module's work item, it shows the screens of that work item.
       container.RegisterFactory<CompositeController>("ConsoleTabCC", c =>
       {
         var workItem = c.Resolve<WorkItem>();
@@ -88,7 +89,7 @@ namespace JaldaVex.Sample.FeedbackZone
           screen(ConsoleTabViewModel.RegionName, "ErrorPanel"),
           screen(ConsoleTabViewModel.RegionName, "OutputPanel"),
           screen(ConsoleTabViewModel.RegionName, "FdtDtmPanel"));
-      }, FactoryLifetime.Singleton);
+      }, FactoryLifetime.Hierarchical);
     }
   }
 }

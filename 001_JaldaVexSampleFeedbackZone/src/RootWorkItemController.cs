@@ -51,6 +51,8 @@ namespace JaldaVex.Sample.FeedbackZone
     protected override void Configure()
     {
       base.Configure();
+      // The console tab's panels work for this controller.
+      WorkItem.Container.RegisterInstance<IController>(this);
       // Resolving here makes the container create the named feedback provider and the event broker
       // at configure time, before Start builds views.
       this.WorkItem.Container.Resolve<IFeedbackProvider>(ErrorProviderName);

@@ -46,15 +46,21 @@ namespace Host.Tests
             host.RunBootstraps(new[] { typeof(HostTests).Assembly });
             Assert.Same(entry, host.Container.ResolveAll<ToolBarItem>().Single().Items.Single());
 
-            var module = Assert.IsType<TestModule>(WorkbenchHost.LoadModules(host.WorkItem, new[] { typeof(HostTests).Assembly }).Single());
-            module.Configure();
-            module.Start();
-            var controller = Assert.IsType<RootWorkItemController>(module.Controller);
-            Assert.Same(host.WorkItem, controller.WorkItem);
-            Assert.Equal("Configure Start", controller.Calls);
-            Assert.False(module.CanDispose());
-            module.Dispose();
-            Assert.Equal("Configure Start Dispose", controller.Calls);
+            // Two modules whose controllers each register themselves as IController (as 006 and 019 do).
+            var modules = WorkbenchHost.LoadModules(host.WorkItem, new[] { typeof(HostTests).Assembly, typeof(HostTests).Assembly });
+            modules.ForEach(m => m.Configure());
+            modules.ForEach(m => m.Start());
+            foreach (TestModule module in modules)
+            {
+                var controller = Assert.IsType<RootWorkItemController>(module.Controller);
+                Assert.Same(module.Context.WorkItem, controller.WorkItem);
+                Assert.Same(controller, controller.WorkItem.GetInstance<IController>());
+                Assert.Same(host.Container.Resolve<IExtensibilityManager>(), controller.WorkItem.GetInstance<IExtensibilityManager>());
+                Assert.Equal("Configure Start", controller.Calls);
+                Assert.False(module.CanDispose());
+                module.Dispose();
+                Assert.Equal("Configure Start Dispose", controller.Calls);
+            }
         }
 
         [Fact]
@@ -151,6 +157,7 @@ namespace Host.Tests
 
         protected override void Configure()
         {
+            WorkItem.Container.RegisterInstance<IController>(this);
             Calls += "Configure";
         }
 

@@ -26,11 +26,6 @@ namespace SoftwareFoundationSDK
         private void OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
             e.Handled = true;
-            // The report window is owned by the main window only once that one is shown.
-            if (MainWindow != null && !MainWindow.IsVisible)
-            {
-                MainWindow = null;
-            }
             new ErrorMessageView { ExceptionMessage = e.Exception.ToString() }.ShowDialog();
             Environment.Exit(1);
         }

@@ -62,14 +62,23 @@ namespace ALVATRO.Workbench.Hosting
         }
 
         /// <summary>
-        /// Makes every module of the given assemblies (each class deriving from Module), in order.
+        /// Makes every module of the given assemblies (each class deriving from Module), in order,
+        /// each with a work item of its own over a child container of the given one: what a module
+        /// registers stays its own, and it still reaches the host's services.
         /// </summary>
         public static List<Module> LoadModules(WorkItem workItem, IEnumerable<Assembly> assemblies)
         {
             return assemblies.SelectMany(a => a.GetTypes()
                     .Where(t => !t.IsAbstract && typeof(Module).IsAssignableFrom(t))
-                    .Select(t => (Module)Activator.CreateInstance(t, new ModuleContext(workItem, a))))
+                    .Select(t => (Module)Activator.CreateInstance(t, new ModuleContext(ChildWorkItem(workItem), a))))
                 .ToList();
+        }
+
+        private static WorkItem ChildWorkItem(WorkItem parent)
+        {
+            var workItem = new WorkItem(parent.Container.CreateChildContainer());
+            workItem.Container.RegisterInstance(workItem);
+            return workItem;
         }
 
         /// <summary>
@@ -107,7 +116,7 @@ namespace ALVATRO.Workbench.Hosting
             broker.RegisterPublisher(ClosedTopic, shell, "Closed");
             shell.Closing += OnShellClosing;
             shell.Closed += (s, e) => Dispose();
-            shell.Start(Container.ResolveAll<ToolBarItem>());
+            shell.Start(modules.SelectMany(m => m.Context.WorkItem.Container.ResolveAll<ToolBarItem>()).Concat(Container.ResolveAll<ToolBarItem>()).Distinct());
         }
 
         private void OnShellClosing(object sender, CancelEventArgs e)
@@ -133,7 +142,8 @@ namespace ALVATRO.Workbench.Hosting
         private void RegisterServices()
         {
             Container.RegisterInstance(WorkItem);
-            Container.RegisterInstance<IServiceLocator>(new UnityServiceLocator(Container));
+            // Each work item's locator sees what its module registered.
+            Container.RegisterFactory<IServiceLocator>(c => new UnityServiceLocator(c));
             Container.RegisterSingleton<IEventBroker, EventBroker>();
             Container.RegisterSingleton<IExtensibilityManager, ExtensibilityManager>();
             Container.RegisterSingleton<IParametersService, ParametersService>();

@@ -51,6 +51,8 @@ namespace ALVATRO.Workbench.Hosting
             DockPanel.SetDock(hosts["StatusBar"], Dock.Bottom);
             panel.Children.Add(hosts["StatusBar"]);
             DockPanel.SetDock(hosts["Help"], Dock.Right);
+            // A side panel's width: a web browser there would take all the width it is offered.
+            hosts["Help"].Width = 300;
             panel.Children.Add(hosts["Help"]);
             DockPanel.SetDock(hosts["Bottom"], Dock.Bottom);
             panel.Children.Add(hosts["Bottom"]);

@@ -16,8 +16,10 @@ namespace ALVATRO.Workbench.Generic
         {
             this.InitializeComponent();
 
-            // Centered over the main window when one exists.
-            Owner = Application.Current.MainWindow;
+            // Centered over the main window once one is shown; before that this window is the
+            // application's main window itself, or the shell has never been shown, and it has no owner.
+            if (Application.Current.MainWindow != this && Application.Current.MainWindow?.IsVisible == true)
+                Owner = Application.Current.MainWindow;
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
         }
 
