@@ -60,6 +60,13 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             UserSettingService = userSettingService;
             UndoManager = undoManager;
             UnitOfWork = unitOfWork;
+            // The history belongs to the project and sensor it was made on: a new, opened, (re)selected or
+            // downloaded one starts without it.
+            if (undoManager != null)
+            {
+                projectService.ProjectChanged += (sender, e) => undoManager.Reset();
+                projectService.SensorSelected += (sender, e) => undoManager.Reset();
+            }
         }
         #endregion
 
@@ -222,11 +229,15 @@ namespace JaldeMex.XXSoftware.BusinessLogic
         }
 
         /// <summary>
-        /// Puts back the value saved in an undo state, without recording it again.
+        /// Puts back the value saved in an undo state, without recording it again; the state then holds the value
+        /// it took away, so applying it again (redo after undo, undo after redo) brings that one back.
         /// </summary>
         public void ApplyUndoState(UndoSaveState state)
         {
-            Write(GetParameter(state.ParameterId), state.Value, false);
+            Parameter parameter = GetParameter(state.ParameterId);
+            string replaced = parameter.Value;
+            Write(parameter, state.Value, false);
+            state.Value = replaced;
         }
 
         /// <summary>

@@ -6,10 +6,13 @@ using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using ALVATRO.ToolPattern.Parameters;
+using ALVATRO.ToolPattern.Presentation.Data;
 using Catalogue.Tests;
+using JaldaVex.Business;
 using JaldeMex.XXSoftware.BusinessLogic;
 using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.Exception;
+using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using JaldeMex.XXSoftware.Common.Resource;
 using JaldeMex.XXSoftware.DataAccess;
 using Xunit;
@@ -28,7 +31,7 @@ public class ProjectAndParameterServiceTests
         public readonly ProjectService Projects;
         public readonly ParameterService Parameters;
 
-        public Session(string reference, UserDistanceUnit unit = UserDistanceUnit.Millimeter)
+        public Session(string reference, UserDistanceUnit unit = UserDistanceUnit.Millimeter, IUndoManager undo = null)
         {
             var alvatroParameters = new ParametersService();
             Settings = new UserSettingService(alvatroParameters);
@@ -38,7 +41,7 @@ public class ProjectAndParameterServiceTests
             }
 
             Projects = new ProjectService(UnitOfWork, Settings, null, alvatroParameters, new SutBrickService());
-            Parameters = new ParameterService(Projects, Settings, Undo, UnitOfWork, alvatroParameters);
+            Parameters = new ParameterService(Projects, Settings, undo ?? Undo, UnitOfWork, alvatroParameters);
             Projects.CreateNewProject();
             if (reference != null)
             {
@@ -130,6 +133,63 @@ public class ProjectAndParameterServiceTests
             s.Parameters.ApplyUndoState(s.Undo.Undo());
 
             Assert.Equal("10", s.Parameters.ReadParameter(ParameterId.CycleDetectionTime));
+            Assert.False(s.Undo.CanUndo);
+        }
+    }
+
+    /// <summary>
+    /// Records each change into an edit context as the main module's UndoRedoService does (its dispatcher calls do
+    /// not run under Mono): one action a change, an ActiveUndoable over the old-value state.
+    /// </summary>
+    private sealed class EditContextHistory : IUndoManager, IUndoRedoParticipant
+    {
+        public readonly EditContext Context = new EditContext();
+        public ParameterService Parameters;
+
+        public void RecordChange(Parameter parameter, string oldValue, string readableOldValue)
+        {
+            var state = new UndoSaveState { ParameterId = parameter.Address, StateDate = DateTime.Now, Value = oldValue };
+            new EditAction(Context, () => readableOldValue).Changed(new ActiveUndoable(this, state), state);
+        }
+
+        public void Reset() => Context.ClearHistory();
+
+        public void Undo(object reference) => Parameters.ApplyUndoState((UndoSaveState)reference);
+
+        public void Redo(object reference) => Parameters.ApplyUndoState((UndoSaveState)reference);
+    }
+
+    [CatalogueFact]
+    public void RedoGivesBackTheValueUndoTookAway()
+    {
+        var history = new EditContextHistory();
+        using (var s = new Session("XX18-1M-P", undo: history))
+        {
+            history.Parameters = s.Parameters;
+            s.Parameters.WriteParameter(ParameterId.CycleDetectionTime, "20");
+            s.Parameters.WriteParameter(ParameterId.CycleDetectionTime, "30");
+
+            history.Context.Undo();
+            Assert.Equal("20", s.Parameters.ReadParameter(ParameterId.CycleDetectionTime));
+            history.Context.Redo();
+            Assert.Equal("30", s.Parameters.ReadParameter(ParameterId.CycleDetectionTime));
+            history.Context.Undo();
+            history.Context.Undo();
+            Assert.Equal("10", s.Parameters.ReadParameter(ParameterId.CycleDetectionTime));
+        }
+    }
+
+    [CatalogueFact]
+    public void ANewProjectOrAnotherSelectionStartsWithoutUndoHistory()
+    {
+        using (var s = new Session("XX18-1M-P"))
+        {
+            s.Parameters.WriteParameter(ParameterId.CycleDetectionTime, "20");
+            s.Projects.SelectSensor("XX18-1M-P");
+            Assert.False(s.Undo.CanUndo);
+
+            s.Parameters.WriteParameter(ParameterId.CycleDetectionTime, "20");
+            s.Projects.CreateNewProject();
             Assert.False(s.Undo.CanUndo);
         }
     }

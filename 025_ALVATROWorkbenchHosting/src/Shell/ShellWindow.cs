@@ -150,6 +150,11 @@ namespace ALVATRO.Workbench.Hosting
                     AutomationProperties.SetAutomationId(menuItem, entry.AutomationId);
                     menu.Items.Add(menuItem);
                 }
+                // Without a child WPF takes it for a plain item that never opens again.
+                if (menu.Items.IsEmpty)
+                {
+                    menu.Items.Add(new MenuItem { IsEnabled = false });
+                }
             };
             var panel = new StackPanel { Orientation = Orientation.Horizontal };
             if (item.Command != null)
