@@ -319,11 +319,11 @@ namespace JaldeMex.XXSoftware.BusinessLogic
 
         /// <summary>
         /// Stores a value as the sensor holds it: records the old one for undo, marks the project modified and tells
-        /// the listeners. Storing the value already held does nothing.
+        /// the listeners. Storing the value the parameter already reads (its default while none is stored) does nothing.
         /// </summary>
         private void Write(Parameter parameter, string value, bool recordUndo)
         {
-            if (parameter.Value == value)
+            if (parameter.Value == value || (parameter.Value == null && parameter.DefaultValue?.ToString() == value))
             {
                 return;
             }

@@ -115,24 +115,26 @@ INSERT INTO SensingDistances (Id, Value, Name) VALUES
 (2, 2000, '2 m');
 
 -- Index = the output's position on the sensor (1 or 2); Name is what the output-type criteria show,
--- OutputFunction what the output-function criteria show.
+-- OutputFunction what the output-function criteria show and what the LEDs and the wiring picture
+-- compare against ('NO/NC', '4 ... 20 mA', '0 ... 10 V', '0.5 ... 4.5 V').
 INSERT INTO OutputSignalTypes (Id, Discriminator, Name, OutputFunction, "Index", MinValue, MaxValue, MinGauge, MaxGauge, DivGauge, Description) VALUES
-(1, 'PnpOutput', 'PNP', 'Switching', 1, 0, 1, 0, 1, 1, 'PNP switching output'),
-(2, 'PnpOutput', 'PNP', 'Switching', 2, 0, 1, 0, 1, 1, 'PNP switching output'),
-(3, 'NpnOutput', 'NPN', 'Switching', 1, 0, 1, 0, 1, 1, 'NPN switching output'),
-(4, 'CurrentOutput', '4-20 mA', 'Analog', 1, 4, 20, 4, 20, 2, 'Analog current output'),
+(1, 'PnpOutput', 'PNP', 'NO/NC', 1, 0, 1, 0, 1, 1, 'PNP switching output'),
+(2, 'PnpOutput', 'PNP', 'NO/NC', 2, 0, 1, 0, 1, 1, 'PNP switching output'),
+(3, 'NpnOutput', 'NPN', 'NO/NC', 1, 0, 1, 0, 1, 1, 'NPN switching output'),
+(4, 'CurrentOutput', '4-20 mA', '4 ... 20 mA', 1, 4, 20, 4, 20, 2, 'Analog current output'),
 (5, 'CAN_J1939_Output', 'CAN J1939', 'CAN bus', 1, 0, 0, 0, 0, 0, 'CAN bus output, SAE J1939 protocol');
 
 -- One kind each: a single discrete output, an analog + discrete pair, two discrete outputs, a CAN J1939
 -- output; then a sensor that is not shown (IsVisible 0) and an entry not yet released (IsActive 0,
--- no outputs yet).
+-- no outputs yet). ImagePath: the picture of the body, '../../Picture/sensor.PNG' for the long body,
+-- '../../Picture/Sensor_XXS.PNG' for the short one.
 INSERT INTO Sensors (Reference, Description, ElectricalConnection, ImagePath, NbEcho, AverageHelpCase, IsEchoLevel, IsVisible, IsActive, Design_Id, Diameter_Id, Material_Id, SensingDistance_Id) VALUES
-('XX18-1M-P', 'Ultrasonic sensor M18, 1 m, PNP output', 'M12 connector, 4 pins', NULL, 1, 1, 0, 1, 1, 1, 1, 1, 1),
-('XX18-2M-IP', 'Ultrasonic sensor M18, 2 m, 4-20 mA and PNP outputs', 'M12 connector, 5 pins', NULL, 1, 1, 1, 1, 1, 1, 1, 1, 2),
-('XX30-2M-PP', 'Ultrasonic sensor M30, 2 m, two PNP outputs', 'M12 connector, 5 pins', NULL, 5, 2, 1, 1, 1, 1, 2, 2, 2),
-('XX30-2M-CAN', 'Ultrasonic sensor M30, 2 m, CAN J1939 output', 'M12 connector, 5 pins', NULL, 1, 1, 0, 1, 1, 2, 2, 2, 2),
-('XX18-1M-N', 'Ultrasonic sensor M18, 1 m, NPN output', 'M12 connector, 4 pins', NULL, 1, 1, 0, 0, 1, 1, 1, 1, 1),
-('XX30-2M-X', 'Ultrasonic sensor M30, 2 m (not released)', NULL, NULL, 1, 1, 0, 0, 0, 2, 2, 2, 2);
+('XX18-1M-P', 'Ultrasonic sensor M18, 1 m, PNP output', 'M12 connector, 4 pins', '../../Picture/sensor.PNG', 1, 1, 0, 1, 1, 1, 1, 1, 1),
+('XX18-2M-IP', 'Ultrasonic sensor M18, 2 m, 4-20 mA and PNP outputs', 'M12 connector, 5 pins', '../../Picture/sensor.PNG', 1, 1, 1, 1, 1, 1, 1, 1, 2),
+('XX30-2M-PP', 'Ultrasonic sensor M30, 2 m, two PNP outputs', 'M12 connector, 5 pins', '../../Picture/sensor.PNG', 5, 2, 1, 1, 1, 1, 2, 2, 2),
+('XX30-2M-CAN', 'Ultrasonic sensor M30, 2 m, CAN J1939 output', 'M12 connector, 5 pins', '../../Picture/Sensor_XXS.PNG', 1, 1, 0, 1, 1, 2, 2, 2, 2),
+('XX18-1M-N', 'Ultrasonic sensor M18, 1 m, NPN output', 'M12 connector, 4 pins', '../../Picture/sensor.PNG', 1, 1, 0, 0, 1, 1, 1, 1, 1),
+('XX30-2M-X', 'Ultrasonic sensor M30, 2 m (not released)', NULL, '../../Picture/Sensor_XXS.PNG', 1, 1, 0, 0, 0, 2, 2, 2, 2);
 
 INSERT INTO SensorOutputSignalTypes (Sensor_Reference, OutputSignalType_Id) VALUES
 ('XX18-1M-P', 1),

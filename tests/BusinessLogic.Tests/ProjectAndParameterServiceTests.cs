@@ -195,6 +195,18 @@ public class ProjectAndParameterServiceTests
     }
 
     [CatalogueFact]
+    public void ApplyingTheDefaultANeverWrittenParameterReadsIsNoChange()
+    {
+        using (var s = new Session("XX18-1M-P"))
+        {
+            s.Parameters.ApplyDefaultValue(ParameterId.HysteresisNear);
+
+            Assert.False(s.Projects.CurrentProject.HasModification);
+            Assert.False(s.Undo.CanUndo);
+        }
+    }
+
+    [CatalogueFact]
     public void ProjectIsSavedAndOpenedAgainButNotWithAnUnknownAddress()
     {
         string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".cfxx");

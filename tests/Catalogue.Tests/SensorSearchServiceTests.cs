@@ -78,7 +78,7 @@ namespace Catalogue.Tests
             List<OutputTypeSearchCriteria> functions = service.GetRelatedOutputFunction().ToList();
 
             Assert.Equal(new[] { "CAN J1939", "PNP", "2 PNP", "4-20 mA + PNP" }, types.Select(x => x.DisplayValue));
-            Assert.Equal(new[] { "CAN bus", "Switching", "2 Switching", "Analog + Switching" }, functions.Select(x => x.DisplayValue));
+            Assert.Equal(new[] { "CAN bus", "NO/NC", "2 NO/NC", "4 ... 20 mA + NO/NC" }, functions.Select(x => x.DisplayValue));
             Assert.Equal(new[] { "XX30-2M-PP" }, Refs(service.SearchByCriteria(null, null, null, null, null, types[2], functions[2])));
             // Criteria that no sensor meets together give no sensor, not every sensor.
             Assert.Empty(service.SearchByCriteria(null, null, null, null, null, types[1], functions[3]));
