@@ -182,7 +182,7 @@ INSERT INTO Parameters (Id, Name, Address, Size, Unit, DefaultValue, MinValue, M
 (31, 'ChangeOff', 101, 2, 4, 1, 1, 255, NULL, NULL, '101', 'Cycles to switch off', 'Cycles de désactivation', 'Zyklen zum Ausschalten', 'Ciclos de desactivación', 'Cicli di disattivazione', '断开周期数', 1, 0, 1, 1, 0),
 (32, 'EcholossLimit', 103, 2, 4, 10, 1, 255, NULL, NULL, '103', 'Loss of echo cycles', 'Cycles de perte d''écho', 'Zyklen Echoverlust', 'Ciclos de pérdida de eco', 'Cicli perdita eco', '回波丢失周期数', 1, 0, 1, 1, 0),
 (33, 'EcholossState', 105, 1, 15, 0, 0, 2, '0|1|2', NULL, '105', 'Output on loss of echo', 'Sortie sur perte d''écho', 'Ausgang bei Echoverlust', 'Salida en pérdida de eco', 'Uscita su perdita eco', '回波丢失时输出', 1, 0, 1, 1, 0),
--- 34-37: output 1 switching (discrete)
+-- 34-37: output 1 switching (discrete); the output panels read them for the CAN output too
 (34, 'TypeOfOutput1', 66, 1, 12, 0, 0, 1, '0|1', NULL, '66', 'Output 1 function', 'Fonction sortie 1', 'Funktion Ausgang 1', 'Función salida 1', 'Funzione uscita 1', '输出1功能', 1, 0, 1, 1, 0),
 (35, 'PulseLength', 106, 2, 2, 0, 0, 60000, NULL, NULL, '106', 'Pulse length', 'Durée d''impulsion', 'Impulsdauer', 'Duración de impulso', 'Durata impulso', '脉冲长度', 1, 0, 1, 1, 0),
 (36, 'DelaysOn', 108, 2, 2, 0, 0, 60000, NULL, NULL, '108', 'Switch-on delay', 'Retard à l''activation', 'Einschaltverzögerung', 'Retardo de activación', 'Ritardo di attivazione', '接通延时', 1, 0, 1, 1, 0),
@@ -225,12 +225,12 @@ INSERT INTO Parameters (Id, Name, Address, Size, Unit, DefaultValue, MinValue, M
 (69, 'Deadband', 77, 2, 1, 580, NULL, NULL, NULL, NULL, '77', 'Dead band', 'Zone morte', 'Blindzone', 'Zona muerta', 'Zona morta', '盲区', 1, 1, 0, 0, 0),
 (70, 'Range', 79, 2, 1, 11660, NULL, NULL, NULL, NULL, '79', 'Range', 'Portée', 'Reichweite', 'Alcance', 'Portata', '量程', 1, 1, 0, 0, 0);
 
--- Groups: every sensor 1-25 and 26-33; discrete output 1 34-37; analog output 1 38; output 2 39-52;
+-- Groups: every sensor 1-25 and 26-33; discrete or CAN output 1 34-37; analog output 1 38; output 2 39-52;
 -- CAN 53-62; 1 m sensors 63-66, 2 m sensors 67-70.
 INSERT INTO SensorParameters (Sensor_Reference, Parameter_Id)
 SELECT s.Reference, p.Id FROM Sensors s, Parameters p
 WHERE s.IsActive = 1 AND (p.Id <= 33
-   OR (p.Id BETWEEN 34 AND 37 AND s.Reference IN ('XX18-1M-P', 'XX30-2M-PP', 'XX18-1M-N'))
+   OR (p.Id BETWEEN 34 AND 37 AND s.Reference IN ('XX18-1M-P', 'XX30-2M-PP', 'XX18-1M-N', 'XX30-2M-CAN'))
    OR (p.Id = 38 AND s.Reference = 'XX18-2M-IP')
    OR (p.Id BETWEEN 39 AND 52 AND s.Reference IN ('XX18-2M-IP', 'XX30-2M-PP'))
    OR (p.Id BETWEEN 53 AND 62 AND s.Reference = 'XX30-2M-CAN')

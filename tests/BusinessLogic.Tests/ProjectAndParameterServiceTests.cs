@@ -207,6 +207,21 @@ public class ProjectAndParameterServiceTests
     }
 
     [CatalogueFact]
+    public void TheCanSensorHasWhatItsOutputCanAndNoisePanelsRead()
+    {
+        using (var s = new Session("XX30-2M-CAN"))
+        {
+            Assert.Equal(OutputType.CAN_J1939, s.Projects.CurrentProject.CurrentSensor.TypeOfOutput);
+            Assert.Equal(SensorDetectionMode.Window, s.Parameters.GetCurrentSensorMode());
+            foreach (int id in new[] { ParameterId.PulseLength, ParameterId.DelaysOn, ParameterId.DelaysOff, ParameterId.EcuNameWord1, ParameterId.EcuNameWord4,
+                ParameterId.SourceAddress, ParameterId.DestinationAddress, ParameterId.NoisePhaseDetectMode, ParameterId.NoisePhaseDetectThreshold, ParameterId.NoiseIndicationTimeDelayOff })
+            {
+                Assert.Equal(s.Parameters.ReadParameterDefaultValue(id), s.Parameters.ReadParameter(id));
+            }
+        }
+    }
+
+    [CatalogueFact]
     public void ProjectIsSavedAndOpenedAgainButNotWithAnUnknownAddress()
     {
         string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".cfxx");

@@ -233,9 +233,10 @@ namespace MainModulePresentation.Views.OutputSettings
                 { OutputType.Discrete, () => { OutputNumber = string.Empty; } },
                 { OutputType.DiscreteAndDiscrete, () => { OutputNumber = string.Format(CultureInfo.CurrentCulture, "#{0}", OutputId); } },
                 { OutputType.Analog, () => { OutputNumber = string.Format(CultureInfo.CurrentCulture, "#{0}", OutputId); } },
+                { OutputType.CAN_J1939, () => { OutputNumber = string.Empty; } },
             };
 
-            // The indexer throws KeyNotFoundException for any output type outside these four.
+            // The indexer throws KeyNotFoundException for any output type outside these five.
             createOutputNumberMethode[ProjectService.CurrentProject.CurrentSensor.TypeOfOutput]();
 
             // This must run after the per-type label. Material detection on a dual-output sensor

@@ -255,7 +255,8 @@ namespace MainModulePresentation.Views.OutputSettings
                 { OutputType.Analog, () => { this.OutputNumber = string.Empty; }},
                 { OutputType.Discrete,   () => { this.OutputNumber = string.Empty; } },
                 { OutputType.DiscreteAndDiscrete, () => { this.OutputNumber = $"#{this.OutputId}"; } },
-                { OutputType.AnalogAndDiscrete, () => { this.OutputNumber = $"#{this.OutputId}"; } }
+                { OutputType.AnalogAndDiscrete, () => { this.OutputNumber = $"#{this.OutputId}"; } },
+                { OutputType.CAN_J1939, () => { this.OutputNumber = string.Empty; } }
             };
 
             // Switching outputs show "#1" or "#2" and the others show nothing. A TypeOfOutput not
