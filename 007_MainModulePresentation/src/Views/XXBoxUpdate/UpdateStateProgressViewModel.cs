@@ -85,12 +85,15 @@ namespace MainModulePresentation.Views.XXBoxUpdate
             {
                 Thread.CurrentThread.CurrentUICulture = currentCulture;
 
-                // These four lines are added from the worker thread and not through the
-                // dispatcher, unlike the log lines from the service.
-                this.ProgressString.Add(SutCommon.Translation.XXBoxUpdatePowerOffOnStep1Lbl);
-                this.ProgressString.Add(SutCommon.Translation.XXBoxUpdatePowerOffOnStep2Lbl);
-                this.ProgressString.Add(SutCommon.Translation.XXBoxUpdatePowerOffOnStep3Lbl);
-                this.ProgressString.Add(SutCommon.Translation.XXBoxUpdatePowerOffOnStep4Lbl);
+                // These four lines are marshalled to the UI thread, like the log lines from the service.
+                UIDispatcherHelper.Invoke(
+                    () =>
+                    {
+                        this.ProgressString.Add(SutCommon.Translation.XXBoxUpdatePowerOffOnStep1Lbl);
+                        this.ProgressString.Add(SutCommon.Translation.XXBoxUpdatePowerOffOnStep2Lbl);
+                        this.ProgressString.Add(SutCommon.Translation.XXBoxUpdatePowerOffOnStep3Lbl);
+                        this.ProgressString.Add(SutCommon.Translation.XXBoxUpdatePowerOffOnStep4Lbl);
+                    });
 
                 #region Check : XXBox is connected and switch on bootloader mode.
                 try
