@@ -92,8 +92,11 @@ namespace System.Windows.Interactivity
 
     public static class Interaction
     {
+        // Registered under another name than the accessor's: WPF's XAML reader reads a property it
+        // finds by name directly (still null), and only calls GetBehaviors, which makes the
+        // element's own collection, when it finds none.
         private static readonly DependencyProperty BehaviorsProperty =
-            DependencyProperty.RegisterAttached("Behaviors", typeof(BehaviorCollection), typeof(Interaction), new PropertyMetadata(null));
+            DependencyProperty.RegisterAttached("ElementBehaviors", typeof(BehaviorCollection), typeof(Interaction), new PropertyMetadata(null));
 
         public static BehaviorCollection GetBehaviors(DependencyObject obj)
         {

@@ -35,6 +35,14 @@ namespace WpfGauge
             set { SetValue(MaximumProperty, value); }
         }
 
+        // A small dial, twice as wide as high, within the space offered (an unbounded column would
+        // otherwise give it no width).
+        protected override Size MeasureOverride(Size availableSize)
+        {
+            double height = Math.Min(availableSize.Height, 40);
+            return new Size(Math.Min(availableSize.Width, 2 * height), height);
+        }
+
         protected override void OnRender(DrawingContext drawingContext)
         {
             double radius = Math.Min(ActualWidth / 2, ActualHeight) - 2;

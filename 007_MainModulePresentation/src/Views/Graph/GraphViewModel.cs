@@ -97,13 +97,13 @@ namespace MainModulePresentation.Views.Graph
                 HysteresisNear2
                 }
                 );
+            // The range starts at x = 90, the same divisor used for scaling, so it keeps its place
+            // before a sensor is loaded. It is set before the markers are watched, so nothing is written.
+            Range.XPosition = RangeInitialXPosition;
+
             // Every marker reports position changes here. This is the only path from the graph
             // back to device parameters.
             objectVM.ForEach(x => x.PropertyChanged += OnObjectViewModelPropertyChanged);
-
-            // The range starts at x = 90, the same divisor used for scaling, so it keeps its place
-            // before a sensor is loaded.
-            Range.XPosition = RangeInitialXPosition;
 
             TSFparametersService.ParameterValueChanged += (object sender, ParameterValueChangedEventArgs e) =>
            {
