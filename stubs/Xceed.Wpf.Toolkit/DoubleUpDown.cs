@@ -1,7 +1,9 @@
 // Stand-in for the Xceed WPF Toolkit's DoubleUpDown: a text box holding a number. Value (nullable)
-// follows the text as it is typed (in the current culture) and the text shows Value when it is set;
-// the Up / Down keys add / take Increment, kept within Minimum..Maximum; ValueChanged is raised with
-// the old and new value. Typed values are not clamped (the program's behaviours check the range).
+// follows the text as it is typed (in the current culture) while the text reads as a number within
+// Minimum..Maximum; typed text outside that range leaves Value as it was. The text shows Value when
+// it is set; the Up / Down keys add / take Increment, kept within Minimum..Maximum; ValueChanged is
+// raised with the old and new value. Values set through bindings are not clamped (the program's
+// behaviours check the range).
 using System;
 using System.Globalization;
 using System.Windows;
@@ -69,7 +71,8 @@ namespace Xceed.Wpf.Toolkit
             {
                 Value = null;
             }
-            else if (double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out parsed) && parsed != Value)
+            else if (double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out parsed) && parsed != Value
+                && !(parsed < Minimum) && !(parsed > Maximum))
             {
                 Value = parsed;
             }
