@@ -1,5 +1,6 @@
 namespace MainModulePresentation.Behavior
 {
+    using System;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
@@ -31,9 +32,9 @@ namespace MainModulePresentation.Behavior
         {
             if (sender is DoubleUpDown view)
             {
-                // The text checked is the current text with the input appended at the end. Caret
-                // position and selection are not taken into account.
-                if (!BehaviorValidateHelper.Validate(view.Text + e.Text)) 
+                // The text checked is the current text with the selection replaced by the input at
+                // the caret position.
+                if (!BehaviorValidateHelper.Validate(GetResultingText(view, e.OriginalSource, e.Text))) 
                 {
                     e.Handled = true;
                 }
@@ -48,13 +49,25 @@ namespace MainModulePresentation.Behavior
                 // Pastes that yield no string, or an empty one, go through without a check.
                 if (!string.IsNullOrEmpty(text))
                 {
-                    if (!BehaviorValidateHelper.Validate(view.Text + text))
+                    if (!BehaviorValidateHelper.Validate(GetResultingText(view, e.OriginalSource, text)))
                     {
                         // Cancels the whole paste; none of the pasted text is inserted.
                         e.CancelCommand();
                     }
                 }
             }
+        }
+
+        private static string GetResultingText(DoubleUpDown view, object originalSource, string input)
+        {
+            if (originalSource is System.Windows.Controls.TextBox textBox)
+            {
+                string current = textBox.Text ?? string.Empty;
+                int start = Math.Min(textBox.SelectionStart, current.Length);
+                int length = Math.Min(textBox.SelectionLength, current.Length - start);
+                return current.Remove(start, length).Insert(start, input);
+            }
+            return view.Text + input;
         }
     }
 }
