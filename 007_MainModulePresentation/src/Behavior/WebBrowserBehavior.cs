@@ -28,6 +28,7 @@ namespace MainModulePresentation.Behavior
         /// null and the catch below reloads the page.
         /// </summary>
         HelpPageDescriptor parameter; 
+        bool languageRetried;
         protected override void OnAttached()
         {
             AssociatedObject.LoadCompleted += AssociatedObject_LoadCompleted;
@@ -101,10 +102,11 @@ namespace MainModulePresentation.Behavior
                     // Always called last once the language step has succeeded.
                     scriptResult = AssociatedObject.InvokeScript("DIV_menu_texte");
                 }
-                else
+                else if (!string.IsNullOrEmpty(parameter.Language) && !languageRetried)
                 {
-                    // Reloads the page as a retry. The sleep blocks the calling thread for 200 ms
-                    // each time.
+                    // Reloads the page once per descriptor as a retry. The sleep blocks the calling
+                    // thread for 200 ms.
+                    languageRetried = true;
                     AssociatedObject.Refresh();
                     Thread.Sleep(200);
                 }
@@ -145,6 +147,7 @@ namespace MainModulePresentation.Behavior
                     try
                     {
                         webBrowserBehavior.parameter = e.NewValue as HelpPageDescriptor;
+                        webBrowserBehavior.languageRetried = false;
                         // Navigation errors are swallowed.
                         webBrowserBehavior.AssociatedObject.Navigate(navigator.PageUri);
                     }
