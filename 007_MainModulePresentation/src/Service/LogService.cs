@@ -35,7 +35,7 @@ namespace MainModulePresentation.Service
                         Type = logType
                     };
 
-                    this.InternalLogs.Add(log);
+                    UIDispatcherHelper.Invoke(() => this.InternalLogs.Add(log));
                     NewLogAvailable?.Invoke(this, new NewLogEventArgs(log));
                 }
             }
