@@ -38,7 +38,10 @@ namespace MainModulePresentation.Service
                 // back into it through the setters; without this the new dialog would open with no
                 // folder and no filter entries.
                 InitialDirectory = _InitialDirectory;
-                Filter = _FullFilter;
+                if (_FullFilter != null)
+                {
+                    Filter = _FullFilter;
+                }
                 OpenDialogViewModel.Owner = owner;
                 OpenDialogViewModel.Caption = Resource.Translation.OpenDialogOpen;
                 OpenDialogViewModel.OpenText = Resource.Translation.OpenDialogOpen;
