@@ -39,7 +39,10 @@ namespace MainModulePresentation.Service
                 // called on it.
                 FileName = _InitialFile;
 
-                Filter = _FullFilter;
+                if (_FullFilter != null)
+                {
+                    Filter = _FullFilter;
+                }
 
                 OpenDialogViewModel.Caption = Resource.Translation.OpenDialogOpen;
                 OpenDialogViewModel.OpenText = Resource.Translation.OpenDialogOpen;
