@@ -9,8 +9,6 @@ namespace MainModulePresentation.Service
     [CLSCompliant(false)]
     public class WPFPopupService : IPopupService
     {
-        private bool? dialogResult;
-
         public List<Cinch.EditableValidatingViewModelBase> OpenedPopups { get; private set; }
 
         public WPFPopupService()
@@ -35,17 +33,16 @@ namespace MainModulePresentation.Service
                         popupWindow.DataContext = viewModel;
 
                         var popupViewModel = viewModel as Cinch.EditableValidatingViewModelBase;
+                        bool? popupResult = null;
                         if (popupViewModel != null)
                         {
                             popupViewModel.CloseRequest += EventHandlerUtils.MakeWeak<CloseRequestEventArgs>((s, e) =>
                                 {
                                     try
                                     {
-                                        // The result is kept in a field shared by all popups of
-                                        // this service, read later in the Closed handler; two
-                                        // popups closing close together can report each other's
-                                        // result.
-                                        dialogResult = e.Result;
+                                        // The result is kept per popup and read later in the
+                                        // Closed handler.
+                                        popupResult = e.Result;
 
                                         // Close is only called on a visible window; a window
                                         // closing already can throw InvalidOperationException,
@@ -78,13 +75,13 @@ namespace MainModulePresentation.Service
                         }
 
                         // The callback fires on any window close, including the title bar, in
-                        // which case dialogResult holds whatever the last close request left.
+                        // which case the result stays null unless this popup requested the close.
                         popupWindow.Closed += (s, e) => 
                         {
                             if (completedProc != null)
                             {
                                 //Here viewModel is needed to instantiate event param if not multiple savings will be made
-                                completedProc(this, new UICompletedEventArgs { State = viewModel, Result = dialogResult });
+                                completedProc(this, new UICompletedEventArgs { State = viewModel, Result = popupResult });
                             }
                         };
 
@@ -121,7 +118,7 @@ namespace MainModulePresentation.Service
 
         public void CloseAllPopup()
         {
-            OpenedPopups.ForEach(x => x.CloseActivePopUpCommand.Execute(null));
+            new List<Cinch.EditableValidatingViewModelBase>(OpenedPopups).ForEach(x => x.CloseActivePopUpCommand.Execute(null));
         }
     }
 }
