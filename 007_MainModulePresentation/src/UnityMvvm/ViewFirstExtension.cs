@@ -100,8 +100,10 @@ namespace MainModulePresentation.UnityMvvm
                 var element = d as FrameworkElement;
                 // The key must be registered, or the indexer throws KeyNotFoundException, and
                 // Controller must already be set. Clearing the property back to the empty default
-                // also performs a lookup.
+                // performs no lookup.
                 var key = ((string)e.NewValue);
+                if (string.IsNullOrEmpty(key))
+                    return;
                 var vmobject = Controller.WorkItem.GetInstance(register[key], key);
                 if (vmobject != null)
                     element.DataContext = vmobject;
