@@ -256,13 +256,17 @@ namespace MainModulePresentation.ViewModel
         protected virtual void UpdatePropertyValue()
         {
             IgnoreRefresh = true;
-
-            MinValue = ParameterService.ReadParameterMinValue(ParameterId);
-            MaxValue = ParameterService.ReadParameterMaxValue(ParameterId);
-            Value = ParameterService.ReadParameter(ParameterId);
-
-            // If a read throws, IgnoreRefresh stays true and later edits are no longer written.
-            IgnoreRefresh = false;
+            try
+            {
+                MinValue = ParameterService.ReadParameterMinValue(ParameterId);
+                MaxValue = ParameterService.ReadParameterMaxValue(ParameterId);
+                Value = ParameterService.ReadParameter(ParameterId);
+            }
+            finally
+            {
+                // IgnoreRefresh is cleared even when a read throws, so later edits are still written.
+                IgnoreRefresh = false;
+            }
         }
 
         /// <summary>
