@@ -39,6 +39,11 @@ namespace MainModulePresentation.Views.Analyzer
         /// </summary>
         private object addRecordLock = new object();
 
+        /// <summary>
+        /// Last queued task adding records, so batches are added in arrival order.
+        /// </summary>
+        private Task recordTask;
+
         #endregion
         #region protected property
 
@@ -279,7 +284,7 @@ namespace MainModulePresentation.Views.Analyzer
                         // Records are added on a worker thread so a slow record service does not
                         // block rendering. Every sample returned by GetLastMeasure is added, not
                         // only the last one shown.
-                        Task.Factory.StartNew(() =>
+                        Action<Task> addRecordAction = previous =>
                         {
                             // A new task does not take on the UI culture, so it is copied here so
                             // resource strings and number formats used while recording match the
@@ -296,7 +301,8 @@ namespace MainModulePresentation.Views.Analyzer
                                     measures.ToList().ForEach(x => RecordService.AddData(x));
                                 }
                             }
-                        }); // Adding the record in another thread.
+                        };
+                        recordTask = recordTask == null ? Task.Factory.StartNew(() => addRecordAction(null)) : recordTask.ContinueWith(addRecordAction); // Adding the record in another thread.
                     }
                 }
             }
