@@ -60,9 +60,8 @@ namespace MainModulePresentation.Views.CAN_J1939_Parameters
             // The items are boxed enum members ordered by underlying value. The current value must
             // be a boxed member of the same enum for Equals to match a list item.
             this.NoiseIndicationStateValues = System.Enum.GetValues(typeof(J1939_NoiseIndicationValue)).Cast<object>().ToList();
-            // This goes through the setter, so if parameter 186 already exists it is written with
-            // MaximumProtection here.
-            this.CurrentJ1939NoiseDecStateValue = J1939_NoiseIndicationValue.MaximumProtection;
+            // This sets the field directly, so parameter 186 is not written here.
+            this.currentJ1939NoiseDecStateValue = J1939_NoiseIndicationValue.MaximumProtection;
             
 
             #region add event handlers
@@ -144,8 +143,8 @@ namespace MainModulePresentation.Views.CAN_J1939_Parameters
             }
             set
             {               
-                // The first assignment always passes because the field starts null. Boxed enums
-                // compare equal only with the same type and value.
+                // The field starts as MaximumProtection, so assigning that value first does nothing.
+                // Boxed enums compare equal only with the same type and value.
                 if (this.currentJ1939NoiseDecStateValue != null &&
                     this.currentJ1939NoiseDecStateValue.Equals(value))
                 {
