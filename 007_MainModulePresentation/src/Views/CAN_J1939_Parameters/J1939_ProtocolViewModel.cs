@@ -60,9 +60,9 @@ namespace MainModulePresentation.Views.CAN_J1939_Parameters
             // The items are boxed members in underlying-value order. The current value must box
             // the same enum type for the list to find it.
             this.BusSpeedStateValues = System.Enum.GetValues(typeof(J1939_BusSpeedValue)).Cast<object>().ToList();
-            // This runs through the setter, so an existing parameter 181 is written with Kbs250
+            // This sets the field directly, so an existing parameter 181 is not written
             // during construction.
-            this.CurrentJ1939BusSpeedStateValue = J1939_BusSpeedValue.Kbs250;         
+            this.currentJ1939BusSpeedStateValue = J1939_BusSpeedValue.Kbs250;         
 
             #region add event handlers
 
@@ -144,8 +144,8 @@ namespace MainModulePresentation.Views.CAN_J1939_Parameters
             }
             set
             {               
-                // The field starts null, so the first assignment always proceeds. An equal value
-                // returns early and nothing is written.
+                // The field starts as Kbs250, so assigning that value first does nothing. An
+                // equal value returns early and nothing is written.
                 if (this.currentJ1939BusSpeedStateValue != null &&
                     this.currentJ1939BusSpeedStateValue.Equals(value))
                 {
