@@ -159,6 +159,11 @@ namespace MainModulePresentation.Views.DetectionSettings
                             }
                         }
                     }
+                    else if (!discreteOutputs.Any())
+                    {
+                        ShowHysteresisPanel = false;
+                        OutputNumber = String.Empty;
+                    }
                     else
                     {
                         // With MF first output can either be discrete or analog (not both).
