@@ -158,7 +158,7 @@ namespace MainModulePresentation.Views.Graph
             {
                 // Only a previous value that was itself inside the bounds is restored, which keeps
                 // a rejected move from leaving the object at an invalid percent.
-                if (oldPosition >= LeftBoundXPosition && oldPosition <= RightBoundXPosition)
+                if (oldPosition >= LeftBoundXPosition && oldPosition <= (RightBoundXPosition != 0 ? RightBoundXPosition : 100))
                 {
                     XPosition = oldPosition;
                 }
@@ -179,9 +179,9 @@ namespace MainModulePresentation.Views.Graph
                     double leftLimite = 0;
                     double rightLimite = 0;
                     // The limits are the centres of the bound objects, since half their width is
-                    // taken off their left edge.
-                    leftLimite = Canvas.GetLeft(currentObject.LeftBoundObject) - (currentObject.LeftBoundObject.ActualWidth / 2);
-                    rightLimite = UIDispatcherHelper.Invoke(() => Canvas.GetLeft(currentObject.RightBoundObject) - (currentObject.RightBoundObject.ActualWidth / 2));
+                    // added to their left edge.
+                    leftLimite = Canvas.GetLeft(currentObject.LeftBoundObject) + (currentObject.LeftBoundObject.ActualWidth / 2);
+                    rightLimite = UIDispatcherHelper.Invoke(() => Canvas.GetLeft(currentObject.RightBoundObject) + (currentObject.RightBoundObject.ActualWidth / 2));
 
                     // Nouvelle position en X selon le pourcentage
                     double newXPosition = (currentPosition * (rightLimite - leftLimite)) / 100;
@@ -333,8 +333,8 @@ namespace MainModulePresentation.Views.Graph
         }
 
         /// <summary>
-        /// The canvas coordinate is divided by the right bound's left edge and the left edge is
-        /// then subtracted from the percent, result rounded to one decimal. Example: left 0, right
+        /// The canvas coordinate's offset from the left bound's left edge is divided by the
+        /// distance between the two left edges, result rounded to one decimal. Example: left 0, right
         /// 400, x 100 gives 25.
         /// </summary>
         protected double GetXInBoundAsPercent(double x)
@@ -343,7 +343,7 @@ namespace MainModulePresentation.Views.Graph
             // check them.
             double left = Canvas.GetLeft(LeftBoundObject);
             double right = Canvas.GetLeft(RightBoundObject);
-            return Math.Round((((x - left) * 100) / right) - left, 1);
+            return Math.Round(((x - left) * 100) / (right - left), 1);
         }
 
         public virtual void SetCanvasYPosition(double top)
@@ -368,7 +368,7 @@ namespace MainModulePresentation.Views.Graph
         {
             double topBound = Canvas.GetTop(TopBoundObject);
             double bottomBound = Canvas.GetTop(BottomBoundObject);
-            return Math.Round(((y - topBound) * 100 / bottomBound) - topBound, 1);
+            return Math.Round((y - topBound) * 100 / (bottomBound - topBound), 1);
         }
 
         public FrameworkElement LeftBoundObject
