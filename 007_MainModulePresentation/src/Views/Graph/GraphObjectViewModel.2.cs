@@ -52,7 +52,7 @@ namespace MainModulePresentation.Views.Graph
         /// </summary>
         public override object Clone()
         {
-            return new TargetViewModel(MessageBoxService, LogService) { CanMoveX = CanMoveX, CanMoveY = CanMoveY, Label = Label, PositionLabel = PositionLabel, XPosition = XPosition, YPosition = YPosition };
+            return new TargetViewModel(MessageBoxService, LogService) { CanMoveX = CanMoveX, CanMoveY = CanMoveY, Label = Label, PositionLabel = PositionLabel, Scale = Scale, XPosition = XPosition, YPosition = YPosition };
         }
         #endregion
 
