@@ -1227,9 +1227,9 @@ namespace MainModulePresentation.Views.Graph
                 {
                     isReadOnly = value;
                     NotifyPropertyChanged(isReadOnlyEventArgs);
-                    // The target marker is shown only in read-only mode. The editable markers are
-                    // locked at the same time.
-                    Target.IsVisible = value;
+                    // The target marker is shown only in editable mode. The editable markers are
+                    // locked in read-only mode.
+                    Target.IsVisible = !value;
 
                     Near.IsReadOnly = value;
                     Far.IsReadOnly = value;
