@@ -179,13 +179,16 @@ namespace MainModulePresentation.Views.Graph
 
       // Observe the shared target view model
       this.targetVM = viewModelResolver.GetSharedViewModel<TargetViewModel>("GraphTargetViewModel");
-      // Any change of the shared target position recomputes both outputs.
+      // Any change of the shared target position recomputes both outputs when a sensor is selected.
       this.targetObserver = new PropertyObserver<TargetViewModel>(this.targetVM);
       this.targetObserver.RegisterHandler(
           x => x.PositionValue,
           targetVm =>
           {
-            this.UpdateValues();
+            if (this.ProjectService.CurrentProject != null && this.ProjectService.CurrentProject.CurrentSensor != null)
+            {
+              this.UpdateValues();
+            }
           });
 
       // Default states before any sensor: O1 normally open, O2 normally closed. The two calls
