@@ -92,7 +92,7 @@ namespace MainModulePresentation.Views.Graph
                     positionChanging = true;
                     // Parsed with the invariant culture to match how values are written back.
                     double hysteresisValue = double.Parse(ParameterService.ReadParameter(parameterId),
-                            NumberStyles.Number, CultureInfo.InvariantCulture);
+                            NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture);
                     switch (parameterId)
                     {
                         case 87:
