@@ -42,7 +42,8 @@ namespace MainModulePresentation.Views.Graph
                 Label = Label,
                 PositionLabel = PositionLabel,
                 XPosition = XPosition,
-                YPosition = YPosition
+                YPosition = YPosition,
+                IsVisible = IsVisible
             };
         }
     }
