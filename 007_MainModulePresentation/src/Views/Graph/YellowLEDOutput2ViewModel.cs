@@ -39,8 +39,8 @@ namespace MainModulePresentation.Views.Graph
         /// </summary>
         private void UpdateLedAccordingOutput1(YellowLEDOutput1ViewModel vm)
         {
-            // Reads CurrentProject.CurrentSensor without checking HasCurrentSensor first.
-            if (ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Complementary)
+            // Reads CurrentProject.CurrentSensor only after checking HasCurrentSensor.
+            if (ProjectService.HasCurrentSensor && ProjectService.CurrentProject.CurrentSensor.HasDualOutput && ParameterService.GetCurrentSensorMode2() == SensorDetectionMode2.Complementary)
             {
                 var newState = LedState.None;
                 switch (vm.YellowLEDState)
