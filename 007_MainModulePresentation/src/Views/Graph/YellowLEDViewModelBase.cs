@@ -154,17 +154,14 @@ namespace MainModulePresentation.Views.Graph
 
         private void CancelPulseState()
         {
-            Task.Factory.StartNew(() =>
+            lock (pulseCancelationToken)
             {
-                lock (pulseCancelationToken)
+                pulseCancelationToken.ForEach(x =>
                 {
-                    pulseCancelationToken.ForEach(x =>
-                    {
-                        try { x.Cancel(); x.Dispose(); } catch { }
-                    });
-                    pulseCancelationToken.Clear();
-                }
-            });
+                    try { x.Cancel(); x.Dispose(); } catch { }
+                });
+                pulseCancelationToken.Clear();
+            }
         }
 
         #endregion      
@@ -516,12 +513,12 @@ namespace MainModulePresentation.Views.Graph
                 {
                     pulsing = true;
                     var cancelationToken = new System.Threading.CancellationTokenSource();
+                    lock (pulseCancelationToken)
+                    {
+                        pulseCancelationToken.Add(cancelationToken);
+                    }
                     Task.Factory.StartNew(() =>
                     {
-                        lock (pulseCancelationToken)
-                        {
-                            pulseCancelationToken.Add(cancelationToken);
-                        }
                         try
                         {
                             // The length is used directly as milliseconds by Thread.Sleep.
@@ -530,6 +527,8 @@ namespace MainModulePresentation.Views.Graph
                             {
                                 dispatcher.BeginInvoke(new Action(() =>
                                 {
+                                    if (cancelationToken.IsCancellationRequested)
+                                        return;
                                     if (IsNormallyOpen())
                                     {
                                         SetLEDAndImageOpenState();
@@ -546,11 +545,14 @@ namespace MainModulePresentation.Views.Graph
                         }
                         finally
                         {
-                            // Cleared even on cancel or error so later detections can pulse again.
-                            pulsing = false;
+                            // Cleared on end or error, unless a restart already replaced this pulse,
+                            // so later detections can pulse again.
                             lock (pulseCancelationToken)
                             {
-                                pulseCancelationToken.Remove(cancelationToken);
+                                if (pulseCancelationToken.Remove(cancelationToken))
+                                {
+                                    pulsing = false;
+                                }
                             }
                         }
                     }, cancelationToken.Token);
@@ -661,20 +663,31 @@ namespace MainModulePresentation.Views.Graph
             }
             else
             {
-                if (IsDiscretOutput())
+                Action setLedState = () =>
                 {
-                    if (IsNormallyOpen())
+                    if (IsDiscretOutput())
                     {
-                        SetLEDAndImageOpenState();
+                        if (IsNormallyOpen())
+                        {
+                            SetLEDAndImageOpenState();
+                        }
+                        else
+                        {
+                            SetLEDAndImageCloseState();
+                        }
                     }
                     else
                     {
-                        SetLEDAndImageCloseState();
+                        SetLEDAndImageOpenState();
                     }
+                };
+                if (dispatcher != null)
+                {
+                    dispatcher.Invoke(setLedState);
                 }
                 else
                 {
-                    SetLEDAndImageOpenState();
+                    setLedState();
                 }
                 IsChangingOutputState = false;
             }
