@@ -90,7 +90,7 @@ namespace MainModulePresentation.Views.OutputSettings
                 {
                     // Parameter 68 is a factor in the response time, so a change to it refreshes
                     // the display just like a change to the average itself.
-                    if (args.Parameter.Address == AverageParameterId || args.Parameter.Address == 68)
+                    if (projectService.HasCurrentSensor && (args.Parameter.Address == AverageParameterId || args.Parameter.Address == 68))
                     {
                         UpdateIsAverageEnable(false);
                         UpdateResponseTime();
