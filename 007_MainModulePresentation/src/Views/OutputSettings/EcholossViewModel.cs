@@ -108,10 +108,11 @@ namespace MainModulePresentation.Views.OutputSettings
 
                                                             CurrentSensorType = args.Sensor.TypeOfOutput;
 
-                                                            // Selecting a sensor always shows the panel;
-                                                            // barrier-check mode only hides it again after a
-                                                            // change of parameter 67.
-                                                            IsEcholossVisible = true;
+                                                            // Selecting a sensor shows the panel unless the
+                                                            // mode is barrier-check; the stored echo-loss
+                                                            // values are left as they are.
+                                                            isEcholossVisible = ParameterService.GetCurrentSensorMode() != SensorDetectionMode.Reflex;
+                                                            NotifyPropertyChanged(isEcholossVisibleEventArgs);
                                                             UpdateCurrentEcholossStateLabel();
                                                         }
                                                     }, DispatcherPriority.Normal);
