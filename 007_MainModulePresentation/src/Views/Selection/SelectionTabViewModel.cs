@@ -648,9 +648,10 @@ namespace MainModulePresentation.Views.Selection
                           UpdateSensorList(result);
                           UpdateCriteriaLists(result);
 
-                          // Cleared through the setters, so the reference fields and their
-                          // bindings are notified of the change.
-                          ReferenceSearch = null;
+                          // The reference search is cleared in its field, without queuing a
+                          // reference search, and the bindings are notified of the change.
+                          referenceSearch = null;
+                          NotifyPropertyChanged(referenceSearchEventArgs);
                           ReferenceSearchText = null;
                       }
                   }
