@@ -21,6 +21,14 @@ namespace JaldaVex.Business
         /// </summary>
         private readonly List<ConfigTransition> _TransitionList = new List<ConfigTransition>();
         public List<ConfigTransition> TransitionList { get { return _TransitionList; } }
+        private readonly Dictionary<ConfigTransition, JaldaVexGuardHandler> _TransitionGuards = new Dictionary<ConfigTransition, JaldaVexGuardHandler>();
+
+        private string GetStateName(IJaldaVexState<T> state)
+        {
+            foreach (KeyValuePair<int, IJaldaVexState<T>> item in States)
+                if (ReferenceEquals(item.Value, state)) return GetID(item.Key);
+            return null;
+        }
         /// <summary>
         /// Holds the text name last passed to Initialize; it stays null when the machine was never
         /// initialized by name.
@@ -92,8 +100,12 @@ namespace JaldaVex.Business
 
             // Transitions are added after all states exist, because the string overload looks both
             // states up by the hash of their names.
+            JaldaVexGuardHandler guard;
             foreach (var item in stateMachine.TransitionList)
-                AddTransition(item.TransitionId, item.SourceId, item.DestId);
+                if (localStateMachine._TransitionGuards.TryGetValue(item, out guard))
+                    AddTransition(item.TransitionId, guard, item.SourceId, item.DestId);
+                else
+                    AddTransition(item.TransitionId, item.SourceId, item.DestId);
             // The hash code of this instance is appended to the subject so the copy registers
             // under a different subject from the source. For example, a subject of "Order" with a
             // hash of 1234 becomes "Order1234".
@@ -232,7 +244,9 @@ namespace JaldaVex.Business
         {
             if (string.IsNullOrEmpty(transitionID) || string.IsNullOrEmpty(sourceStateID) || string.IsNullOrEmpty(destinationStateID)) return;
             AddTransition(transitionID.GetHashCode(), guard, States[sourceStateID.GetHashCode()], States[destinationStateID.GetHashCode()]);
-            _TransitionList.Add(new ConfigTransition(transitionID, sourceStateID, destinationStateID));
+            ConfigTransition entry = new ConfigTransition(transitionID, sourceStateID, destinationStateID);
+            _TransitionList.Add(entry);
+            _TransitionGuards[entry] = guard;
             SetID(transitionID);
             SetID(sourceStateID);
             SetID(destinationStateID);
@@ -266,9 +280,9 @@ namespace JaldaVex.Business
         {
             if (sourceState == null || destinationState == null || string.IsNullOrEmpty(transitionID)) return;
             AddTransition(transitionID.GetHashCode(), sourceState, destinationState);
-            // Here the source and destination names are stored as the decimal hash codes of the
-            // state objects rather than as the registered state names.
-            _TransitionList.Add(new ConfigTransition(transitionID, sourceState.GetHashCode().ToString(CultureInfo.InvariantCulture), destinationState.GetHashCode().ToString(CultureInfo.InvariantCulture)));
+            // Here the source and destination names are stored as the registered state names
+            // looked up from the state objects.
+            _TransitionList.Add(new ConfigTransition(transitionID, GetStateName(sourceState), GetStateName(destinationState)));
             SetID(transitionID);
         }
 
@@ -305,7 +319,9 @@ namespace JaldaVex.Business
         {
             if (sourceState == null || destinationState == null || string.IsNullOrEmpty(transitionID)) return;
             AddTransition(transitionID.GetHashCode(), guard, sourceState, destinationState);
-            _TransitionList.Add(new ConfigTransition(transitionID, sourceState.GetHashCode().ToString(CultureInfo.InvariantCulture), destinationState.GetHashCode().ToString(CultureInfo.InvariantCulture)));
+            ConfigTransition entry = new ConfigTransition(transitionID, GetStateName(sourceState), GetStateName(destinationState));
+            _TransitionList.Add(entry);
+            _TransitionGuards[entry] = guard;
             SetID(transitionID);
         }
 
