@@ -164,7 +164,12 @@ namespace JaldaVex.ToolPattern.Security
 		/// </summary>
 		public void LogoutUser()
 		{
-			Event.Raise(LoggingOut, this, new System.ComponentModel.CancelEventArgs());
+			System.ComponentModel.CancelEventArgs cancelArgs = new System.ComponentModel.CancelEventArgs();
+			Event.Raise(LoggingOut, this, cancelArgs);
+			if (cancelArgs.Cancel)
+			{
+				return;
+			}
 			authNManager.Logout();
 			Event.Raise(LoggedOut, this);
 		}
