@@ -1,4 +1,9 @@
+using ALVATRO.ToolPattern.Parameters;
+using JaldeMex.XXSoftware.BusinessModel.Entity;
+using JaldeMex.XXSoftware.BusinessModel.Exception;
+using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using MainModulePresentation.ViewModel;
+using Moq;
 using Xunit;
 
 namespace Presentation.Tests
@@ -18,6 +23,21 @@ namespace Presentation.Tests
             editor.Value = 0;
             Assert.False(editor.IsValid);
             Assert.Contains("1", editor.Error);
+        }
+
+        [Fact]
+        public void ParameterEditorStillWritesAfterAFailedReload()
+        {
+            var parameters = new Mock<IParameterService>();
+            parameters.Setup(x => x.ParameterExists(62)).Returns(true);
+            parameters.Setup(x => x.ReadParameterMinValue(62)).Throws(new BusinessLogicException("No sensor is selected"));
+            var editor = new ParameterEditorViewModel(62, null, new Mock<IProjectService>().Object, parameters.Object,
+                new Mock<IUserSettingService>().Object, new Mock<IParametersService>().Object, null);
+
+            Assert.NotNull(Record.Exception(() => parameters.Raise(x => x.ParameterChanged += null, new ParameterEventArgs(new Parameter { Address = 62 }))));
+
+            editor.Value = "7";
+            parameters.Verify(x => x.WriteParameter(62, "7"), Times.Once());
         }
     }
 }
