@@ -33,7 +33,7 @@ namespace MainModulePresentation.Service
             try
             {
                 //wpf version
-                OpenDialogViewModel = ((OpenDialogView)new OpenDialogView()).DataContext as OpenDialogViewModel;
+                OpenDialogViewModel = new OpenDialogView().DataContext as OpenDialogViewModel;
                 // The view model was just replaced, so the cached directory and filter are pushed
                 // back into it through the setters; without this the new dialog would open with no
                 // folder and no filter entries.
@@ -145,7 +145,7 @@ namespace MainModulePresentation.Service
                 {
                     // Created on first use so the properties can be set before ShowDialog, which
                     // then replaces this instance with a fresh one.
-                    this.openDialogViewModel = ((OpenDialogView)new OpenDialogView()).DataContext as OpenDialogViewModel;
+                    this.openDialogViewModel = new OpenDialogView().DataContext as OpenDialogViewModel;
                 }
 
                 return this.openDialogViewModel;

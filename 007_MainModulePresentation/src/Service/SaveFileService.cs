@@ -30,7 +30,7 @@ namespace MainModulePresentation.Service
         {
             try
             {
-                OpenDialogViewModel = ((OpenDialogView)new OpenDialogView()).DataContext as OpenDialogViewModel;
+                OpenDialogViewModel = new OpenDialogView().DataContext as OpenDialogViewModel;
                 OpenDialogViewModel.Owner = owner;
                 // Order matters: InitialDirectory must be set before FileName, because a bare file
                 // name is combined with it.
@@ -181,7 +181,7 @@ namespace MainModulePresentation.Service
             {
                 if (this.openDialogViewModel == null)
                 {
-                    this.openDialogViewModel = ((OpenDialogView)new OpenDialogView()).DataContext as OpenDialogViewModel;
+                    this.openDialogViewModel = new OpenDialogView().DataContext as OpenDialogViewModel;
                 }
 
                 return this.openDialogViewModel;

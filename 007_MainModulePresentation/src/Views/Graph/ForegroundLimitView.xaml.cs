@@ -27,7 +27,7 @@ namespace MainModulePresentation.Views.Graph
 
         public static void OnPropertyLineLimit(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is ForegroundLimitView get)
+            if (d is ForegroundLimitView view)
             {
                 dynamic value = (double)e.NewValue;
 
@@ -35,7 +35,7 @@ namespace MainModulePresentation.Views.Graph
                 // coordinate.
                 if (!(double.IsNaN(value)))
                 {
-                    get.LineLimit.Y2 = value;
+                    view.LineLimit.Y2 = value;
                 }
             }
         }
