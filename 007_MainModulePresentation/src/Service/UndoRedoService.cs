@@ -96,8 +96,7 @@ namespace MainModulePresentation.Service
                             this.SubmitUndoRedoItem(
                             () =>
                             {
-                                var test = $"[ {ParameterHelper.GetTranslatedParameterName(parameter)} = " + readableOldValue + " ] ";
-                                return test;
+                                return $"[ {ParameterHelper.GetTranslatedParameterName(parameter)} = " + readableOldValue + " ] ";
                             }, this.lastInsertedState);
                             break;
                         // These units get a description of the value looked up by unit name,
