@@ -70,8 +70,8 @@ namespace MainModulePresentation.Views.OutputSettings
 
             Dictionary<int, int[]> outputsAveragedic = new Dictionary<int, int[]>
                                                            {
-                                                               { 1, new[] { 99 } },
-                                                               { 2, new[] { 146 } }
+                                                               { 1, new[] { ParameterId.AverageO1 } },
+                                                               { 2, new[] { ParameterId.AverageO2 } }
                                                            };
             OutputId = outputId;
             // The average parameter address is chosen per output: 99 for output 1 and 146 for
@@ -90,7 +90,7 @@ namespace MainModulePresentation.Views.OutputSettings
                 {
                     // Parameter 68 is a factor in the response time, so a change to it refreshes
                     // the display just like a change to the average itself.
-                    if (projectService.HasCurrentSensor && (args.Parameter.Address == AverageParameterId || args.Parameter.Address == 68))
+                    if (projectService.HasCurrentSensor && (args.Parameter.Address == AverageParameterId || args.Parameter.Address == ParameterId.CycleDetectionTime))
                     {
                         UpdateIsAverageEnable(false);
                         UpdateResponseTime();
@@ -215,7 +215,7 @@ namespace MainModulePresentation.Views.OutputSettings
             int averageValue = 0;
             if (Convert.ToInt32(average.Value) == 1)
             {
-                averageValue = Convert.ToInt32(ParameterService.ReadParameter(68));
+                averageValue = Convert.ToInt32(ParameterService.ReadParameter(ParameterId.CycleDetectionTime));
             }
             else
             {
@@ -225,16 +225,16 @@ namespace MainModulePresentation.Views.OutputSettings
                 {
                     if (Convert.ToInt32(average.Value) == 2)
                     {
-                        averageValue = Convert.ToInt32(ParameterService.ReadParameter(68)) * 2;
+                        averageValue = Convert.ToInt32(ParameterService.ReadParameter(ParameterId.CycleDetectionTime)) * 2;
                     }
                     else
                     {
-                        averageValue = Convert.ToInt32(average.Value) * 3 * Convert.ToInt32(ParameterService.ReadParameter(68));
+                        averageValue = Convert.ToInt32(average.Value) * 3 * Convert.ToInt32(ParameterService.ReadParameter(ParameterId.CycleDetectionTime));
                     }
                 }
                 else
                 {
-                    averageValue = Convert.ToInt32(average.Value) * 3 * Convert.ToInt32(ParameterService.ReadParameter(68));
+                    averageValue = Convert.ToInt32(average.Value) * 3 * Convert.ToInt32(ParameterService.ReadParameter(ParameterId.CycleDetectionTime));
                 }
             }
 

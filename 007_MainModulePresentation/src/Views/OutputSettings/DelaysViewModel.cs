@@ -89,8 +89,8 @@ namespace MainModulePresentation.Views.OutputSettings
             // then pulse length. The index reads below depend on that order.
             Dictionary<int, int[]> outputsDelaysDic = new Dictionary<int, int[]>
                                                           {
-                                                              { 1, new[] { 108, 110, 106 } },
-                                                              { 2, new[] { 155, 157, 153 } }
+                                                              { 1, new[] { ParameterId.DelaysOn, ParameterId.DelaysOff, ParameterId.PulseLength } },
+                                                              { 2, new[] { ParameterId.DelaysOn2, ParameterId.DelaysOff2, ParameterId.PulseLength2 } }
                                                           };
 
             OutputId = outputId;
@@ -110,7 +110,7 @@ namespace MainModulePresentation.Views.OutputSettings
                         // key repeated, the collection initializer would throw ArgumentException.
                         Dictionary<int, Action> parameterCalback = new Dictionary<int, Action>()
                         {
-                            { 141, () => { ManagePanelVisibilityMode(); } },
+                            { ParameterId.SensorMode2, () => { ManagePanelVisibilityMode(); } },
                             { DelayOffParameterId, () => { UpdateIsDelaysEnable(false);  } },
                             { DelayOnParameterId, () => { UpdateIsDelaysEnable(false); } },
                             { PulseLengthParameterId, () => { UpdateCanEditDelayOff(); } }

@@ -37,11 +37,11 @@ namespace MainModulePresentation.Views.OutputSettings
             IParametersService TSFparametersService, ILogService logService)
             : base(msgBoxService, logService)
         {
-            EcholossLimitParameterId = 103;
+            EcholossLimitParameterId = ParameterId.EcholossLimit;
 
-            EcholossStateO1ParameterId = 105;
+            EcholossStateO1ParameterId = ParameterId.EcholossState;
 
-            EcholossStateO2ParameterId = 152;
+            EcholossStateO2ParameterId = ParameterId.EcholossState2;
 
             ParameterService = paramService;
             ProjectService = projectService;
@@ -64,14 +64,14 @@ namespace MainModulePresentation.Views.OutputSettings
                                                             // A change of parameter 67 can hide the panel, and
                                                             // the defaults are then restored even if visibility
                                                             // did not change.
-                                                            if (args.Parameter.Address == 67)
+                                                            if (args.Parameter.Address == ParameterId.SensorMode)
                                                             {
                                                                 ManagePanelVisibilityMode();
 
                                                                 ExecuteEcholossByDefaultCommand();
                                                             }
 
-                                                            if (args.Parameter.Address == 141)
+                                                            if (args.Parameter.Address == ParameterId.SensorMode2)
                                                             {
                                                                 // The second output row is hidden in PLC teach-in
                                                                 // mode.

@@ -44,8 +44,8 @@ namespace MainModulePresentation.Views.OutputSettings
 
       // These are the parameter addresses of the output 1 and output 2 functions. They are used
       // for both reads and writes.
-      TypeOfOutput1 = 66;
-      TypeOfOutput2 = 140;
+      TypeOfOutput1 = ParameterId.TypeOfOutput1;
+      TypeOfOutput2 = ParameterId.TypeOfOutput2;
 
       projectService.SensorSelected += OnProjectServiceSensorSelected;
       paramService.ParameterChanged += OnParamServiceParameterChanged;
@@ -205,11 +205,11 @@ namespace MainModulePresentation.Views.OutputSettings
               }
             }
           }
-          else if (e.Parameter.Address == 67)
+          else if (e.Parameter.Address == ParameterId.SensorMode)
           {
             ManageSensorMode();
           }
-          else if (e.Parameter.Address == 141)
+          else if (e.Parameter.Address == ParameterId.SensorMode2)
           {
             ManageSensorMode2();
           }
