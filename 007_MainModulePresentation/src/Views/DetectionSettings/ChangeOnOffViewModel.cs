@@ -59,10 +59,10 @@ namespace MainModulePresentation.Views.DetectionSettings
             // These parameter addresses identify the on and off points of the first output (99,
             // 101) and the second output (146, 148); the parameter service and the tab's usage
             // counters both match on them.
-            this.parameterIdChangeOn = 99;
-            this.parameterIdChangeOff = 101;
-            this.parameterIdChangeOn2 = 146;
-            this.parameterIdChangeOff2 = 148;
+            this.parameterIdChangeOn = ParameterId.ChangeOn;
+            this.parameterIdChangeOff = ParameterId.ChangeOff;
+            this.parameterIdChangeOn2 = ParameterId.ChangeOn2;
+            this.parameterIdChangeOff2 = ParameterId.ChangeOff2;
 
             // Each editor is bound to one parameter address, so the address fields must be set
             // before these editors are created.
@@ -114,7 +114,7 @@ namespace MainModulePresentation.Views.DetectionSettings
                     {
                         // Address 141 is matched here as well, so a change to it also copies the
                         // first output's points to the second output.
-                        if (args.Parameter.Address == this.parameterIdChangeOn || args.Parameter.Address == this.parameterIdChangeOff || args.Parameter.Address == 141)
+                        if (args.Parameter.Address == this.parameterIdChangeOn || args.Parameter.Address == this.parameterIdChangeOff || args.Parameter.Address == ParameterId.SensorMode2)
                         {
                             // The copy runs only for a discrete-only sensor that is not in gate
                             // input mode; with any other output type or mode, the two outputs keep

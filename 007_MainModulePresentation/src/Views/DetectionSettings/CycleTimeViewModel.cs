@@ -45,7 +45,7 @@ namespace MainModulePresentation.Views.DetectionSettings
         {
             // Address 68 is the cycle time parameter; it must be set before the editor is created
             // because the editor binds to it.
-            this.CycleDetectionTime = 68;
+            this.CycleDetectionTime = ParameterId.CycleDetectionTime;
             this.CycleTime = new IntParameterUpDownEditorViewModel(this.CycleDetectionTime, msgBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);
             this.ParameterService = paramService;
             this.ProjectService = projectService;

@@ -4,6 +4,7 @@ namespace MainModulePresentation.Views.DetectionSettings
     using MainModulePresentation.Helper;
     using MainModulePresentation.Service;
     using MainModulePresentation.ViewModel;
+    using JaldeMex.XXSoftware.BusinessModel.Entity;
     using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
     using System;
     using System.ComponentModel;
@@ -62,7 +63,7 @@ namespace MainModulePresentation.Views.DetectionSettings
         {
             // The same identifier is used for the editor, the visibility check and the restore
             // command, so all three must stay in step.
-            this.parameterIdGain = 121;
+            this.parameterIdGain = ParameterId.DetectionGain;
 
             // The editor is created once here; GainValue only raises a change notification if a
             // different instance is assigned later.

@@ -65,22 +65,22 @@ namespace MainModulePresentation.Views.DetectionSettings
             // Near and far each pair a first and a second address. When the panel hides, the
             // second pair is reset only on dual-output sensors. The default command resets all
             // four.
-            HysteresisNearParam = 85;
-            HysteresisNear2Param = 142;
-            HysteresisFarParam = 87;
-            HysteresisFar2Param = 144;
+            HysteresisNearParam = ParameterId.HysteresisNear;
+            HysteresisNear2Param = ParameterId.HysteresisNear2;
+            HysteresisFarParam = ParameterId.HysteresisFar;
+            HysteresisFar2Param = ParameterId.HysteresisFar2;
 
             // AssociatedParameters holds other parameter addresses tied to each editor. The near
             // editor gets 62, 136 and 81, and the far editor gets 64, 138 and 83.
             HysteresisNear = new HysteresisEditorViewModel(HysteresisNearParam, HysteresisNear2Param, MessageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);
-            HysteresisNear.AssociatedParameters.Add(62); //threshold
-            HysteresisNear.AssociatedParameters.Add(136); //threshold2
-            HysteresisNear.AssociatedParameters.Add(81); //offset distance to display hysteresis in the graph
+            HysteresisNear.AssociatedParameters.Add(ParameterId.Near); //threshold
+            HysteresisNear.AssociatedParameters.Add(ParameterId.Near2); //threshold2
+            HysteresisNear.AssociatedParameters.Add(ParameterId.ForegroundLimit); //offset distance to display hysteresis in the graph
 
             HysteresisFar = new HysteresisEditorViewModel(HysteresisFarParam, HysteresisFar2Param, MessageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);
-            HysteresisFar.AssociatedParameters.Add(64);
-            HysteresisFar.AssociatedParameters.Add(138);
-            HysteresisFar.AssociatedParameters.Add(83);
+            HysteresisFar.AssociatedParameters.Add(ParameterId.Far);
+            HysteresisFar.AssociatedParameters.Add(ParameterId.Far2);
+            HysteresisFar.AssociatedParameters.Add(ParameterId.BackgroundLimit);
 
             ParameterService = paramService;
 
@@ -94,7 +94,7 @@ namespace MainModulePresentation.Views.DetectionSettings
                 // ignored.
                 if (projectService.HasCurrentSensor)
                 {
-                    if (args.Parameter.Address == 67 || args.Parameter.Address == 141)
+                    if (args.Parameter.Address == ParameterId.SensorMode || args.Parameter.Address == ParameterId.SensorMode2)
                     {
                         UpdateState(paramService, projectService.CurrentProject.CurrentSensor);
                     }

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using Cinch;
 using MainModulePresentation.ViewModel;
+using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using ALVATRO.ToolPattern.Parameters;
 using MainModulePresentation.Service;
@@ -54,8 +55,8 @@ namespace MainModulePresentation.Views.DetectionSettings
         {
             // The count uses 113 and the address uses 112. Each editor lists the other address as
             // associated, so the two are tied both ways.
-            parameterIdInterconnectedSensor = 113;
-            parameterIdSensorAddress = 112;
+            parameterIdInterconnectedSensor = ParameterId.MultiplexerInterconnectedSensor;
+            parameterIdSensorAddress = ParameterId.MultiplexerSensorAddress;
 
             NumberOfSensor = new IntParameterUpDownEditorViewModel(parameterIdInterconnectedSensor, msgBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);
             NumberOfSensor.AssociatedParameters.Add(parameterIdSensorAddress);

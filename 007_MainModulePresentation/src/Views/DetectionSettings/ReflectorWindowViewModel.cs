@@ -60,8 +60,8 @@ namespace MainModulePresentation.Views.DetectionSettings
         {
             // Fixed parameter indices. They must be set before the editors below are created, and
             // the reset command uses them too.
-            this.parameterNearReflectorWindow = 95;
-            this.parameterFarReflectorWindow  = 97;
+            this.parameterNearReflectorWindow = ParameterId.NearReflectorWindow;
+            this.parameterFarReflectorWindow  = ParameterId.FarReflectorWindow;
 
             this.NearReflectorWindow = new IntParameterUpDownEditorViewModel(this.parameterNearReflectorWindow, this.MessageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);
             // The rule ignores its argument and validates what is stored for parameter 62. It
@@ -70,12 +70,12 @@ namespace MainModulePresentation.Views.DetectionSettings
             this.NearReflectorWindow.AdditionalRules.Add(new ValidationResultRule(nameof(NearReflectorWindow.Value), obj =>
             {
 
-                var localValidationResult = ParameterService.ValidateParameterValue(62, ParameterService.ReadParameter(62));
+                var localValidationResult = ParameterService.ValidateParameterValue(ParameterId.Near, ParameterService.ReadParameter(ParameterId.Near));
                 if (false == localValidationResult.IsValid)
                 {
                     // Each error gets the translated name of parameter 62 as a prefix, so "out of
                     // range" becomes "(name) out of range".
-                    var parameterName = ParameterHelper.GetTranslatedParameterName(ParameterService.GetParameter(62));
+                    var parameterName = ParameterHelper.GetTranslatedParameterName(ParameterService.GetParameter(ParameterId.Near));
                     var messages = new System.Collections.Generic.List<string>();
                     foreach (var message in localValidationResult.Errors)
                     {
@@ -91,18 +91,18 @@ namespace MainModulePresentation.Views.DetectionSettings
             })
             );
             // Both editors register parameters 62 and 64, listed in opposite order.
-            this.NearReflectorWindow.AssociatedParameters.Add(62);
-            this.NearReflectorWindow.AssociatedParameters.Add(64);
+            this.NearReflectorWindow.AssociatedParameters.Add(ParameterId.Near);
+            this.NearReflectorWindow.AssociatedParameters.Add(ParameterId.Far);
             
             
             this.FarReflectorWindow = new IntParameterUpDownEditorViewModel(this.parameterFarReflectorWindow, this.MessageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);         
             // Same rule as the near editor, applied to parameter 64.
             this.FarReflectorWindow.AdditionalRules.Add(new ValidationResultRule(nameof(FarReflectorWindow.Value), obj =>
             {
-                var localValidationResult = ParameterService.ValidateParameterValue(64, ParameterService.ReadParameter(64));
+                var localValidationResult = ParameterService.ValidateParameterValue(ParameterId.Far, ParameterService.ReadParameter(ParameterId.Far));
                 if (false == localValidationResult.IsValid)
                 {
-                    var parameterName = ParameterHelper.GetTranslatedParameterName(ParameterService.GetParameter(64));
+                    var parameterName = ParameterHelper.GetTranslatedParameterName(ParameterService.GetParameter(ParameterId.Far));
                     var messages = new System.Collections.Generic.List<string>();
                     foreach (var message in localValidationResult.Errors)
                     {
@@ -115,8 +115,8 @@ namespace MainModulePresentation.Views.DetectionSettings
                 
             })
             );
-            this.FarReflectorWindow.AssociatedParameters.Add(64);
-            this.FarReflectorWindow.AssociatedParameters.Add(62);
+            this.FarReflectorWindow.AssociatedParameters.Add(ParameterId.Far);
+            this.FarReflectorWindow.AssociatedParameters.Add(ParameterId.Near);
 
             // This must come before the event subscriptions below, which dereference these
             // properties.
