@@ -27,7 +27,7 @@ namespace MainModulePresentation.Views.AdvancedParameters
             : base(msgBoxService, logService)
         {
             // Burst Period
-            parameterBurstPeriodNumber = 72;
+            parameterBurstPeriodNumber = ParameterId.BurstPeriodNumber;
             // The editor is bound to parameter 72, so the parent tab can match change events
             // against this address.
             BurstPeriodNumber = new IntParameterUpDownEditorViewModel(parameterBurstPeriodNumber, MessageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);

@@ -5,6 +5,7 @@ using Cinch;
 using MainModulePresentation.Helper;
 using MainModulePresentation.Service;
 using MainModulePresentation.ViewModel;
+using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using ALVATRO.ToolPattern.Parameters;
 
@@ -46,7 +47,7 @@ namespace MainModulePresentation.Views.AdvancedParameters
         {
             // Device parameter id passed to the editor and to the default command. Both must use
             // the same id, or the reset would target a parameter other than the one shown.
-            parameterEchoFilter = 74;
+            parameterEchoFilter = ParameterId.EchoFilter;
 
             // ECHO_FILTER
             EchoFilter = new IntParameterUpDownEditorViewModel(parameterEchoFilter, MessageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);

@@ -5,6 +5,7 @@ using Cinch;
 using MainModulePresentation.Helper;
 using MainModulePresentation.Service;
 using MainModulePresentation.ViewModel;
+using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using ALVATRO.ToolPattern.Parameters;
 
@@ -24,16 +25,16 @@ namespace MainModulePresentation.Views.AdvancedParameters
         public MinWindowViewModel(IProjectService projectService, IParameterService paramService, IUserSettingService userSettingService, IMessageBoxService msgBoxService, IParametersService TSFparametersService, ILogService logService)
             : base(msgBoxService, logService)
         {
-            parameterMinimumWindow = 93; // MINIMUM_WINDOW(93)
+            parameterMinimumWindow = ParameterId.MinimumWindow; // MINIMUM_WINDOW(93)
             // A decimal editor is used because its step and number format follow the user's
             // distance unit when the parameter is a distance.
             MinimumWindow = new DoubleParameterUpDownEditorViewModel(parameterMinimumWindow, MessageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);
             // The ids added here are linked to the minimum window parameter through the editor's
             // AssociatedParameters list, alongside the edited id.
-            MinimumWindow.AssociatedParameters.Add(62); // LOWER_LIMIT_FREQUENCY : 62,
-            MinimumWindow.AssociatedParameters.Add(136); // LOWER_LIMIT_FREQUENCY_OUTPUT_2 : 136,
-            MinimumWindow.AssociatedParameters.Add(64); // UPPER_LIMIT_FREQUENCY : 64,
-            MinimumWindow.AssociatedParameters.Add(138); // UPPER_LIMIT_FREQUENCY_OUTPUT_2 : 138,
+            MinimumWindow.AssociatedParameters.Add(ParameterId.Near); // LOWER_LIMIT_FREQUENCY : 62,
+            MinimumWindow.AssociatedParameters.Add(ParameterId.Near2); // LOWER_LIMIT_FREQUENCY_OUTPUT_2 : 136,
+            MinimumWindow.AssociatedParameters.Add(ParameterId.Far); // UPPER_LIMIT_FREQUENCY : 64,
+            MinimumWindow.AssociatedParameters.Add(ParameterId.Far2); // UPPER_LIMIT_FREQUENCY_OUTPUT_2 : 138,
 
             ParameterService = paramService;
 

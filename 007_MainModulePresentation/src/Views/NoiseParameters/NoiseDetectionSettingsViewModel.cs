@@ -33,7 +33,7 @@ namespace MainModulePresentation.Views.NoiseParameters
         {
             // Parameter address of the noise detection state; the tab view model compares change
             // events against it to update the usage counter.
-            NoiseDetectionStateParamIndex = 159;
+            NoiseDetectionStateParamIndex = ParameterId.NoisePhaseDetectMode;
 
             ParameterService = paramService;
             ProjectService = projectService;

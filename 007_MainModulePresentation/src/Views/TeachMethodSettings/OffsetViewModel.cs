@@ -40,8 +40,8 @@ namespace MainModulePresentation.Views.TeachMethodSettings
         public OffsetViewModel(IProjectService projectService, IParameterService paramService, IUserSettingService userSettingService, IMessageBoxService msgBoxService, IParametersService TSFparametersService, ILogService logService)
             : base(msgBoxService, logService)
         {
-            this.parameterFarLimitOffset = 91;
-            this.parameterNearLimitOffset = 89;
+            this.parameterFarLimitOffset = ParameterId.FarLimitOffset;
+            this.parameterNearLimitOffset = ParameterId.NearLimitOffset;
             this.FarLimitOffset = new DoubleParameterUpDownEditorViewModel(this.parameterFarLimitOffset, this.MessageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);
             // Each editor lists the other limit as an associated parameter, so the near and far
             // offsets are tied to each other. Both parameter numbers must be set before either
@@ -196,8 +196,8 @@ namespace MainModulePresentation.Views.TeachMethodSettings
                 {
                     // Only changes to these two parameter addresses refresh the panel. All other
                     // parameter changes are ignored here.
-                    case 67:
-                    case 141:
+                    case ParameterId.SensorMode:
+                    case ParameterId.SensorMode2:
                         this.ManageOffsetPanel(this.ProjectService.CurrentProject.CurrentSensor);
                         break;
                 }

@@ -42,8 +42,8 @@ namespace MainModulePresentation.Views.TeachMethodSettings
         public PushbuttonViewModel(IProjectService projectService, IParameterService paramService, IUserSettingService userSettingService, IMessageBoxService msgBoxService, IParametersService TSFparametersService, ILogService logService)
             : base(msgBoxService, logService)
         {
-            this.parameterTeachDisabled = 114;
-            this.parameterTeachTimeOut = 115;
+            this.parameterTeachDisabled = ParameterId.TeachDisabled;
+            this.parameterTeachTimeOut = ParameterId.TeachTimeOut;
 
             // Timout
             this.TeachTimeout = new IntParameterUpDownEditorViewModel(this.parameterTeachTimeOut, this.MessageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);

@@ -58,8 +58,8 @@ namespace MainModulePresentation.Views.TeachMethodSettings
         {
             // These are the parameter addresses the two editors bind to. The tab view model and
             // SettingsTabViewModel compare against the same numbers.
-            parameterNearReflectorWindow = 95;
-            parameterFarReflectorWindow = 97;
+            parameterNearReflectorWindow = ParameterId.NearReflectorWindow;
+            parameterFarReflectorWindow = ParameterId.FarReflectorWindow;
 
             NearReflectorWindow = new IntParameterUpDownEditorViewModel(parameterNearReflectorWindow, MessageBoxService, projectService,
                 paramService, userSettingService, TSFparametersService, logService);
@@ -68,12 +68,12 @@ namespace MainModulePresentation.Views.TeachMethodSettings
             NearReflectorWindow.AdditionalRules.Add(new ValidationResultRule("Value", (obj) =>
             {
                 // gets validation result based on range
-                ValidationResult validationResult = ParameterService.ValidateParameterValue(62, ParameterService.ReadParameter(62)); // near limit offset
+                ValidationResult validationResult = ParameterService.ValidateParameterValue(ParameterId.Near, ParameterService.ReadParameter(ParameterId.Near)); // near limit offset
                 if (!validationResult.IsValid)
                 {
                     // Each error gets the translated name of parameter 62 as a prefix, so the user
                     // can tell which parameter caused it, e.g. "(Name) message".
-                    string translatedParameterName = ParameterHelper.GetTranslatedParameterName(ParameterService.GetParameter(62));
+                    string translatedParameterName = ParameterHelper.GetTranslatedParameterName(ParameterService.GetParameter(ParameterId.Near));
                     List<string> errors = new List<string>();
                     foreach (string errorMessage in validationResult.Errors)
                     {
@@ -88,8 +88,8 @@ namespace MainModulePresentation.Views.TeachMethodSettings
             }));
             // Parameters 62 and 64 are linked to this editor. A change to either offset can then
             // affect the editor, since the rule above depends on 62.
-            NearReflectorWindow.AssociatedParameters.Add(62); // near limit offset
-            NearReflectorWindow.AssociatedParameters.Add(64); // Far limit offset
+            NearReflectorWindow.AssociatedParameters.Add(ParameterId.Near); // near limit offset
+            NearReflectorWindow.AssociatedParameters.Add(ParameterId.Far); // Far limit offset
 
             // The far window mirrors the near one, but is validated against parameter 64 instead
             // of 62.
@@ -98,10 +98,10 @@ namespace MainModulePresentation.Views.TeachMethodSettings
             FarReflectorWindow.AdditionalRules.Add(new ValidationResultRule("Value", (obj) =>
             {
                 // gets validation result based on range
-                ValidationResult validationResult = ParameterService.ValidateParameterValue(64, ParameterService.ReadParameter(64)); // Far limit offset
+                ValidationResult validationResult = ParameterService.ValidateParameterValue(ParameterId.Far, ParameterService.ReadParameter(ParameterId.Far)); // Far limit offset
                 if (!validationResult.IsValid)
                 {
-                    string translatedParameterName = ParameterHelper.GetTranslatedParameterName(ParameterService.GetParameter(64));
+                    string translatedParameterName = ParameterHelper.GetTranslatedParameterName(ParameterService.GetParameter(ParameterId.Far));
                     List<string> errors = new List<string>();
                     foreach (string errorMessage in validationResult.Errors)
                     {
@@ -113,8 +113,8 @@ namespace MainModulePresentation.Views.TeachMethodSettings
             }));
             // The same two offsets are linked here in the opposite order, so both editors react to
             // either offset.
-            FarReflectorWindow.AssociatedParameters.Add(64); // Far limit offset
-            FarReflectorWindow.AssociatedParameters.Add(62); // near limit offset
+            FarReflectorWindow.AssociatedParameters.Add(ParameterId.Far); // Far limit offset
+            FarReflectorWindow.AssociatedParameters.Add(ParameterId.Near); // near limit offset
 
             // services
             ParameterService = paramService;
