@@ -57,7 +57,7 @@ namespace MainModulePresentation.Views.Graph
             if (isSelected)
             {
                 // The position label text is validated against parameter address 83.
-                this.AddRule(new ValidationResultRule(GraphObjectViewModel.PositionLabelEventArgs.PropertyName, obj => ParameterService.ValidateParameterValue(83, PositionLabel))); 
+                this.AddRule(new ValidationResultRule(GraphObjectViewModel.PositionLabelEventArgs.PropertyName, obj => ParameterService.ValidateParameterValue(ParameterId.BackgroundLimit, PositionLabel))); 
                 UpdateLabel();
             } 
         }

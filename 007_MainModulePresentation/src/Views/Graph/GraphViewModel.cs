@@ -59,10 +59,10 @@ namespace MainModulePresentation.Views.Graph
             Echo3 = new EchoViewModel(msgBoxService, paramService, projectService, logService);
             Echo4 = new EchoViewModel(msgBoxService, paramService, projectService, logService);
             Echo5 = new EchoViewModel(msgBoxService, paramService, projectService, logService);
-            HysteresisFar = new HysteresisViewModel(87, msgBoxService, paramService, projectService, logService) { Label = "GraphHysteresisFarLblO1", IsVisible = false, AssociatedObject = Far };
-            HysteresisNear = new HysteresisViewModel(85, msgBoxService, paramService, projectService, logService) { Label = "GraphHysteresisNearLblO1", IsVisible = false, AssociatedObject = Near };
-            HysteresisFar2 = new HysteresisViewModel(144, msgBoxService, paramService, projectService, logService) { Label = "GraphHysteresisFarLblO2", IsVisible = false, AssociatedObject = Far2 };
-            HysteresisNear2 = new HysteresisViewModel(142, msgBoxService, paramService, projectService, logService) { Label = "GraphHysteresisNearLblO2", IsVisible = false, AssociatedObject = Near2 };
+            HysteresisFar = new HysteresisViewModel(ParameterId.HysteresisFar, msgBoxService, paramService, projectService, logService) { Label = "GraphHysteresisFarLblO1", IsVisible = false, AssociatedObject = Far };
+            HysteresisNear = new HysteresisViewModel(ParameterId.HysteresisNear, msgBoxService, paramService, projectService, logService) { Label = "GraphHysteresisNearLblO1", IsVisible = false, AssociatedObject = Near };
+            HysteresisFar2 = new HysteresisViewModel(ParameterId.HysteresisFar2, msgBoxService, paramService, projectService, logService) { Label = "GraphHysteresisFarLblO2", IsVisible = false, AssociatedObject = Far2 };
+            HysteresisNear2 = new HysteresisViewModel(ParameterId.HysteresisNear2, msgBoxService, paramService, projectService, logService) { Label = "GraphHysteresisNearLblO2", IsVisible = false, AssociatedObject = Near2 };
             Reflector = new ReflectorViewModel(msgBoxService, paramService, projectService, logService);
             ReflectorNear = new ReflectorNearViewModel(msgBoxService, paramService, projectService, logService) { AssociatedObject = Reflector };
             ReflectorFar = new ReflectorFarViewModel(msgBoxService, paramService, projectService, logService) { AssociatedObject = Reflector };

@@ -532,11 +532,11 @@ namespace MainModulePresentation.Views.Graph
       // a current sensor.
       if (this.ProjectService.CurrentProject.CurrentSensor.HasDualOutput && this.ParameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary)
       {
-        requiredParams = new int[] { 62, 136, 64, 138, 83, 81 };
+        requiredParams = new int[] { ParameterId.Near, ParameterId.Near2, ParameterId.Far, ParameterId.Far2, ParameterId.BackgroundLimit, ParameterId.ForegroundLimit };
       }
       else
       {
-        requiredParams = new int[] { 62, 64, 83, 81 };
+        requiredParams = new int[] { ParameterId.Near, ParameterId.Far, ParameterId.BackgroundLimit, ParameterId.ForegroundLimit };
       }
 
       foreach (var address in requiredParams)
@@ -580,7 +580,7 @@ namespace MainModulePresentation.Views.Graph
               {
                 // Analog
                 AnalogOutputFunctionValue analFunction = (AnalogOutputFunctionValue)int.Parse(
-                  this.ParameterService.ReadParameter(66));
+                  this.ParameterService.ReadParameter(ParameterId.TypeOfOutput1));
 
                 if (this.CurrentTargetPositionO1 == TargetArea.BetweenNearAndFar)
                 {
@@ -652,7 +652,7 @@ namespace MainModulePresentation.Views.Graph
       Task.Factory.StartNew(
           () =>
           {
-            int waitTime = int.Parse(this.ParameterService.ReadParameter(103), CultureInfo.InvariantCulture) * int.Parse(this.ParameterService.ReadParameter(68), CultureInfo.InvariantCulture);
+            int waitTime = int.Parse(this.ParameterService.ReadParameter(ParameterId.EcholossLimit), CultureInfo.InvariantCulture) * int.Parse(this.ParameterService.ReadParameter(ParameterId.CycleDetectionTime), CultureInfo.InvariantCulture);
             if (waitTime != 0)
             {
               Thread.Sleep(waitTime);
@@ -671,7 +671,7 @@ namespace MainModulePresentation.Views.Graph
                 || this.CurrentTargetPositionO1 == TargetArea.BetweenDeadbandAndForeground)
             {
               AnalogEcholossState anaEchoLoss = (AnalogEcholossState)int.Parse(
-                  this.ParameterService.ReadParameter(105));
+                  this.ParameterService.ReadParameter(ParameterId.EcholossState));
               // Echo-loss states other than Farthest and Nearest leave the current analog position
               // unchanged.
               switch (anaEchoLoss)
@@ -735,8 +735,8 @@ namespace MainModulePresentation.Views.Graph
       double maxValue = 0;
       double minValue = 0;
 
-      double nearFieldLimit = double.Parse(this.ParameterService.ReadParameter(62), NumberStyles.Number, CultureInfo.InvariantCulture);
-      double farFieldLimit = double.Parse(this.ParameterService.ReadParameter(64), NumberStyles.Number, CultureInfo.InvariantCulture);
+      double nearFieldLimit = double.Parse(this.ParameterService.ReadParameter(ParameterId.Near), NumberStyles.Number, CultureInfo.InvariantCulture);
+      double farFieldLimit = double.Parse(this.ParameterService.ReadParameter(ParameterId.Far), NumberStyles.Number, CultureInfo.InvariantCulture);
 
       // Each analog function swaps which field limit maps to the top of the output range, so the
       // slope of the gauge follows the chosen function. Any other function leaves both bounds at
@@ -935,20 +935,20 @@ namespace MainModulePresentation.Views.Graph
         // Field limits, analog function, echo-loss state and the second-output parameters change
         // the computed position. Parameters 99 and 68 change only the averaging, so they restart
         // the timer.
-        case 62:
-        case 64:
-        case 66:
-        case 105:
-        case 136:
-        case 138:
-        case 140:
-        case 152:
+        case ParameterId.Near:
+        case ParameterId.Far:
+        case ParameterId.TypeOfOutput1:
+        case ParameterId.EcholossState:
+        case ParameterId.Near2:
+        case ParameterId.Far2:
+        case ParameterId.TypeOfOutput2:
+        case ParameterId.EcholossState2:
           this.UpdateValues();
           break;
-        case 99:
+        case ParameterId.AverageO1:
           this.AverageUpdate();
           break;
-        case 68:
+        case ParameterId.CycleDetectionTime:
           this.AverageUpdate();
           break;
       }
@@ -967,7 +967,7 @@ namespace MainModulePresentation.Views.Graph
       {
         if (this.ProjectService.CurrentProject.CurrentSensor != null)
         {
-          double AVGcycleCounter = Convert.ToDouble(this.ParameterService.ReadParameter(99));
+          double AVGcycleCounter = Convert.ToDouble(this.ParameterService.ReadParameter(ParameterId.AverageO1));
           if (this.ProjectService.CurrentProject.CurrentSensor.Diameter.Size.ToString(CultureInfo.InvariantCulture) == "54")
           {
             // For this diameter, two averaging cycles use the plain mean of the previous and
@@ -1025,7 +1025,7 @@ namespace MainModulePresentation.Views.Graph
 
         // Parameter 68 is read as the tick interval in milliseconds. The timer is restarted so a
         // changed interval takes effect.
-        this.averageCycleTime.Interval = new TimeSpan(0, 0, 0, 0, int.Parse(this.ParameterService.ReadParameter(68)));
+        this.averageCycleTime.Interval = new TimeSpan(0, 0, 0, 0, int.Parse(this.ParameterService.ReadParameter(ParameterId.CycleDetectionTime)));
         this.averageCycleTime.Start();
       }
       else

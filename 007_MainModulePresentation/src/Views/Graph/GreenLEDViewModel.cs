@@ -51,13 +51,13 @@ namespace MainModulePresentation.Views.Graph
             {
                 switch (e.Parameter.Address)
                 {
-                    case 66:
-                    case 67:
-                    case 103:
-                    case 105:
-                    case 106:
-                    case 125:
-                    case 140:
+                    case ParameterId.TypeOfOutput1:
+                    case ParameterId.SensorMode:
+                    case ParameterId.EcholossLimit:
+                    case ParameterId.EcholossState:
+                    case ParameterId.PulseLength:
+                    case ParameterId.UseFartherEchoes:
+                    case ParameterId.TypeOfOutput2:
                         UpdateGreenLEDState();
                         break;
                 }
@@ -177,8 +177,8 @@ namespace MainModulePresentation.Views.Graph
                 // Between deadband and foreground the lamp is lit only when parameter 125 exists
                 // and reads exactly "0".
                 case TargetArea.BetweenDeadbandAndForeground:
-                    if (ParameterService.ParameterExists(125)
-                        && ParameterService.ReadParameter(125) == "0")
+                    if (ParameterService.ParameterExists(ParameterId.UseFartherEchoes)
+                        && ParameterService.ReadParameter(ParameterId.UseFartherEchoes) == "0")
                         SwitchOnGreenLED();
                     else
                         SwitchOffGreenLED();

@@ -71,10 +71,10 @@ namespace MainModulePresentation.Views.Graph
         {
             if (!this.positionChanging &&
                 (e.Parameter.Address == this.parameterId
-                 || e.Parameter.Address == 64
-                 || e.Parameter.Address == 62
-                 || e.Parameter.Address == 138
-                 || e.Parameter.Address == 136))
+                 || e.Parameter.Address == ParameterId.Far
+                 || e.Parameter.Address == ParameterId.Near
+                 || e.Parameter.Address == ParameterId.Far2
+                 || e.Parameter.Address == ParameterId.Near2))
                 OnAssociatedObjectXPositionChanged();
         }
 
@@ -95,13 +95,13 @@ namespace MainModulePresentation.Views.Graph
                             NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture);
                     switch (parameterId)
                     {
-                        case 87:
-                        case 144:
+                        case ParameterId.HysteresisFar:
+                        case ParameterId.HysteresisFar2:
                             PositionValue = hysteresisValue + AssociatedObject.PositionValue;
                             MinimumIncrement = AssociatedObject.PositionValue;
                             break;
-                        case 85:
-                        case 142:
+                        case ParameterId.HysteresisNear:
+                        case ParameterId.HysteresisNear2:
                             PositionValue = AssociatedObject.PositionValue - hysteresisValue;
                             MaximumIncrement = AssociatedObject.PositionValue;
                             break;
@@ -174,12 +174,12 @@ namespace MainModulePresentation.Views.Graph
             double paramValue = 0;
             switch (parameterId)
             {
-                case 87:
-                case 144:
+                case ParameterId.HysteresisFar:
+                case ParameterId.HysteresisFar2:
                     paramValue = PositionValue - AssociatedObject.PositionValue;
                     break;
-                case 85:
-                case 142:
+                case ParameterId.HysteresisNear:
+                case ParameterId.HysteresisNear2:
                     paramValue = AssociatedObject.PositionValue - PositionValue;
                     break;
             }

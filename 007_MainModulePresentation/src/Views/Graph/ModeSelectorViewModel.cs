@@ -28,13 +28,13 @@ namespace MainModulePresentation.Views.Graph
         /// Parameter address of output 1's detection mode. ParameterChanged events with this
         /// address refresh combo 1.
         /// </summary>
-        private const int DetectionModeO1Address = 67;
+        private const int DetectionModeO1Address = ParameterId.SensorMode;
 
         /// <summary>
         /// Parameter address of output 2's detection mode. It is handled in the same way for combo
         /// 2.
         /// </summary>
-        private const int Output2ModeAddress = 141;
+        private const int Output2ModeAddress = ParameterId.SensorMode2;
 
         private static PropertyChangedEventArgs detectionModeListChangeArgs = ObservableHelper.CreateArgs<ModeSelectorViewModel>(x => x.DetectionModeList);
 

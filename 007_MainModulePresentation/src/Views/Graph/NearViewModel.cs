@@ -22,13 +22,13 @@ namespace MainModulePresentation.Views.Graph
         /// <summary>
         /// Parameter address used to validate the position of the Near 1 and Threshold 1 markers.
         /// </summary>
-        private const int Position1Address = 62;
+        private const int Position1Address = ParameterId.Near;
 
         /// <summary>
         /// Parameter address used to validate the position of the Near 2 and Threshold 2 markers.
         /// It applies only to dual-output sensors.
         /// </summary>
-        private const int Position2Address = 136;
+        private const int Position2Address = ParameterId.Near2;
 
         private double increment;
 

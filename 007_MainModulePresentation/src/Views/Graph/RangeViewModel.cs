@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using Cinch;
+using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using JaldeMex.XXSoftware.Common.Resource;
 using MainModulePresentation.Service;
@@ -51,7 +52,7 @@ namespace MainModulePresentation.Views.Graph
             {
                 // The position text is checked against parameter 79's limits, so the range marker
                 // reports a validation error while the text lies outside them.
-                AddRule(new ValidationResultRule(GraphObjectViewModel.PositionLabelEventArgs.PropertyName, obj => ParameterService.ValidateParameterValue(79, PositionLabel)));
+                AddRule(new ValidationResultRule(GraphObjectViewModel.PositionLabelEventArgs.PropertyName, obj => ParameterService.ValidateParameterValue(ParameterId.Range, PositionLabel)));
                 UpdateLabel();
             }
         }

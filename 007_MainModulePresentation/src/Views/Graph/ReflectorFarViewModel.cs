@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using Cinch;
+using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using JaldeMex.XXSoftware.Common.Resource;
 using MainModulePresentation.Service;
@@ -15,8 +16,8 @@ namespace MainModulePresentation.Views.Graph
     public class ReflectorFarViewModel : ReflectorLimitBaseViewModel
     {
         public ReflectorFarViewModel(IMessageBoxService msgBoxService, IParameterService paramService, IProjectService projectService, ILogService logService)
-            : base(97,
-                new int[] { 64 },
+            : base(ParameterId.FarReflectorWindow,
+                new int[] { ParameterId.Far },
                 msgBoxService, paramService, projectService, logService)
         {
             // Update label

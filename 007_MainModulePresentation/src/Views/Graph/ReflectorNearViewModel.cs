@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using Cinch;
+using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using JaldeMex.XXSoftware.Common.Resource;
 using MainModulePresentation.Service;
@@ -15,8 +16,8 @@ namespace MainModulePresentation.Views.Graph
     public class ReflectorNearViewModel : ReflectorLimitBaseViewModel
     {
         public ReflectorNearViewModel(IMessageBoxService msgBoxService, IParameterService paramService, IProjectService projectService, ILogService logService) :
-            base(95,
-            new int[] { 62 },
+            base(ParameterId.NearReflectorWindow,
+            new int[] { ParameterId.Near },
                 msgBoxService, paramService, projectService, logService)
         {
             // Update label

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using Cinch;
 using System.Globalization;
+using JaldeMex.XXSoftware.BusinessModel.Entity;
 using JaldeMex.XXSoftware.BusinessModel.ServiceInterface;
 using MainModulePresentation.Service;
 
@@ -40,14 +41,14 @@ namespace MainModulePresentation.Views.Graph
         {
             // Parameter 9999 holds the reflector position text. A change to 67 in Well mode also
             // refreshes it, because 9999 may then read differently.
-            if (e.Parameter.Address == 9999)
+            if (e.Parameter.Address == ParameterId.Reflector)
             {
-                PositionLabel = ParameterService.ReadParameter(9999);
+                PositionLabel = ParameterService.ReadParameter(ParameterId.Reflector);
             }
-            else if (e.Parameter.Address == 67 &&
+            else if (e.Parameter.Address == ParameterId.SensorMode &&
                 ParameterService.GetCurrentSensorMode() == JaldeMex.XXSoftware.BusinessModel.Entity.SensorDetectionMode.Reflex)
             {
-                PositionLabel = ParameterService.ReadParameter(9999);
+                PositionLabel = ParameterService.ReadParameter(ParameterId.Reflector);
             }
         }
 
@@ -55,9 +56,9 @@ namespace MainModulePresentation.Views.Graph
         {
             // Offset parameters are divided by Scale to get pixels. A Scale of zero yields
             // infinity and opens the bounds.
-            double maxOffsetPx = double.Parse(ParameterService.ReadParameter(83), CultureInfo.InvariantCulture)
+            double maxOffsetPx = double.Parse(ParameterService.ReadParameter(ParameterId.BackgroundLimit), CultureInfo.InvariantCulture)
                 / Scale;
-            double minOffsetPx = double.Parse(ParameterService.ReadParameter(81), CultureInfo.InvariantCulture)
+            double minOffsetPx = double.Parse(ParameterService.ReadParameter(ParameterId.ForegroundLimit), CultureInfo.InvariantCulture)
                 / Scale;
 
             // The drag bounds sit 2% inside the offset limits. Example: offsets of 100 and 500 px
@@ -75,7 +76,7 @@ namespace MainModulePresentation.Views.Graph
                 {
                     base.OnXPositionChanged(value);
 
-                    ParameterService.WriteParameter(9999, this.PositionLabel);
+                    ParameterService.WriteParameter(ParameterId.Reflector, this.PositionLabel);
                 }
             }
         }
@@ -96,7 +97,7 @@ namespace MainModulePresentation.Views.Graph
 
                     if (!String.IsNullOrEmpty(this.PositionLabel))
                     {
-                        ParameterService.WriteParameter(9999, this.PositionLabel);
+                        ParameterService.WriteParameter(ParameterId.Reflector, this.PositionLabel);
                     }
                 }
             }
@@ -121,8 +122,8 @@ namespace MainModulePresentation.Views.Graph
         {
             // Position is parameter 62 as a percentage of parameter 95. Example: 30 / 120 × 100
             // gives 25. When parameter 95 is zero the result is infinity or NaN.
-            PositionValue = double.Parse(ParameterService.ReadParameter(62), CultureInfo.InvariantCulture) /
-                double.Parse(ParameterService.ReadParameter(95), CultureInfo.InvariantCulture) * 100;
+            PositionValue = double.Parse(ParameterService.ReadParameter(ParameterId.Near), CultureInfo.InvariantCulture) /
+                double.Parse(ParameterService.ReadParameter(ParameterId.NearReflectorWindow), CultureInfo.InvariantCulture) * 100;
         }
 
         /// <summary>

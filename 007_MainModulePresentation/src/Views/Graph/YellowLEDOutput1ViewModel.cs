@@ -17,14 +17,14 @@ namespace MainModulePresentation.Views.Graph
             : base(msgBoxService, paramService, projectService, logService)
         {
             // Parameter ids the base class reads for output 1; output 2 uses its own set.
-            PulseLengthId = 106;
-            DelaysOnId = 108;
-            DelaysOffId = 110;
-            ChangeOnId = 99;
-            ChangeOffId = 101;
-            EcholossLimitId = 103;
-            EcholossStateId = 105;
-            TypeOfOutputId = 66;
+            PulseLengthId = ParameterId.PulseLength;
+            DelaysOnId = ParameterId.DelaysOn;
+            DelaysOffId = ParameterId.DelaysOff;
+            ChangeOnId = ParameterId.ChangeOn;
+            ChangeOffId = ParameterId.ChangeOff;
+            EcholossLimitId = ParameterId.EcholossLimit;
+            EcholossStateId = ParameterId.EcholossState;
+            TypeOfOutputId = ParameterId.TypeOfOutput1;
         }
 
 

@@ -17,14 +17,14 @@ namespace MainModulePresentation.Views.Graph
         public YellowLEDOutput2ViewModel(Cinch.IMessageBoxService msgBoxService, IParameterService paramService, IProjectService projectService, YellowLEDOutput1ViewModel led1ViewModel, ILogService logService)
             : base(msgBoxService, paramService, projectService, logService)
         {
-            this.PulseLengthId = 153;
-            this.DelaysOnId = 155;
-            this.DelaysOffId = 157;
-            this.ChangeOnId = 146;
-            this.ChangeOffId = 148;
-            this.EcholossLimitId = 150;
-            this.EcholossStateId = 152;
-            this.TypeOfOutputId = 140;
+            this.PulseLengthId = ParameterId.PulseLength2;
+            this.DelaysOnId = ParameterId.DelaysOn2;
+            this.DelaysOffId = ParameterId.DelaysOff2;
+            this.ChangeOnId = ParameterId.ChangeOn2;
+            this.ChangeOffId = ParameterId.ChangeOff2;
+            this.EcholossLimitId = ParameterId.EcholossLimit2;
+            this.EcholossStateId = ParameterId.EcholossState2;
+            this.TypeOfOutputId = ParameterId.TypeOfOutput2;
 
             // Every change of output 1's LED is passed on, so complementary output 2 follows
             // without its own update.

@@ -99,7 +99,7 @@ namespace MainModulePresentation.Views.Graph
             {
                 // Parameter 68 is also the multiplier for the filter and echo-loss times, so every
                 // pending delay computed from its old value is cancelled.
-                case 68: //det delays
+                case ParameterId.CycleDetectionTime: //det delays
                     CancelDelayOff();
                     CancelDelayOn();
                     CancelEcholossState();
@@ -107,24 +107,24 @@ namespace MainModulePresentation.Views.Graph
                     UpdateLEDStates();
                     break;
 
-                case 103: //dbw
+                case ParameterId.EcholossLimit: //dbw
                     CancelEcholossState();
                     CurrentDetectionState = DetectionState.None;
                     UpdateLEDStates();
                     break;
 
-                case 66:
-                case 67:
-                case 105:
-                case 106:
-                case 140:
-                case 141:
-                case 152: //echoloss detection
+                case ParameterId.TypeOfOutput1:
+                case ParameterId.SensorMode:
+                case ParameterId.EcholossState:
+                case ParameterId.PulseLength:
+                case ParameterId.TypeOfOutput2:
+                case ParameterId.SensorMode2:
+                case ParameterId.EcholossState2: //echoloss detection
                     CurrentDetectionState = DetectionState.None;
                     UpdateLEDStates();
                     break;
 
-                case 150: //echoloss limit
+                case ParameterId.EcholossLimit2: //echoloss limit
                     CancelEcholossState();
                     CurrentDetectionState = DetectionState.None;
                     UpdateLEDStates();
@@ -374,7 +374,7 @@ namespace MainModulePresentation.Views.Graph
                     // ON filter count times parameter 68 gives milliseconds; e.g. a filter of 3
                     // with 68 at 10 sleeps 30 ms. Thread.Sleep takes the cast int, so fractions
                     // are dropped.
-                    changeOn = double.Parse(ParameterService.ReadParameter(ChangeOnId), CultureInfo.InvariantCulture) * int.Parse(ParameterService.ReadParameter(68));
+                    changeOn = double.Parse(ParameterService.ReadParameter(ChangeOnId), CultureInfo.InvariantCulture) * int.Parse(ParameterService.ReadParameter(ParameterId.CycleDetectionTime));
                 }
 
                 // The dispatcher is captured here, on the calling thread, because the pool task
@@ -591,7 +591,7 @@ namespace MainModulePresentation.Views.Graph
                 {
                     // Same scaling as the ON filter: OFF filter times parameter 68 in
                     // milliseconds.
-                    changeOff = double.Parse(ParameterService.ReadParameter(ChangeOffId), CultureInfo.InvariantCulture) * int.Parse(ParameterService.ReadParameter(68));
+                    changeOff = double.Parse(ParameterService.ReadParameter(ChangeOffId), CultureInfo.InvariantCulture) * int.Parse(ParameterService.ReadParameter(ParameterId.CycleDetectionTime));
                 }
 
                 if (dispatcher == null)
@@ -736,7 +736,7 @@ namespace MainModulePresentation.Views.Graph
                     {
                         // Both values are parsed invariantly; a non-numeric parameter throws and
                         // is logged below.
-                        System.Threading.Thread.Sleep(int.Parse(ParameterService.ReadParameter(EcholossLimitId), CultureInfo.InvariantCulture) * int.Parse(ParameterService.ReadParameter(68), CultureInfo.InvariantCulture));
+                        System.Threading.Thread.Sleep(int.Parse(ParameterService.ReadParameter(EcholossLimitId), CultureInfo.InvariantCulture) * int.Parse(ParameterService.ReadParameter(ParameterId.CycleDetectionTime), CultureInfo.InvariantCulture));
 
                         if (!cancelationToken.IsCancellationRequested)
                         {
