@@ -177,7 +177,7 @@ namespace MainModulePresentation
             this.BootloaderService = bootloaderService;
 
             // Status bar fields
-            this.DescriptionField = new ParameterEditorViewModel(24, messageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);
+            this.DescriptionField = new ParameterEditorViewModel(ParameterId.ClientId, messageBoxService, projectService, paramService, userSettingService, TSFparametersService, logService);
             // The description starts empty and disabled until a sensor is selected and
             // communication is idle.
             this.DescriptionField.Value = string.Empty;
@@ -201,7 +201,7 @@ namespace MainModulePresentation
             {
                 // Only parameter 68 feeds the cycle time caption, so changes to any other
                 // parameter leave it untouched.
-                if (args.Parameter.Address == 68)
+                if (args.Parameter.Address == ParameterId.CycleDetectionTime)
                 {
                     this.UpdateCycleTimeCaption();
                 }
@@ -381,10 +381,10 @@ namespace MainModulePresentation
                 // otherwise it reads "title: unknown".
                 if (this.ProjectService.HasCurrentSensor)
                 {
-                    if (this.SensorParameterService.ParameterExists(68))
+                    if (this.SensorParameterService.ParameterExists(ParameterId.CycleDetectionTime))
                     {
-                        string value = this.SensorParameterService.ReadParameter(68);
-                        Parameter parameter = this.SensorParameterService.GetParameter(68);
+                        string value = this.SensorParameterService.ReadParameter(ParameterId.CycleDetectionTime);
+                        Parameter parameter = this.SensorParameterService.GetParameter(ParameterId.CycleDetectionTime);
                         string unit = this.SensorParameterService.GetParameterUnit(parameter);
 
                         // The argument order puts the title first, giving for example "Cycle time

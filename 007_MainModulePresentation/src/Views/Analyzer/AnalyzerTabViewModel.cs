@@ -126,9 +126,9 @@ namespace MainModulePresentation.Views.Analyzer
                 {
                     // Parameter 121 is the one whose value is shown as the gain. Any change to it
                     // refreshes the displayed value.
-                    if (eventArg.Parameter.Address == 121)
+                    if (eventArg.Parameter.Address == ParameterId.DetectionGain)
                     {
-                        this.GainValue = paramService.ReadParameter(121);
+                        this.GainValue = paramService.ReadParameter(ParameterId.DetectionGain);
                     }
                 };
             userSettingService.GraphHelpChanged += (sender, eventArg) => { this.Graph.GraphHelpIsChecked = eventArg.Value; };
@@ -692,8 +692,8 @@ namespace MainModulePresentation.Views.Analyzer
                 {
                     // When parameter 112 does not exist, this check passes. When it exists, the
                     // analysis can start only if its value is "1".
-                    if (ParameterService.ParameterExists(112) &&
-                        ParameterService.ReadParameter(112) != "1")
+                    if (ParameterService.ParameterExists(ParameterId.MultiplexerSensorAddress) &&
+                        ParameterService.ReadParameter(ParameterId.MultiplexerSensorAddress) != "1")
                     {
                         ComSessionService.Disconnect();   
                         LogService.InsertLog(() => Resource.Translation.AnalyzerBadMultiplexerAddressErrorMessage, LogType.Error);
@@ -1028,9 +1028,9 @@ namespace MainModulePresentation.Views.Analyzer
                     bool useFartherEchoes = true;
 
                     //only apply for power graph
-                    if (ParameterService.ParameterExists(125))
+                    if (ParameterService.ParameterExists(ParameterId.UseFartherEchoes))
                     {
-                        useFartherEchoes = ParameterService.ReadParameter(125) == "1";
+                        useFartherEchoes = ParameterService.ReadParameter(ParameterId.UseFartherEchoes) == "1";
                     }
                     PowerGraph.ForegroundLimit.IsVisible = useFartherEchoes;
                     PowerGraph.DeadBand.IsVisible = !useFartherEchoes;
@@ -1051,11 +1051,11 @@ namespace MainModulePresentation.Views.Analyzer
                 // selected or an analysis starts or stops.
                 SetGraphObjectVisibility(false, false);
 
-                this.ShowGainValue = ParameterService.ParameterExists(121);
+                this.ShowGainValue = ParameterService.ParameterExists(ParameterId.DetectionGain);
 
                 if(this.ShowGainValue)
                 {
-                    this.GainValue = ParameterService.ReadParameter(121);
+                    this.GainValue = ParameterService.ReadParameter(ParameterId.DetectionGain);
                 }
             }
         }

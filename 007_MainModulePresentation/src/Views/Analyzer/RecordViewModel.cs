@@ -110,8 +110,8 @@ namespace MainModulePresentation.Views.Analyzer
             Duration = "infinite";
             // The predicate's result is taken as the rule's trigger. With no current sensor, the
             // message is empty and the predicate always holds.
-            this.UserTimeSpan.AddRule(new DynamicDescriptionRule(IntUpDownEditorViewModel.ValueEventArgs.PropertyName, () => !projectService.HasCurrentSensor ? "" : string.Format(Translation.BusinessErrorValidationMessageLowerThanMin, ParameterService.ReadParameter(68) + ParameterService.GetParameterUnit(ParameterService.GetParameter(68)))
-                , x => !projectService.HasCurrentSensor || TimeSpanConv(userTimeSpan.Value, CurrentUnitTime) < new TimeSpan(0, 0, 0, 0, int.Parse(ParameterService.ReadParameter(68)))));
+            this.UserTimeSpan.AddRule(new DynamicDescriptionRule(IntUpDownEditorViewModel.ValueEventArgs.PropertyName, () => !projectService.HasCurrentSensor ? "" : string.Format(Translation.BusinessErrorValidationMessageLowerThanMin, ParameterService.ReadParameter(ParameterId.CycleDetectionTime) + ParameterService.GetParameterUnit(ParameterService.GetParameter(ParameterId.CycleDetectionTime)))
+                , x => !projectService.HasCurrentSensor || TimeSpanConv(userTimeSpan.Value, CurrentUnitTime) < new TimeSpan(0, 0, 0, 0, int.Parse(ParameterService.ReadParameter(ParameterId.CycleDetectionTime)))));
             // This applies only to a scheduled recording. For example, a period of 2 minutes
             // against a duration of 1 minute gives 120 s > 60 s, and the rule fires.
             this.RecordTimeSpan.AddRule(new DynamicDescriptionRule(
@@ -125,7 +125,7 @@ namespace MainModulePresentation.Views.Analyzer
             {
                 // Parameter 68 sets the millisecond floor for the period, so when it changes, the
                 // period is reset to its default.
-                if (eventArg.Parameter.Address == 68)
+                if (eventArg.Parameter.Address == ParameterId.CycleDetectionTime)
                 {
                     this.SetDefaultUserTimeStime();
                     // This is raised again so that bindings re-read the editor after its value and
@@ -271,7 +271,7 @@ namespace MainModulePresentation.Views.Analyzer
             {
                 // Only in milliseconds is the minimum taken from parameter 68. Other units allow
                 // any value of 1 or more.
-                this.UserTimeSpan.MinValue = int.Parse(ParameterService.ReadParameter(68));
+                this.UserTimeSpan.MinValue = int.Parse(ParameterService.ReadParameter(ParameterId.CycleDetectionTime));
             }
             else
             {
@@ -498,7 +498,7 @@ namespace MainModulePresentation.Views.Analyzer
             this.CurrentUnitTime = Times.Millisecond;
             // The default period is three times the minimum; a value of 10 in parameter 68 gives
             // 30 ms.
-            var defaultSampling = 3 * int.Parse(ParameterService.ReadParameter(68));
+            var defaultSampling = 3 * int.Parse(ParameterService.ReadParameter(ParameterId.CycleDetectionTime));
             UserTimeSpan.Value = defaultSampling;
         }
 

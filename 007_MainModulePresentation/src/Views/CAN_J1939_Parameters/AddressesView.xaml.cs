@@ -35,8 +35,8 @@ namespace MainModulePresentation.Views.CAN_J1939_Parameters
         {
             // Parameter indexes the two editors and the default command use; they must match the
             // parameter set of the device.
-            SourceAddParamIndex = 176;
-            DestAddParamIndex = 177;
+            SourceAddParamIndex = ParameterId.SourceAddress;
+            DestAddParamIndex = ParameterId.DestinationAddress;
 
             this.ParameterService = paramService;
             this.ProjectService = projectService;

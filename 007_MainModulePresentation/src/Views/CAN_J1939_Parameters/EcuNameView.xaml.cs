@@ -37,10 +37,10 @@ namespace MainModulePresentation.Views.CAN_J1939_Parameters
         {
             // Indexes step by two (168, 170, 172, 174), so the words are not adjacent parameters;
             // keep them in line with the parameter set of the device.
-            EcuNameWord1ParamIndex = 168;
-            EcuNameWord2ParamIndex = 170;
-            EcuNameWord3ParamIndex = 172;
-            EcuNameWord4ParamIndex = 174;
+            EcuNameWord1ParamIndex = ParameterId.EcuNameWord1;
+            EcuNameWord2ParamIndex = ParameterId.EcuNameWord2;
+            EcuNameWord3ParamIndex = ParameterId.EcuNameWord3;
+            EcuNameWord4ParamIndex = ParameterId.EcuNameWord4;
 
             this.ParameterService = paramService;
             this.ProjectService = projectService;

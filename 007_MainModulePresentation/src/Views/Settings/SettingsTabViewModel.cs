@@ -143,19 +143,19 @@ namespace MainModulePresentation.Views.Settings
             {
                 // A tab is shown if at least one of its listed parameters exists. Some addresses,
                 // such as 99 and 146, appear in more than one tab's list.
-                if (ParameterService.ParameterExists(66) ||
-                    ParameterService.ParameterExists(140) ||
-                    ParameterService.ParameterExists(106) ||
-                    ParameterService.ParameterExists(153) ||
-                    ParameterService.ParameterExists(99) ||
-                    ParameterService.ParameterExists(146) ||
-                    ParameterService.ParameterExists(103) ||
-                    ParameterService.ParameterExists(105) ||
-                    ParameterService.ParameterExists(152) ||
-                    ParameterService.ParameterExists(108) ||
-                    ParameterService.ParameterExists(110) ||
-                    ParameterService.ParameterExists(155) ||
-                    ParameterService.ParameterExists(157))
+                if (ParameterService.ParameterExists(ParameterId.TypeOfOutput1) ||
+                    ParameterService.ParameterExists(ParameterId.TypeOfOutput2) ||
+                    ParameterService.ParameterExists(ParameterId.PulseLength) ||
+                    ParameterService.ParameterExists(ParameterId.PulseLength2) ||
+                    ParameterService.ParameterExists(ParameterId.AverageO1) ||
+                    ParameterService.ParameterExists(ParameterId.AverageO2) ||
+                    ParameterService.ParameterExists(ParameterId.EcholossLimit) ||
+                    ParameterService.ParameterExists(ParameterId.EcholossState) ||
+                    ParameterService.ParameterExists(ParameterId.EcholossState2) ||
+                    ParameterService.ParameterExists(ParameterId.DelaysOn) ||
+                    ParameterService.ParameterExists(ParameterId.DelaysOff) ||
+                    ParameterService.ParameterExists(ParameterId.DelaysOn2) ||
+                    ParameterService.ParameterExists(ParameterId.DelaysOff2))
                 {
                     OutputSettingsTabView_Visibility = Visibility.Visible;
                 }
@@ -166,21 +166,21 @@ namespace MainModulePresentation.Views.Settings
 
                 // Detection settings share 99 and 146 with the output tab, so a sensor defining
                 // either one shows both tabs.
-                if (ParameterService.ParameterExists(99) ||
-                    ParameterService.ParameterExists(101) ||
-                    ParameterService.ParameterExists(146) ||
-                    ParameterService.ParameterExists(148) ||
-                    ParameterService.ParameterExists(68) ||
-                    ParameterService.ParameterExists(121) ||
-                    ParameterService.ParameterExists(85) ||
-                    ParameterService.ParameterExists(87) ||
-                    ParameterService.ParameterExists(142) ||
-                    ParameterService.ParameterExists(144) ||
-                    ParameterService.ParameterExists(113) ||
-                    ParameterService.ParameterExists(112) ||
-                    ParameterService.ParameterExists(81) ||
-                    ParameterService.ParameterExists(83) ||
-                    ParameterService.ParameterExists(125))
+                if (ParameterService.ParameterExists(ParameterId.ChangeOn) ||
+                    ParameterService.ParameterExists(ParameterId.ChangeOff) ||
+                    ParameterService.ParameterExists(ParameterId.ChangeOn2) ||
+                    ParameterService.ParameterExists(ParameterId.ChangeOff2) ||
+                    ParameterService.ParameterExists(ParameterId.CycleDetectionTime) ||
+                    ParameterService.ParameterExists(ParameterId.DetectionGain) ||
+                    ParameterService.ParameterExists(ParameterId.HysteresisNear) ||
+                    ParameterService.ParameterExists(ParameterId.HysteresisFar) ||
+                    ParameterService.ParameterExists(ParameterId.HysteresisNear2) ||
+                    ParameterService.ParameterExists(ParameterId.HysteresisFar2) ||
+                    ParameterService.ParameterExists(ParameterId.MultiplexerInterconnectedSensor) ||
+                    ParameterService.ParameterExists(ParameterId.MultiplexerSensorAddress) ||
+                    ParameterService.ParameterExists(ParameterId.ForegroundLimit) ||
+                    ParameterService.ParameterExists(ParameterId.BackgroundLimit) ||
+                    ParameterService.ParameterExists(ParameterId.UseFartherEchoes))
                 {
                     DetectionSettingsTabView_Visibility = Visibility.Visible;
                 }
@@ -191,12 +191,12 @@ namespace MainModulePresentation.Views.Settings
 
                 // Addresses 95 and 97 are the reflector window parameters edited in the teach
                 // method tab.
-                if (ParameterService.ParameterExists(91) ||
-                    ParameterService.ParameterExists(89) ||
-                    ParameterService.ParameterExists(114) ||
-                    ParameterService.ParameterExists(115) ||
-                    ParameterService.ParameterExists(95) ||
-                    ParameterService.ParameterExists(97))
+                if (ParameterService.ParameterExists(ParameterId.FarLimitOffset) ||
+                    ParameterService.ParameterExists(ParameterId.NearLimitOffset) ||
+                    ParameterService.ParameterExists(ParameterId.TeachDisabled) ||
+                    ParameterService.ParameterExists(ParameterId.TeachTimeOut) ||
+                    ParameterService.ParameterExists(ParameterId.NearReflectorWindow) ||
+                    ParameterService.ParameterExists(ParameterId.FarReflectorWindow))
                 {
                     TeachMethodSettingsTabView_Visibility = Visibility.Visible;
                 }
@@ -205,9 +205,9 @@ namespace MainModulePresentation.Views.Settings
                     TeachMethodSettingsTabView_Visibility = Visibility.Collapsed;
                 }
 
-                if (ParameterService.ParameterExists(72) ||
-                    ParameterService.ParameterExists(74) ||
-                    ParameterService.ParameterExists(93))
+                if (ParameterService.ParameterExists(ParameterId.BurstPeriodNumber) ||
+                    ParameterService.ParameterExists(ParameterId.EchoFilter) ||
+                    ParameterService.ParameterExists(ParameterId.MinimumWindow))
                 {
                     AdvancedParameterTabView_Visibility = Visibility.Visible;
                 }
@@ -216,9 +216,9 @@ namespace MainModulePresentation.Views.Settings
                     AdvancedParameterTabView_Visibility = Visibility.Collapsed;
                 }
 
-                if (ParameterService.ParameterExists(159) ||
-                    ParameterService.ParameterExists(164) ||
-                    ParameterService.ParameterExists(166)
+                if (ParameterService.ParameterExists(ParameterId.NoisePhaseDetectMode) ||
+                    ParameterService.ParameterExists(ParameterId.NoisePhaseDetectThreshold) ||
+                    ParameterService.ParameterExists(ParameterId.NoiseIndicationTimeDelayOff)
                     )
                 {
                     NoiseParameterTabView_Visibility = Visibility.Visible;
@@ -229,12 +229,12 @@ namespace MainModulePresentation.Views.Settings
                 }
 
                 // The CAN J1939 tab appears only for sensors that define one of these addresses.
-                if (ParameterService.ParameterExists(168) ||
-                    ParameterService.ParameterExists(170) ||
-                    ParameterService.ParameterExists(172) ||
-                    ParameterService.ParameterExists(174) ||
-                    ParameterService.ParameterExists(176) ||
-                    ParameterService.ParameterExists(177))
+                if (ParameterService.ParameterExists(ParameterId.EcuNameWord1) ||
+                    ParameterService.ParameterExists(ParameterId.EcuNameWord2) ||
+                    ParameterService.ParameterExists(ParameterId.EcuNameWord3) ||
+                    ParameterService.ParameterExists(ParameterId.EcuNameWord4) ||
+                    ParameterService.ParameterExists(ParameterId.SourceAddress) ||
+                    ParameterService.ParameterExists(ParameterId.DestinationAddress))
                 {
                     CAN_J1939_ParametersTabView_Visibility = Visibility.Visible;
                 }
