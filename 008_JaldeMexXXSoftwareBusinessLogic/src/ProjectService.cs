@@ -342,7 +342,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
 
             result.SensorReference = this.CurrentProject.CurrentSensor.Reference;
             // ReadParameter is called with the fixed address 24, used here as the user field.
-            result.UserField = parameterService.ReadParameter(24); //24 is address parameter that contain "user field"
+            result.UserField = parameterService.ReadParameter(ParameterId.ClientId); //24 is address parameter that contain "user field"
             result.CreationDate = this.CurrentProject.CreationDate;
             result.LastModificationDate = this.CurrentProject.LastModification;
             ////print the parameter firmwareVersion
@@ -350,24 +350,24 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             // Firmware addresses 131, 160 and 199 are tested in turn; when several match, the last
             // one checked wins. The name check avoids taking an unrelated parameter sharing the
             // address.
-            if (parameterService.ParameterExists(131) && parameterService.GetParameter(131).Name.ToUpper().Contains("FirmwareVersion".ToUpper())) //for XUSA and XUSN (step 2)
+            if (parameterService.ParameterExists(ParameterId.FirmwareVersion) && parameterService.GetParameter(ParameterId.FirmwareVersion).Name.ToUpper().Contains("FirmwareVersion".ToUpper())) //for XUSA and XUSN (step 2)
             {
-                result.SensorFirmware = parameterService.ReadParameter(131);
+                result.SensorFirmware = parameterService.ReadParameter(ParameterId.FirmwareVersion);
             }
 
-            if (parameterService.ParameterExists(160) && parameterService.GetParameter(160).Name.ToUpper().Contains("FirmwareVersion".ToUpper())) // for XUKY
+            if (parameterService.ParameterExists(ParameterId.FirmwareVersionDualOutput) && parameterService.GetParameter(ParameterId.FirmwareVersionDualOutput).Name.ToUpper().Contains("FirmwareVersion".ToUpper())) // for XUKY
             {
-                result.SensorFirmware = parameterService.ReadParameter(160);
+                result.SensorFirmware = parameterService.ReadParameter(ParameterId.FirmwareVersionDualOutput);
             }
 
-            if (parameterService.ParameterExists(199) && parameterService.GetParameter(199).Name.ToUpper().Contains("FirmwareVersion".ToUpper()))  //for 02UHA
+            if (parameterService.ParameterExists(ParameterId.FirmwareVersion_WB) && parameterService.GetParameter(ParameterId.FirmwareVersion_WB).Name.ToUpper().Contains("FirmwareVersion".ToUpper()))  //for 02UHA
             {
-                result.SensorFirmware = parameterService.ReadParameter(199);
+                result.SensorFirmware = parameterService.ReadParameter(ParameterId.FirmwareVersion_WB);
             }
 
-            if (parameterService.ParameterExists(240))
+            if (parameterService.ParameterExists(ParameterId.SerialNumber))
             {
-                result.SensorSerialNumber = parameterService.ReadParameter(240);  //return if exist, the serial number
+                result.SensorSerialNumber = parameterService.ReadParameter(ParameterId.SerialNumber);  //return if exist, the serial number
             }
 
             // Parameters are printed in PrintPriority order, with equal priorities ordered by
@@ -376,7 +376,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             {
                 // On a dual-output sensor whose output 2 is in Complementary mode, output-2 parameters
                 // are left out, except address 141 (the output-2 mode), which is always printed.
-                if (!this.CurrentProject.CurrentSensor.HasDualOutput || param.Scope != ParameterScope.Output2 || param.Address == 141 || parameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary)
+                if (!this.CurrentProject.CurrentSensor.HasDualOutput || param.Scope != ParameterScope.Output2 || param.Address == ParameterId.SensorMode2 || parameterService.GetCurrentSensorMode2() != SensorDetectionMode2.Complementary)
                 {
                     PrintParameterModel currentPrintParameter = new PrintParameterModel();
                     currentPrintParameter.Name = ParameterHelper.GetTranslatedParameterName(param); // get the translated name
@@ -481,7 +481,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
         /// </summary>
         private Parameter GetSensorReferenceParameter()
         {
-            return CurrentProject.CurrentSensor.Parameter.First(x => x.Address == 0);
+            return CurrentProject.CurrentSensor.Parameter.First(x => x.Address == ParameterId.SensorReference);
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             // reads the reply from this same sensor.
             CommunicationService.DownloadParameter(sensor.Parameter.Where(x => x.InMemory));
 
-            Parameter parameter = sensor.Parameter.Where(unParam => unParam.Address == 126).FirstOrDefault();
+            Parameter parameter = sensor.Parameter.Where(unParam => unParam.Address == ParameterId.UploadOnGoing).FirstOrDefault();
             // Address 126 holds the reply code; anything but "0", or no such parameter, is a failed exchange.
             if (parameter == null || parameter.Value != "0")
             {
@@ -583,7 +583,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             ParameterService paramService = new ParameterService(this, this.UserSettingService, null, this.UnitOfWork, this.TSFparametersService);
             StringBuilder msgProblem = new StringBuilder();
             // verify current parameter values
-            foreach (Parameter param in this.CurrentProject.CurrentSensor.Parameter.Where(x => x.Address != 131 && x.Address != 160 && x.Address != 199 && x.Address != 240))
+            foreach (Parameter param in this.CurrentProject.CurrentSensor.Parameter.Where(x => x.Address != ParameterId.FirmwareVersion && x.Address != ParameterId.FirmwareVersionDualOutput && x.Address != ParameterId.FirmwareVersion_WB && x.Address != ParameterId.SerialNumber))
             {
                 var readParam = paramService.ReadParameter(param.Address);
                 var validationResult = paramService.ValidateParameterValue(param.Address, readParam);
@@ -656,7 +656,7 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             CommunicationService.DownloadParameter(sensorParams);
 
             // Check reply
-            Parameter parameter = sensorParams.First(x => x.Address == 126); //126 is the parameter 'Alvatro Reply'
+            Parameter parameter = sensorParams.First(x => x.Address == ParameterId.UploadOnGoing); //126 is the parameter 'Alvatro Reply'
             if (parameter.Value != "0")
             {
                 throw new BusinessLogicException(string.Format(Translation.BusinessExceptionSensorReply, CurrentProject.CurrentSensor.Reference));
