@@ -60,7 +60,7 @@ namespace MainModulePresentation.Behavior
 
         private static string GetResultingText(DoubleUpDown view, object originalSource, string input)
         {
-            if (originalSource is System.Windows.Controls.TextBox textBox)
+            if (originalSource is TextBox textBox)
             {
                 string current = textBox.Text ?? string.Empty;
                 int start = Math.Min(textBox.SelectionStart, current.Length);

@@ -42,7 +42,7 @@ namespace MainModulePresentation.Views.Analyzer
         /// <summary>
         /// Last queued task adding records, so batches are added in arrival order.
         /// </summary>
-        private Task recordTask;
+        private Task recordTask = Task.CompletedTask;
 
         #endregion
         #region protected property
@@ -284,7 +284,7 @@ namespace MainModulePresentation.Views.Analyzer
                         // Records are added on a worker thread so a slow record service does not
                         // block rendering. Every sample returned by GetLastMeasure is added, not
                         // only the last one shown.
-                        Action<Task> addRecordAction = previous =>
+                        recordTask = recordTask.ContinueWith(previous =>
                         {
                             // A new task does not take on the UI culture, so it is copied here so
                             // resource strings and number formats used while recording match the
@@ -301,8 +301,7 @@ namespace MainModulePresentation.Views.Analyzer
                                     measures.ToList().ForEach(x => RecordService.AddData(x));
                                 }
                             }
-                        };
-                        recordTask = recordTask == null ? Task.Factory.StartNew(() => addRecordAction(null)) : recordTask.ContinueWith(addRecordAction); // Adding the record in another thread.
+                        }); // Adding the record in another thread.
                     }
                 }
             }
