@@ -228,8 +228,9 @@ namespace MainModulePresentation
                         && messageBoxService.ShowYesNo(Translation.MenuFileExitPendingModificationLossMessage, CustomDialogIcons.Warning) == CustomDialogResults.Yes)
                     {
                         // Save runs synchronously inside the closing handler; declining the save
-                        // closes without saving.
+                        // closes without saving, and a cancelled or failed save keeps the window open.
                         this.menuViewModel.FileSave.ItemCommand.Execute(null);
+                        e.Cancel = projectService.CurrentProject.HasModification;
                     }
                 }
             }

@@ -100,10 +100,10 @@ namespace MainModulePresentation.View.Menu
                         switch (msgBoxService.ShowYesNoCancel(Translation.MenuFileNewPendingModificationLossMessage, CustomDialogIcons.Warning))
                         {
                             case CustomDialogResults.Yes:
-                                // Yes saves first. The save dialog can still be cancelled, and the
-                                // new project is created anyway, so unsaved changes are lost in
-                                // that case.
+                                // Yes saves first. A cancelled or failed save leaves the changes
+                                // unsaved, and then no new project replaces them.
                                 FileSave.ItemCommand.Execute(null);
+                                openNewFile = projectService.CurrentProject.HasModification != true;
                                 break;
 
                             // Cancel and None, the latter when the dialog is closed without a
@@ -141,6 +141,7 @@ namespace MainModulePresentation.View.Menu
                         {
                             case CustomDialogResults.Yes:
                                 FileSave.ItemCommand.Execute(null);
+                                openFile = projectService.CurrentProject.HasModification != true;
                                 break;
 
                             case CustomDialogResults.Cancel:
@@ -181,7 +182,7 @@ namespace MainModulePresentation.View.Menu
             FileSave = new MenuItemViewModel(msgBoxService, comService, logService, x =>
             {
                 ExecuteFileSave(null);
-            }, () => { return projectService.CurrentProject.HasModification == true && comService.CurrentState == CommunicationState.None; }, true);
+            }, () => { return projectService.CurrentProject != null && projectService.CurrentProject.HasModification == true && comService.CurrentState == CommunicationState.None; }, true);
 
             FilePrint = new MenuItemViewModel(msgBoxService, comService, logService, x =>
             {
