@@ -53,11 +53,12 @@ namespace MainModulePresentation.Views.ChangeRefName
 
         private void ExecuteReadCurrentRefNameCmd()
         {
+            // A session that other code holds is left to it: nothing is read and nothing is
+            // disconnected.
+            bool ownSession = CommunicationService.CurrentState == CommunicationState.None;
             try
             {
-                // Reading only happens when no session is open; if one is already connected
-                // nothing is read, yet the finally block still disconnects it.
-                if (CommunicationService.CurrentState == CommunicationState.None)
+                if (ownSession)
                 {
                     // Nothing is read if the connection attempt fails, so CurrentRefName keeps its
                     // previous value.
@@ -76,9 +77,11 @@ namespace MainModulePresentation.Views.ChangeRefName
             }
             finally
             {
-                // Runs on every path, including the skipped and failed ones, so this command never
-                // leaves a session open.
-                ComSessionService.Disconnect();
+                // Runs on the failed paths too, so this command never leaves its own session open.
+                if (ownSession)
+                {
+                    ComSessionService.Disconnect();
+                }
             }
         }
         #endregion
@@ -95,11 +98,12 @@ namespace MainModulePresentation.Views.ChangeRefName
 
         private void ExecuteWriteCurrentRefNameCmd()
         {
+            // As with the read command, writing needs a fresh session that this method opens
+            // itself and closes in finally; a session that other code holds is left to it.
+            bool ownSession = CommunicationService.CurrentState == CommunicationState.None;
             try
             {
-                // As with the read command, writing needs a fresh session that this method opens
-                // itself, and it is closed in finally even when the write is skipped.
-                if (CommunicationService.CurrentState == CommunicationState.None)
+                if (ownSession)
                 {
                     if (ComSessionService.TryConnect(false))
                     {
@@ -116,7 +120,10 @@ namespace MainModulePresentation.Views.ChangeRefName
             }
             finally
             {
-                ComSessionService.Disconnect();
+                if (ownSession)
+                {
+                    ComSessionService.Disconnect();
+                }
             }
         }
         #endregion
