@@ -118,16 +118,18 @@ namespace MainModulePresentation.Views.OutputSettings
                 Step = 1,
             };
 
-            // Output function changes can alter visibility, so visibility is recomputed before the
-            // enabled state, which reads IsPulseLengthVisible. The output number label is
-            // refreshed on every parameter change.
+            // Output function and detection mode changes can alter visibility, so visibility is
+            // recomputed before the enabled state, which reads IsPulseLengthVisible. The output
+            // number label is refreshed on every parameter change.
             paramService.ParameterChanged += (sender, args) =>
             {
                 UIDispatcherHelper.InvokeAsync(
                     () =>
                     {
                         if (args.Parameter.Address == (int)ParameterId.TypeOfOutput1
-                            || args.Parameter.Address == (int)ParameterId.TypeOfOutput2)
+                            || args.Parameter.Address == (int)ParameterId.TypeOfOutput2
+                            || args.Parameter.Address == (int)ParameterId.SensorMode
+                            || args.Parameter.Address == (int)ParameterId.SensorMode2)
                         {
                             this.ManagePanelVisibilityMode();
                             // updateProperty false sets the field directly, so the setter's side
