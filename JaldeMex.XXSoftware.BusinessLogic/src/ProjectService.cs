@@ -538,15 +538,13 @@ namespace JaldeMex.XXSoftware.BusinessLogic
 
             this.CheckConditionsForSensorCommunication();
 
+            // before checking and uploading, cascade write common parameters, as the save does
+            cascadingWriteCommonParameters();
             // verify current parameter values
             var msgProblem = this.CheckCurrentParametersValidity();
             if (msgProblem.Length == 0)
             {
-                // The cascade runs after the upload, so secondary hardware addresses are updated
-                // in memory only and are not sent in this upload.
                 CommunicationService.UploadParameter(CurrentProject.CurrentSensor.Parameter.Where(x => x.InMemory));
-
-                cascadingWriteCommonParameters();
             }
             else
             {
