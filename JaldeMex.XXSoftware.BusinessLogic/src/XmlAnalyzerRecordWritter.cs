@@ -79,7 +79,8 @@ namespace JaldeMex.XXSoftware.BusinessLogic
         /// <summary>
         /// Reads the limits from config. Returns false when the existing record set already holds
         /// measures. In that case the loaded last file stays current, and WriteData appends to it at
-        /// the loaded index. Otherwise it returns true and starts a fresh document at index 1.
+        /// the loaded index. Otherwise it returns true and starts a fresh document at index 1, or at
+        /// the index of the last file when that file holds no measures, so filled files are kept.
         /// </summary>
         public bool InitializeDocument(string filePath, UserDistanceUnit projectUnit, string levelUnit, string output1Unit, string output2Unit, Sensor currentSensor, IConfigurationProvider config)
         {
@@ -89,12 +90,13 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             // The config value is in GiB. For example, 2 becomes 2 × 1073741824 = 2147483648 bytes
             // that must stay free.
             this.measureFileFreeSpaceLimit = config.MeasureFileFreeSpaceLimit * 1073741824L;
+            this.currentFileIndex = 1;
 
             if (File.Exists(filePath))
             {
 
                 // LoadFile sets currentDoc and currentFileIndex as side effects. When it returns
-                // null they are overwritten below.
+                // null the document is overwritten below and the index of the empty file is kept.
                 var dateTime = this.LoadFile();
                 if (dateTime != null)
                 {
@@ -125,7 +127,6 @@ namespace JaldeMex.XXSoftware.BusinessLogic
             }
 
             this.currentDoc.Add(root);
-            this.currentFileIndex = 1;
             return true;
         }
 
