@@ -117,6 +117,12 @@ public class ToolsTests
         var uneven = new BasicZoomContext(0, 450, 400, 25, 100);
         uneven.SliderValue = 750;
         Assert.Equal(400, uneven.ZoomValue);
+
+        // a small step up from within one small step of the end stops at Maximum
+        zoom.SliderValue = 970;
+        zoom.SliderValue = 995;
+        Assert.Equal(400, zoom.ZoomValue);
+        Assert.Equal(1000, zoom.SliderValue);
     }
 
     [Fact]

@@ -294,6 +294,8 @@ namespace JaldaVex.Presentation.ViewModels
           {
             _sliderValue = value;
           }
+          // A small step near either end can overshoot the slider range, so it is clamped again.
+          _sliderValue = CoerceSliderValue(_sliderValue);
           FirePropertyChanged(JaldaVexConstants.Property.SliderValue);
           // Zoom is derived from the final slider position and stored directly, bypassing the
           // ZoomValue setter and its clamp.
