@@ -20,6 +20,8 @@ namespace Presentation.Tests
             try
             {
                 var end = DateTime.Now.AddSeconds(1);
+                // a new end replaces one still pending
+                scheduler.ScheduleAnalyzerEndRecord(end.AddHours(1), record.Object);
                 scheduler.ScheduleAnalyzerEndRecord(end, record.Object);
                 Assert.InRange(scheduler.GetNextAnalyzerEndRecordExecution().Value, end.AddSeconds(-1), end.AddSeconds(1));
 

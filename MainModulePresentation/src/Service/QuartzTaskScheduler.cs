@@ -56,7 +56,8 @@ namespace MainModulePresentation.Service
                 .WithSimpleSchedule(builder => builder.WithRepeatCount(0))
                 .Build();
 
-            this.scheduler.ScheduleJob(job, trigger);
+            // A stop job still pending under the same name is replaced by this one.
+            this.scheduler.ScheduleJob(job, new[] { trigger }, true);
         }
 
         /// <summary>
