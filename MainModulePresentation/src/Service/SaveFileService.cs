@@ -35,9 +35,11 @@ namespace MainModulePresentation.Service
                 // Order matters: InitialDirectory must be set before FileName, because a bare file
                 // name is combined with it.
                 InitialDirectory = _InitialDirectory;
-                // _InitialFile must already hold a value; a null here throws when Contains is
-                // called on it.
-                FileName = _InitialFile;
+                // With no file name set yet, the dialog opens without one.
+                if (_InitialFile != null)
+                {
+                    FileName = _InitialFile;
+                }
 
                 if (_FullFilter != null)
                 {
