@@ -86,14 +86,16 @@ namespace MainModulePresentation.Views.SoftwareUpdate
             var localPathFileName = Path.Combine(tempPath, Path.GetFileName(releaseNotePath));
             if (NetworkInterface.GetIsNetworkAvailable())
             {
-                if (File.Exists(localPathFileName))
-                {
-                    File.Delete(localPathFileName);
-                }
-
                 //Download file in temp folder
                 try
                 {
+                    // An earlier copy still open in its viewer cannot be deleted; that is shown as
+                    // the viewing error below.
+                    if (File.Exists(localPathFileName))
+                    {
+                        File.Delete(localPathFileName);
+                    }
+
                     using (var client = new WebClient())
                     {
                         client.DownloadFile(ReleaseNote, localPathFileName);
