@@ -394,22 +394,26 @@ namespace JaldaVex.Business
 		{
 			bool isChanged = false;
 
-			if (FeedbackEventArgs.ClearAllToken == token)
+			// The same lock as PutMessage, so a message put from another thread meanwhile is not lost.
+			lock (this._thisLock)
 			{
-				if (this.items.Count != 0)
+				if (FeedbackEventArgs.ClearAllToken == token)
+				{
+					if (this.items.Count != 0)
+					{
+						isChanged = true;
+					}
+
+					this.items.Clear();
+					this.categories.Clear();
+
+					this._nextMessageIndex = 0;
+				}
+				else if (this.items.ContainsKey(token))
 				{
 					isChanged = true;
+					this.items.Remove(token);
 				}
-
-				this.items.Clear();
-				this.categories.Clear();
-
-				this._nextMessageIndex = 0;
-			}
-			else if (this.items.ContainsKey(token))
-			{
-				isChanged = true;
-				this.items.Remove(token);
 			}
 
 			EventHandler output = this.outputEvent;
