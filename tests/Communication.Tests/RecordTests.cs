@@ -68,16 +68,16 @@ public class RecordTests
     {
         using (var s = new Session("XX18-1M-P"))
         {
-            string file = Path.Combine(NewFolder(), "record1.xml");
+            string folder = NewFolder(), file = Path.Combine(folder, "record1.xml"), second = Path.Combine(folder, "record1 (2).xml");
             Record(s.Records, file, 0, 10);
             XElement header = XDocument.Load(file).Root;
             header.RemoveNodes();
-            header.Save(Path.Combine(Path.GetDirectoryName(file), "record1 (2).xml"));
+            header.Save(second);
 
             Record(s.Records, file, 100);
 
             Assert.Equal(2, XDocument.Load(file).Root.Elements("Measure").Count());
-            Assert.Single(XDocument.Load(Path.Combine(Path.GetDirectoryName(file), "record1 (2).xml")).Root.Elements("Measure"));
+            Assert.Single(XDocument.Load(second).Root.Elements("Measure"));
         }
     }
 
