@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Threading.Tasks;
 using JaldaVex.Business;
 using JaldaVex.ToolPattern.Security;
 using Xunit;
@@ -53,6 +55,18 @@ public class ProjectAndSecurityTests
 
         Assert.Equal("<Secconf>roles</Secconf>", JaldaVexDecryptionHelper.DecryptString(file, null));
         Assert.Equal("<Secconf>roles</Secconf>", JaldaVexDecryptionHelper.DecryptString(file, Convert.ToBase64String(key)));
+    }
+
+    [Fact]
+    public void EncryptedFileDecryptsOnSeveralThreadsAtOnce()
+    {
+        string file = Encrypt(new string('x', 4000));
+        var texts = new ConcurrentBag<string>();
+
+        Parallel.For(0, 200, new ParallelOptions { MaxDegreeOfParallelism = 8 },
+            i => texts.Add(JaldaVexDecryptionHelper.DecryptString(file, null)));
+
+        Assert.All(texts, text => Assert.Equal(new string('x', 4000), text));
     }
 
     [Fact]

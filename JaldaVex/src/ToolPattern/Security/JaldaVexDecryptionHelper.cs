@@ -37,7 +37,7 @@ namespace JaldaVex.ToolPattern.Security
 
 				rsa.ImportCspBlob(publicKeyInfo);
 
-				lock (rsa)
+				lock (sha1)
 				{
 					result = rsa.VerifyData(buffer, sha1, signature);
 				}
@@ -76,7 +76,7 @@ namespace JaldaVex.ToolPattern.Security
 
 				rsa.ImportCspBlob(publicKeyInfo);
 
-				lock (rsa)
+				lock (sha1)
 				{
 					result = rsa.VerifyData(buffer, sha1, signature);
 				}
